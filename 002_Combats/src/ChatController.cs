@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Net.Sockets;
+using System.Net;
+using UnityEngine;
+
+public class ChatController : Singleton <Settings> {
+
+	public TcpClient Client;
+	public Socket mySocket;
+
+	public static bool loading1 = false;
+
+	public string chatsend = string.Empty;
+
+	public static bool init = false;
+	public static bool kickclone = false;
+	public static bool ksent = false;
+
+	public string channel = string.Empty;
+	public string cc_srv = "[C FF6600FF]";
+	public string cc_msg = "[C 33EE66FF]";
+	public string cc_privmsg = "[C 33CCDDFF]";
+	public string cc_action = "[C CC0011FF]";
+	public string cc_myself = "[C 338899FF]";
+	public string cc_gm = "[C 9900DDFF]";
+
+	public float startTime;
+	public float timer;
+
+	public static int chatstate = 0;
+	public static int conn_status = 0; // 0 = disconnected, 1 = connected
+	public NetworkStream NwStream;
+	public StreamReader Reader;
+	public static StreamWriter Writer;
+
+	public static Vector2 scrollViewVector;
+
+	public int tseconds;
+
+	public int wdu = Screen.width / 100;
+	public int hdu = Screen.height / 100;
+	public int retry = 1;
+
+	public static string mynick = "usr";
+	public static string serverip = "203.0.113.10";
+	public static int serverport = 6667;
+
+	public static string myString = string.Empty;
+	public static string myString0 = string.Empty;
+
+	public static string lolinput = string.Empty;
+	public static string chatmethod = "General";
+
+	public void Init() {
+		if (conn_status!=1) {
+			startTime = Time.time;
+			myString = "";
+			ircinit();
+			myString0 =  myString0 + "\nTrying to connect...";
+			
+			channel = "General";
+			
+			InvokeRepeating("Repeat",0,1);
+		}
+	}
+	
+	private void ircinit() {	
+		IPAddress ipAd = IPAddress.Parse(serverip);
+		
+		IPEndPoint csip = new IPEndPoint(ipAd,serverport);
+
+		mySocket = new Socket(csip.AddressFamily,SocketType.Stream, ProtocolType.Tcp);
+		mySocket.Connect(csip);
+		NwStream=new NetworkStream(mySocket);
+		Reader=new StreamReader(NwStream);
+		Writer=new StreamWriter(NwStream);
+		
+		mynick=mynick.Replace('.','n');
+		
+		Writer.WriteLine ("USER "+mynick+" client client client :"+mynick);
+		myString0 =  myString0 + "\nInformacion de usuario enviada";
+		Writer.Flush();
+		
+		Writer.WriteLine ("NICK "+mynick);
+		myString0 =  myString0 + "\nInformación de Nick enviada";
+		Writer.Flush();
+		
+	}
+}

@@ -1,0 +1,11 @@
+/*
+ * Combat sides: attacking or defending.
+ */
+namespace Combats
+{
+	public enum CombatRole
+	{
+		Attack, 
+		Defense
+	}
+}

@@ -1,0 +1,13 @@
+/*
+ * Field zones for fighters: defense, midfield and forward, plus reserves.
+ */
+namespace Combats
+{
+	public enum FieldPositions
+	{
+		Defense, 
+		Midfield,
+		Forward, 
+		Reserves
+	}
+}

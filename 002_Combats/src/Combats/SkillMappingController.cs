@@ -1,0 +1,31 @@
+using UnityEngine;
+using DiceMaster;
+
+namespace Combats
+{
+	/// <summary>
+	/// Skill mapping controller.
+	/// Determine the skill triggers based on face number
+	/// </summary>
+	[RequireComponent(typeof(Dice))]
+	public class SkillMappingController : MonoBehaviour
+	{
+		public DieSkillMapping Mapping;
+		DiceMaster.Dice mDie;
+		
+		void Awake()
+		{
+			mDie = GetComponent<Dice>();
+		}
+
+		public SkillEffect GetResultEffect()
+		{
+			SkillEffect effect;
+			
+			int number = mDie.GetShownNumber();
+			effect = Mapping.GetSkill(number);
+			
+			return effect;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CombatsHealthCube : MonoBehaviour
+{
+	public Transform FillImage;
+
+	public void SetFill(bool fill)
+	{
+		FillImage.gameObject.SetActive(fill);
+	}
+}

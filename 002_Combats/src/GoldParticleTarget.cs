@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class GoldParticleTarget : MonoBehaviour
+{
+	public ResourceParticle GoldParticlePrefab;
+	public GameObject hitPrefab;
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LocalizationText : MonoBehaviour
+{
+	public string textId;
+
+	private void Start()
+	{
+		Invoke("LocalizeTextComponent", 3f);
+	}
+
+	public void LocalizeTextComponent()
+	{
+		GetComponent<Text>().text = StringFromId(textId);
+	}
+
+	public string StringFromId(string id)
+	{
+		return Singleton<Configuration>.Instance.Localization.GetText(id);
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ManaParticleTarget : MonoBehaviour
+{
+	public ResourceParticle ManaParticlePrefab;
+	public GameObject hitPrefab;
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback receiving a committed Command and its BackendResponse.
+/// </summary>
+public delegate void OnCommitted(Command command, BackendResponse backendResponse);

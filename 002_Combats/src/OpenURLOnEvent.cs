@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OpenURLOnEvent : MonoBehaviour
+{
+	public string URL;
+
+	public void OpenURL()
+	{
+		Application.OpenURL(URL);
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class OpenWebViewOnEvent : MonoBehaviour
+{
+	public string Url;
+
+	public bool LocalizeAndSegment = true;
+
+	private static readonly string QUERY_STRING = "?lang={0}&plat={1}";
+
+	private static readonly string ANDROID_PLATFORM = "adr";
+
+	private static readonly string IOS_PLATFORM = "ios";
+
+	public void OpenWebView()
+	{
+		string text = Url;
+		if (LocalizeAndSegment)
+		{
+			string text2 = string.Empty;
+			text2 = ANDROID_PLATFORM;
+			text += string.Format(QUERY_STRING, Singleton<Cache>.Instance.User.Language, text2);
+		}
+		NotificationsDialogManager.Instance().ShowInterstitial(text);
+	}
+}

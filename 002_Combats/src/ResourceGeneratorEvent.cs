@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback receiving a ResourceGenerator building.
+/// </summary>
+public delegate void ResourceGeneratorEvent(ResourceGenerator building);

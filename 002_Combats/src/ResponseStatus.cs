@@ -1,0 +1,8 @@
+/// <summary>
+/// Two-state response status, with OK as the zero default.
+/// </summary>
+public enum ResponseStatus
+{
+    OK,
+    KO
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SceneLoadedNotifier : MonoBehaviour
+{
+    void OnEnable() {
+        AnalyticsManager.Instance.OnSceneLoaded();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ShieldsParticleTarget : MonoBehaviour
+{
+	public ResourceParticle ShieldsParticlePrefab;
+	public GameObject hitPrefab;
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback receiving the Team that a team event concerns.
+/// </summary>
+public delegate void TeamEvent(Team team);
