@@ -8,7 +8,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Valmemex.Util.SimpleJSON;
+using SimpleJSON;
 
 namespace AndroidPermissionGranter
 {

@@ -246,7 +246,7 @@ public class ImagePickHandler : Singleton<ImagePickHandler> {
             } else {
                 Localisation localisation = Singleton<Configuration>.Instance.Localization;
                 PermissionGranter.ShowAlertDialog((response) => {
-                    if(response == DialogResponse.POSITIVE) {
+                    if(response == DialogResponse.Positive) {
                         PermissionGranter.OpenAppSettingsScreen();
                     }
                 },

@@ -4,7 +4,7 @@ using System.Collections;
 using UnityEngine;
 using System.Security;
 using System.Collections.Generic;
-using Combats.SimpleJSON;
+using SimpleJSON;
 
 namespace Combats{
 	public class BackEnd : MonoBehaviour, IServerCommunication {

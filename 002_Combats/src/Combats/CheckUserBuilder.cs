@@ -1,4 +1,4 @@
-using Combats.SimpleJSON;
+using SimpleJSON;
 
 namespace Combats{
 	public class CheckUserBuilder : JSONBuilder{

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Combats.SimpleJSON;
+using SimpleJSON;
 
 namespace Combats
 {

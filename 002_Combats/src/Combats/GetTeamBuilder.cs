@@ -1,4 +1,4 @@
-using Combats.SimpleJSON;
+using SimpleJSON;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 using System;
-using Combats.SimpleJSON;
+using SimpleJSON;
 
 namespace Combats
 {

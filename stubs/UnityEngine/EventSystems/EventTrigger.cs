@@ -1,0 +1,73 @@
+// Stand-in for the Unity engine: passes the pointer events it gets to the entries listening for them.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.EventSystems
+{
+	public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+	{
+		[Serializable]
+		public class TriggerEvent : UnityEvent<BaseEventData>
+		{
+		}
+
+		[Serializable]
+		public class Entry
+		{
+			public EventTriggerType eventID = EventTriggerType.PointerClick;
+			public TriggerEvent callback = new TriggerEvent();
+		}
+
+		private List<Entry> mTriggers;
+
+		public List<Entry> triggers
+		{
+			get
+			{
+				if (mTriggers == null)
+				{
+					mTriggers = new List<Entry>();
+				}
+				return mTriggers;
+			}
+			set { mTriggers = value; }
+		}
+
+		private void Execute(EventTriggerType id, BaseEventData eventData)
+		{
+			foreach (Entry entry in triggers.ToArray())
+			{
+				if (entry.eventID == id && entry.callback != null)
+				{
+					entry.callback.Invoke(eventData);
+				}
+			}
+		}
+
+		public virtual void OnPointerEnter(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerEnter, eventData);
+		}
+
+		public virtual void OnPointerExit(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerExit, eventData);
+		}
+
+		public virtual void OnPointerDown(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerDown, eventData);
+		}
+
+		public virtual void OnPointerUp(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerUp, eventData);
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerClick, eventData);
+		}
+	}
+}

@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine: a coroutine waits until the condition is true.
+using System;
+
+namespace UnityEngine
+{
+	public sealed class WaitUntil : CustomYieldInstruction
+	{
+		readonly Func<bool> mPredicate;
+
+		public WaitUntil(Func<bool> predicate)
+		{
+			mPredicate = predicate;
+		}
+
+		public override bool keepWaiting
+		{
+			get { return !mPredicate(); }
+		}
+	}
+}

@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine: a coroutine waits while the condition is true.
+using System;
+
+namespace UnityEngine
+{
+	public sealed class WaitWhile : CustomYieldInstruction
+	{
+		readonly Func<bool> mPredicate;
+
+		public WaitWhile(Func<bool> predicate)
+		{
+			mPredicate = predicate;
+		}
+
+		public override bool keepWaiting
+		{
+			get { return mPredicate(); }
+		}
+	}
+}
