@@ -1,6 +1,5 @@
 using UnityEngine;
 using EasyPooling;
-using DG.Tweening;
 
 namespace Combats
 {

@@ -21,6 +21,6 @@ namespace VoxelBusters.NativePlugins.Demo
 		private int													m_maxContactsToRender			= 50;
 		
 		// CACHED OBSERVERS
-		private	Utility.GUIScrollView								m_contactsScrollView			= null;
+		private	VoxelBusters.Utility.GUIScrollView								m_contactsScrollView			= null;
 	}
 }

@@ -1,0 +1,67 @@
+// Small working replacement of MiniJSON: Deserialize hands the parsing on to System.Text.Json and
+// gives Dictionary<string,object>, List<object>, string, long or double, bool and null. Text that
+// is not JSON gives null.
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace MiniJSON
+{
+	public static class Json
+	{
+		public static object Deserialize(string json)
+		{
+			if (json == null)
+			{
+				return null;
+			}
+
+			try
+			{
+				using (JsonDocument document = JsonDocument.Parse(json))
+				{
+					return ToObject(document.RootElement);
+				}
+			}
+			catch (JsonException)
+			{
+				return null;
+			}
+		}
+
+		private static object ToObject(JsonElement element)
+		{
+			switch (element.ValueKind)
+			{
+				case JsonValueKind.Object:
+					Dictionary<string, object> dictionary = new Dictionary<string, object>();
+					foreach (JsonProperty property in element.EnumerateObject())
+					{
+						dictionary[property.Name] = ToObject(property.Value);
+					}
+					return dictionary;
+				case JsonValueKind.Array:
+					List<object> list = new List<object>();
+					foreach (JsonElement item in element.EnumerateArray())
+					{
+						list.Add(ToObject(item));
+					}
+					return list;
+				case JsonValueKind.String:
+					return element.GetString();
+				case JsonValueKind.Number:
+					long integer;
+					if (element.TryGetInt64(out integer))
+					{
+						return integer;
+					}
+					return element.GetDouble();
+				case JsonValueKind.True:
+					return true;
+				case JsonValueKind.False:
+					return false;
+				default:
+					return null;
+			}
+		}
+	}
+}
