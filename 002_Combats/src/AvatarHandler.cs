@@ -168,7 +168,7 @@ public class AvatarHandler
     {
         Singleton<Backend>.Instance.UserGetAvatar(userID, isOpponent, (response, avatar) =>
         {
-            if (response.Status == BackendResult.Success)
+            if (response.Status == ResponseStatus.OK)
             {
                 if (mCacheImage && avatar != null)
                 {

@@ -362,7 +362,7 @@ public class BattleDialogsManager : MonoBehaviour
     private void OnRankingRetrieved(BackendResponse response, Ranking ranking)
     {
         Singleton<HudController>.Instance.Blocker.Hide(true);
-        if (response.Status == BackendStatus.Success)
+        if (response.Status == ResponseStatus.OK)
         {
             mRanking = ranking;            
             OnShowRankingDialog();

@@ -1,24 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// Allows processing of buildings.
-/// </summary>
-public interface IProcessable
-{
-    /// <summary>
-    /// Gets the building's initial time.
-    /// </summary>
-    /// <returns>Building's initial time.</returns>
-	DateTime GetInitialTime();
-    
-    /// <summary>
-    /// Gets the building's final time.
-    /// </summary>
-    /// <returns>The building's final time.</returns>
-	DateTime GetFinalTime();
-}
-
 [Serializable]
 /// <summary>
 /// Wrapper for the data of a building the user owns in the village.

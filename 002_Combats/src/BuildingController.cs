@@ -173,9 +173,9 @@ public class BuildingController : MonoBehaviour
 	{
 		if (Interactable)
 		{
-			// A null building, or one of type None, counts as an empty lot and opens the
+			// A null building, or one of type Unknown, counts as an empty lot and opens the
 			// construction menu.
-			if (mBuilding != null && mBuilding.Type != BuildingType.None) {
+			if (mBuilding != null && mBuilding.Type != BuildingType.Unknown) {
 				BuildingSelected();
 			} else {
 				NewConstruction();

@@ -58,7 +58,7 @@ public class BuildingStartCommand : Command<Building> {
         Cache.Instance.User.GoldStored -= mGoldCost;
 
         if(Cache.Instance.OnBuildingStart != null) {
-            Cache.Instance.OnBuildingStart(mProcess);
+            Cache.Instance.OnBuildingStart.Invoke(mProcess);
         }
     }
 
@@ -76,7 +76,7 @@ public class BuildingStartCommand : Command<Building> {
         }
 
         if (Cache.Instance.OnBuildingConstructionRejected != null) {
-            Cache.Instance.OnBuildingConstructionRejected(mProcess);
+            Cache.Instance.OnBuildingConstructionRejected.Invoke(mProcess);
         }
     }
 

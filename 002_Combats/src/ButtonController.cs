@@ -1,4 +1,4 @@
-using UIEvents;
+using static UIEvents;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -328,7 +328,7 @@ public class Cache : Singleton<Cache>
 	{
 		Backend.Instance.MissionsGet(GetUserID(), (response, missions) =>
 		                             {
-			if (response.Status == BackendCallStatus.Ok)
+			if (response.Status == ResponseStatus.OK)
 			{
 				mMissions = missions;
 				callback(response, missions);
@@ -345,7 +345,7 @@ public class Cache : Singleton<Cache>
 	{
 		Backend.Instance.MissionsClaim(GetUserID(), missionID, (response, nextMission) =>
 		{
-			if (response.Status == BackendCallStatus.Ok)
+			if (response.Status == ResponseStatus.OK)
 			{
 				for (int i = 0; i < mMissions.Count; ++i)
 				{
@@ -634,7 +634,7 @@ public class Cache : Singleton<Cache>
 
 	void OnUserChecked(BackendResponse response, bool result)
 	{
-		if (response.Status == BackendCallStatus.Ok)
+		if (response.Status == ResponseStatus.OK)
 		{
 			SetBackendUtcNow(response.Timestamp);
 			mBackendCallsInitializing = 0;
@@ -679,7 +679,7 @@ public class Cache : Singleton<Cache>
 	{
 		SetBackendUtcNow(response.Timestamp);
 		
-		if (response.Status == BackendCallStatus.Ok)
+		if (response.Status == ResponseStatus.OK)
 		{
 			mUser = user;
 			OnBackendCallFinished();
@@ -694,7 +694,7 @@ public class Cache : Singleton<Cache>
 	{
 		SetBackendUtcNow(response.Timestamp);
 		
-		if (response.Status == BackendCallStatus.Ok)
+		if (response.Status == ResponseStatus.OK)
 		{
 			mTeam = userData.Team;
 			mBuildings = userData.Buildings;

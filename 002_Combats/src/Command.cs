@@ -26,7 +26,7 @@ public abstract class Command<T> : Command {
 
     public override void Communicate(int tries = 0) {
         MakeBackendCall((BackendResponse response, T retrievedObject) => {
-            if (response.Status == BackendResponse.STATUS_OK) {
+            if (response.Status == ResponseStatus.OK) {
                 HandleRetrievedObject(retrievedObject);
                 if (OnCommitted != null) {
                     OnCommitted(this, response);

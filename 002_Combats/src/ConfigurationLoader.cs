@@ -89,7 +89,7 @@ public abstract class ConfigurationLoader<T>  where T : ConfigurationData
         
         MakeBackendCall((response, document) =>
             {
-                if (response.Status == BackendResponse.Code.Success)
+                if (response.Status == ResponseStatus.OK)
                 {
                     try
                     {

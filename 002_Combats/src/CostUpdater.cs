@@ -32,7 +32,7 @@ public class CostUpdater : MonoBehaviour
 	void OnSubMenuOpened ()
 	{
 		Building building = Singleton<SubMenuController>.Instance.selectedBuildingController.Building;
-		if (building != null && building.Type != BuildingType.BasicProducer && building.IsBeingBuilt) 
+		if (building != null && building.Type != BuildingType.Unknown && building.IsBeingBuilt) 
 		{
 			mProcess = Singleton<Cache> .Instance.FindConstructionProcess (building);
 			mBuilding = mProcess.Building;

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.Events;
-using Dialogs;
+using static Dialogs;
 
 public class DefaultDialogManager : Singleton<DefaultDialogManager>
 {

@@ -44,7 +44,7 @@ public class FighterFinishTrainingCommand : Command<FighterTransaction> {
         mProcess.TerminateProcess();
 
         if (Cache.Instance.OnFighterTrainingChange != null) {
-            Cache.Instance.OnFighterTrainingChange(mFighter);
+            Cache.Instance.OnFighterTrainingChange.Invoke(mFighter);
         }
     }
 
@@ -57,7 +57,7 @@ public class FighterFinishTrainingCommand : Command<FighterTransaction> {
         Cache.Instance.AddTrainingProcess(mFighter);
 
         if (Cache.Instance.OnFighterTrainingChange != null) {
-            Cache.Instance.OnFighterTrainingChange(mFighter);
+            Cache.Instance.OnFighterTrainingChange.Invoke(mFighter);
         }
 
     }

@@ -37,10 +37,10 @@ public class FighterHealCommand : Command<Fighter> {
         mFighter.Health++;
 
         if(Cache.Instance.OnFighterChange != null) {
-            Cache.Instance.OnFighterChange(mFighter);
+            Cache.Instance.OnFighterChange.Invoke(mFighter);
         }
         if (Cache.Instance.OnFighterHealed != null) {
-            Cache.Instance.OnFighterHealed(mFighter);
+            Cache.Instance.OnFighterHealed.Invoke(mFighter);
         }
     }
 
@@ -52,7 +52,7 @@ public class FighterHealCommand : Command<Fighter> {
         }
 
         if (Cache.Instance.OnFighterChange != null) {
-            Cache.Instance.OnFighterChange(mFighter);
+            Cache.Instance.OnFighterChange.Invoke(mFighter);
         }
     }
 

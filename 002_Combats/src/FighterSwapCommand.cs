@@ -25,7 +25,7 @@ public class FighterSwapCommand : Command<bool> {
         mFighterB.SetLineUp(mFormerLineUpA.Position, mFormerLineUpA.IsLinedUp);
 
         if (Cache.Instance.OnFightersSwapped != null) {
-            Cache.Instance.OnFightersSwapped(mFighterA, mFighterB);
+            Cache.Instance.OnFightersSwapped.Invoke(mFighterA, mFighterB);
         }
     }
 

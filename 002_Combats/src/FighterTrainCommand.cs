@@ -54,7 +54,7 @@ public class FighterTrainCommand : Command<Fighter> {
         mFighter.SetTraining(true, mAttribute, Cache.Instance.BackendUtcNow, Cache.Instance.BackendUtcNow.AddSeconds(timeCost));
 
         if(Cache.Instance.OnTrainingStarted != null) {
-            Cache.Instance.OnTrainingStarted(mProcess);
+            Cache.Instance.OnTrainingStarted.Invoke(mProcess);
         }
     }
 
@@ -67,7 +67,7 @@ public class FighterTrainCommand : Command<Fighter> {
         }
 
         if(Cache.Instance.OnTrainingRejected != null) {
-            Cache.Instance.OnTrainingRejected(mProcess);
+            Cache.Instance.OnTrainingRejected.Invoke(mProcess);
         }
     }
 

@@ -1,4 +1,4 @@
-using Combats.Attributes;
+using static Combats.Attributes;
 using UnityEngine;
 
 public class FighterVisualData : ScriptableObject {

@@ -1,4 +1,4 @@
-using Dialogs;
+using static Dialogs;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

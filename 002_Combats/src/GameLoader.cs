@@ -108,7 +108,7 @@ public class GameLoader : MonoBehaviour
 		{
 			Singleton<Backend>.Instance.GameStatusGet(Cache.GetUserID(), (response, status) =>
 			{
-				if (response.Status == BackendResponse.BackendStatus.OK)
+				if (response.Status == ResponseStatus.OK)
 				{
 
 					string minimumVersion = status.MinimumVersion;

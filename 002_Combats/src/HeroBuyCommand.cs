@@ -54,7 +54,7 @@ public class HeroBuyCommand : Command<HeroTransaction> {
         Cache.Instance.User.GoldStored += delta;
 
         if(Cache.Instance.OnReplaceFighter != null) {
-            Cache.Instance.OnReplaceFighter(mFighterToSell, mHeroCreated);
+            Cache.Instance.OnReplaceFighter.Invoke(mFighterToSell, mHeroCreated);
         }
     }
 
@@ -74,7 +74,7 @@ public class HeroBuyCommand : Command<HeroTransaction> {
         }
 
         if (Cache.Instance.OnReplaceFighter != null) {
-            Cache.Instance.OnReplaceFighter(mHeroCreated, mFighterToSell);
+            Cache.Instance.OnReplaceFighter.Invoke(mHeroCreated, mFighterToSell);
         }
     }
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using UIEvents;
+using static UIEvents;
 using UnityEngine;
 using UnityEngine.Events;
 

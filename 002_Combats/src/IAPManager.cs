@@ -148,7 +148,7 @@ public class IAPManager : Singleton<IAPManager>, IStoreListener
 	}
 
     void Initialize(BackendResponse response, List<StoreBundle> products) {
-		if(response.Status == BackendResponse.ResponseStatus.Ok) {
+		if(response.Status == ResponseStatus.OK) {
 			ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
 			mStoreBundles = products;
 
@@ -203,7 +203,7 @@ public class IAPManager : Singleton<IAPManager>, IStoreListener
 
 		void OnPurchaseReported(BackendResponse response, ShieldsTransaction transaction) {
 			if(Product != null) {
-				if(response.Status == BackendResponse.ResponseStatus.Ok) {
+				if(response.Status == ResponseStatus.OK) {
 					if(OnValidationSuccess != null) {
 						OnValidationSuccess.Invoke(this, transaction.ShieldsBought);
 					}

@@ -232,6 +232,19 @@ public static partial class JSONConstructor
 
         return userData;
     }
+
+	// The ids of the completed steps, as Tutorial.ToString writes them
+	public static HashSet<TutorialStep> TutorialsCompleted(JSONNode node)
+	{
+		HashSet<TutorialStep> tutorialsCompleted = new HashSet<TutorialStep>();
+
+		for (int i = 0; i < node.Count; ++i)
+		{
+			tutorialsCompleted.Add(Tutorial.ParseTutorialStep(node[i].Value));
+		}
+
+		return tutorialsCompleted;
+	}
 	
 	public static Texture2D GetAvatar(JSONNode node)
 	{

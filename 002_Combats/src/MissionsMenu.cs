@@ -101,7 +101,7 @@ public class MissionsMenu : HudMenu
     {
       LoadingPanel.Hide();
       
-      if (response.Status == OperationStatus.OperationOk)
+      if (response.Status == ResponseStatus.OK)
       {
         RefreshMissionRows(missions);
       }

@@ -204,7 +204,7 @@ class MissionsRow : MonoBehaviour
     {
       Singleton<HudController>.Instance.Blocker.Hide(false);
 
-      if (response.Status == OperationStatus.OperationOk)
+      if (response.Status == ResponseStatus.OK)
       {
         // Display reward effect
         DisplayResourceEffect(mission.RewardQuantity);

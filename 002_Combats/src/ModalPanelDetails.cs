@@ -1,5 +1,5 @@
 using System;
-using Dialogs;
+using static Dialogs;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

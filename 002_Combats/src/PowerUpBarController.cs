@@ -54,6 +54,6 @@ public class PowerUpBarController : MonoBehaviour
 	private void FinishCountDown()
 	{
 		countingDown = false;
-		barEvent(this);
+		barEvent.Invoke(this);
 	}
 }

@@ -41,7 +41,7 @@ public class ResourceCollectCommand : Command<CollectionReport> {
         }
 
         if(Cache.Instance.OnResourceCollected != null) {
-            Cache.Instance.OnResourceCollected(mBuilding, mResourceForStadium);
+            Cache.Instance.OnResourceCollected.Invoke(mBuilding, mResourceForStadium);
         }
     }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Dialogs;
+using static Dialogs;
 
 public class ShieldsShopMenu : HudMenu {
 	

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Dialogs;
+using static Dialogs;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -539,7 +539,7 @@ public class SubMenuController : Singleton<SubMenuController>
 
         selectedBuildingController = buildingSelected;
 
-        if (buildingSelected.Building != null && buildingSelected.Building.Type != BuildingType.None)
+        if (buildingSelected.Building != null && buildingSelected.Building.Type != BuildingType.Unknown)
         {
             selectedBuildingType = buildingSelected.Building.Type;
             hideDynamicsElements();
@@ -774,7 +774,7 @@ public class SubMenuController : Singleton<SubMenuController>
 
         foreach (Requirement r in req)
         {
-            if (r.Type.Equals("Building"))
+            if (r.Type == Requirement.REQUIREMENT_TYPE_BUILDING)
             {
                 string typeReq = r.DataID;
                 int levelReq = r.Level;

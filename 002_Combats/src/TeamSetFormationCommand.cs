@@ -23,7 +23,7 @@ public class TeamSetFormationCommand : Command<bool> {
         mTeam.Formation = mFormation;
 
         if(Cache.Instance.OnFormationChanged != null) {
-            Cache.Instance.OnFormationChanged(mFormation);
+            Cache.Instance.OnFormationChanged.Invoke(mFormation);
         }
     }
 

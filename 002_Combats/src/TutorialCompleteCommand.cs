@@ -19,7 +19,7 @@ public class TutorialCompleteCommand : Command<bool> {
         mTutorialsCompleted.Add(mStep);
 
         if (Cache.Instance.OnTutorialCompleted != null) {
-            Cache.Instance.OnTutorialCompleted(mStep);
+            Cache.Instance.OnTutorialCompleted.Invoke(mStep);
         }
     }
 

@@ -28,14 +28,14 @@ public class UserSetAvatarCommand : Command<Texture2D> {
         mAvatarString = Convert.ToBase64String(bytes);
         
         if(Cache.Instance.OnAvatarChanged != null) {
-            Cache.Instance.OnAvatarChanged(mAvatar.Texture);
+            Cache.Instance.OnAvatarChanged.Invoke(mAvatar.Texture);
         }
     }
 
     public override void Undo() {
         mAvatar.Texture = mLastAvatar;
         if (Cache.Instance.OnAvatarChanged != null) {
-            Cache.Instance.OnAvatarChanged(mAvatar.Texture);
+            Cache.Instance.OnAvatarChanged.Invoke(mAvatar.Texture);
         }
     }
 

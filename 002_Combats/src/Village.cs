@@ -183,8 +183,8 @@ public class Village : MonoBehaviour
         // boundary belongs to the lot that starts there.
         var lot = mBuildingLots.Find(x => x.lotRectangle.Contains(position));
 
-        // A lot whose building has type NONE counts as empty.
-        if (lot.Building != null && lot.Building.Type != BuildingType.NONE)
+        // A lot whose building has type Unknown counts as empty.
+        if (lot.Building != null && lot.Building.Type != BuildingType.Unknown)
         {
             Debug.LogError("You are trying to construct over an existing building.", lot);
         }
@@ -404,11 +404,11 @@ public class Village : MonoBehaviour
         for (int i = 0; i < lots.Count; i++)
         {
             BuildingController lot = lots[i];
-            // Lots still without a building, or holding one of type NONE, are initialized as empty
+            // Lots still without a building, or holding one of type Unknown, are initialized as empty
             // lots.
-            if (lot.Building == null || lot.Building.Type == BuildingType.NONE)
+            if (lot.Building == null || lot.Building.Type == BuildingType.Unknown)
             {
-                lot.Init(this);
+                lot.Init(this, null);
             }
         }
     }

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
-using Dialogs;
-using UI;
-using UIEvents;
+using static Dialogs;
+using static UIEvents;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
