@@ -120,7 +120,7 @@ namespace Combats
             diceAmount.Add( regularDie, amount );
             diceAmount.Add( opDie, opAmount );
 
-            Coroutine<List<Transform>> routine = StartCoroutine<List<Transform>>( diceThrower.ThrowDice( diceAmount ) );
+            Coroutine<List<Transform>> routine = this.StartCoroutine<List<Transform>>( diceThrower.ThrowDice( diceAmount ) );
 			yield return routine.coroutine;
             mDice.AddRange( routine.Value );
 		}
@@ -130,7 +130,7 @@ namespace Combats
         /// </summary>
         public IEnumerator RollDice ( Dictionary<DieController3d, int> diceAmount )
         {
-            Coroutine<List<Transform>> routine = StartCoroutine<List<Transform>>( diceThrower.ThrowDice( diceAmount ) );
+            Coroutine<List<Transform>> routine = this.StartCoroutine<List<Transform>>( diceThrower.ThrowDice( diceAmount ) );
             yield return routine.coroutine;
             mDice.AddRange( routine.Value );
         }

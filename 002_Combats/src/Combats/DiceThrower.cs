@@ -84,7 +84,7 @@ namespace Combats
             List<Transform> result = new List<Transform>();
 
             foreach ( var diceAmountTuple in diceAmount ) {
-                Coroutine<List<Transform>> routine = StartCoroutine<List<Transform>>( AddDice( diceAmountTuple.Key, diceAmountTuple.Value ) );
+                Coroutine<List<Transform>> routine = this.StartCoroutine<List<Transform>>( AddDice( diceAmountTuple.Key, diceAmountTuple.Value ) );
                 yield return routine.coroutine;
                 result.AddRange( routine.Value );
             }

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using BookCurved;
-using Extensions;
-using net.fendenor.Foe.KitchenSink.BookCurved.Loca;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BookCurved;
 using UnityEngine;
 
 namespace FootballImperivm.UI

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BookCurved;
 using UnityEngine;
 using UnityEngine.UI;
 
