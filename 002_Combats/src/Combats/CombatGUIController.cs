@@ -562,7 +562,7 @@ namespace Combats
 
                     var speedValue = fighterController.Fighter.attributes.speed;
                     if (teamType == PlayField.TeamType.Visitor)
-                        speedPanel.AddSpeed(speedValue);
+                        speedPanel.AddSpeed(speedValue, 0);
                     else
                         speedPanel.AddSpeed(0, speedValue);
 

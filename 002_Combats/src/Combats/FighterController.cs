@@ -228,7 +228,7 @@ namespace Combats
 			HeroDie.sprite = null;
 			if(mHeroDie != null)
 			{
-				ParticleSystemManager.CombatParticles psType = mHeroDie.Role == Role.Attacker ? ParticleSystemManager.CombatParticles.FighterAttackerSmokePS : ParticleSystemManager.CombatParticles.FighterDefenderSmokePS;
+				ParticleSystemManager.CombatParticles psType = mHeroDie.Role == CombatRole.Attack ? ParticleSystemManager.CombatParticles.HeroDiePuffAttack : ParticleSystemManager.CombatParticles.HeroDiePuffDefense;
 				ParticleSystem diePS = Singleton<ParticleSystemManager>.Instance.GetSystem(psType);
 				diePS.transform.position = HeroDie.transform.position;
 				diePS.Play();

@@ -182,8 +182,8 @@ namespace Combats
 
 			Singleton<GameManager>.Instance.GetFirstOpponent(OnOpponentReceived);
 
-			User playerCache = Singleton<Cache>.Instance.User;
-			User playerObject = new User(playerCache.DeviceID, playerCache.Name, 0, 0, 0, playerCache.GoldStored, playerCache.Cups, playerCache.RankingClass, playerCache.RankingLevel);
+			global::User playerCache = Singleton<Cache>.Instance.User;
+			User playerObject = new User(playerCache.DeviceID, playerCache.Name, 0, 0, 0, playerCache.GoldStored, playerCache.Cups, playerCache.RankingClass, playerCache.RankingLevel, null);
 			playerController.Init(playerObject);
 		}
 
@@ -232,7 +232,7 @@ namespace Combats
 			}
 		}
 		
-		void OnFightersSwapped(Fighter fighterA, Fighter fighterB)
+		void OnFightersSwapped(global::Fighter fighterA, global::Fighter fighterB)
 		{
 			Singleton<GameManager>.Instance.Player.team.SwapFighters(fighterA.ID, fighterB.ID);
 		}

@@ -1,0 +1,4 @@
+namespace Combats
+{
+	public delegate void StateChanged(GameManager.State state);
+}
