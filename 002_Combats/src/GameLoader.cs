@@ -117,6 +117,7 @@ public class GameLoader : MonoBehaviour
 					if (!status.Enabled)
 					{
 						Popup.Show(status.EnabledTitle, status.EnabledMessage, status.EnabledButton, () => {
+							Popup.HidePanel();
 							CheckGameStatus();
 						});
 					}
@@ -175,6 +176,7 @@ public class GameLoader : MonoBehaviour
 		LoadingPopupTexts texts = localization[languageIndex];
 		Popup.Show(texts.Title, texts.Message, texts.Button, () =>
 		{
+			Popup.HidePanel();
 			CheckGameStatus();
 		});
 	}

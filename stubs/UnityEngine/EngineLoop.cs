@@ -97,11 +97,15 @@ namespace UnityEngine
 		// Destroys every object and forgets the loaded scenes, PlayerPrefs and time (for tests).
 		public static void Reset()
 		{
-			foreach (GameObject go in sObjects.ToArray())
+			// Again while an OnDestroy on the way has made new objects
+			while (sObjects.Exists(go => !go.mDestroyed && go.transform.parent == null))
 			{
-				if (!go.mDestroyed && go.transform.parent == null)
+				foreach (GameObject go in sObjects.ToArray())
 				{
-					DestroyGameObject(go);
+					if (!go.mDestroyed && go.transform.parent == null)
+					{
+						DestroyGameObject(go);
+					}
 				}
 			}
 			sObjects.Clear();
@@ -373,6 +377,11 @@ namespace UnityEngine
 					LogException(e);
 					c.mStack.Clear();
 					break;
+				}
+				if (c.mDone)
+				{
+					// Stopped while it ran: its object was destroyed.
+					return;
 				}
 				if (!more)
 				{

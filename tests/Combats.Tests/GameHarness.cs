@@ -1,0 +1,64 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Player;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// The game as the Player runs it, for the job tests: a fresh engine, a fresh game server stand-in
+// in-process and a fresh data folder; then the first scene, pumped until the village is shown.
+public static class GameHarness
+{
+	public static GameServer.Server Server { get; private set; }
+
+	// Everything fresh, the Player's scenes registered; no scene loaded yet.
+	public static void Start()
+	{
+		if (Server != null)
+		{
+			Server.Stop();
+		}
+		Server = new GameServer.Server();
+		Server.Start();
+		Combats.JSONBuilder.BaseURL = Server.BaseURL;
+
+		EngineLoop.Reset();
+		Application.platform = RuntimePlatform.LinuxPlayer;
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "combats-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Application.persistentDataPath);
+		Scenes.RegisterAll();
+	}
+
+	// Start, then the game from its first scene until the village is up and the loading screen gone.
+	public static Village StartVillage()
+	{
+		Start();
+		SceneManager.LoadScene(Scenes.InitialLoading);
+		Xunit.Assert.True(Pump(VillageShown), "The village was not shown.");
+		return UnityEngine.Object.FindObjectOfType<Village>();
+	}
+
+	public static bool VillageShown()
+	{
+		Village village = UnityEngine.Object.FindObjectOfType<Village>();
+		return village != null && village.IsInitialized && UnityEngine.Object.FindObjectOfType<GameLoader>() == null;
+	}
+
+	// Frames until the condition holds (true), or the seconds run out (false). The game's requests
+	// run meanwhile on other threads.
+	public static bool Pump(Func<bool> condition, double seconds = 30)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		while (!condition())
+		{
+			if (watch.Elapsed.TotalSeconds > seconds)
+			{
+				return false;
+			}
+			EngineLoop.Frame();
+			Thread.Sleep(1);
+		}
+		return true;
+	}
+}
