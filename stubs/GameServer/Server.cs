@@ -47,6 +47,11 @@ namespace GameServer
 		/// </summary>
 		public GameStatusSettings Status { get { return mStatus; } }
 
+		/// <summary>
+		/// The users and their villages: a test may arrange a user before the game asks for it.
+		/// </summary>
+		public World World { get { return mWorld; } }
+
 		public int Port { get { return mPort; } }
 
 		/// <summary>

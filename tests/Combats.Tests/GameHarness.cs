@@ -31,9 +31,21 @@ public static class GameHarness
 	}
 
 	// Start, then the game from its first scene until the village is up and the loading screen gone.
-	public static Village StartVillage()
+	// Unless the tutorial is asked for, the device's user has already completed it.
+	public static Village StartVillage(bool tutorial = false)
 	{
 		Start();
+		if (!tutorial)
+		{
+			GameServer.UserState user = Server.World.CreateUser(SystemInfo.deviceUniqueIdentifier, "en");
+			foreach (TutorialStep step in Enum.GetValues(typeof(TutorialStep)))
+			{
+				if (step != TutorialStep.Unknown)
+				{
+					user.Tutorials.Add(Tutorial.ToString(step));
+				}
+			}
+		}
 		SceneManager.LoadScene(Scenes.InitialLoading);
 		Xunit.Assert.True(Pump(VillageShown), "The village was not shown.");
 		return UnityEngine.Object.FindObjectOfType<Village>();
