@@ -1,6 +1,6 @@
 /*
- * The first scene: the loading screen (progress bar, tips and popup) and the GameLoader that
- * checks the game status and loads the village behind it.
+ * The first scene: the loading screen (progress bar, tips and popup), the GameLoader that
+ * checks the game status and loads the village behind it, and the analytics.
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -13,6 +13,7 @@ namespace Player
 		public static void Build()
 		{
 			Transform prefabs = Scenes.PrefabHolder();
+			AddAnalytics(prefabs);
 			EventSystem events = Scenes.Add<EventSystem>("EventSystem");
 			CanvasGroup canvas = AddCanvas();
 			LoadingPopup popup = AddPopup(canvas.transform, prefabs);
@@ -40,9 +41,20 @@ namespace Player
 			return popup;
 		}
 
+		// The tip of the loading screen: its panel shows once a tip is chosen.
 		static void AddTips(Transform canvas)
 		{
-			Scenes.Add<LoadingTipsBehaviour>("Tips", canvas);
+			LoadingTipsBehaviour tips = Scenes.Add<LoadingTipsBehaviour>("Tips", canvas);
+			tips.tipPanel = new GameObject("TipPanel");
+			tips.tipPanel.transform.SetParent(tips.transform, false);
+			tips.tipText = Scenes.Add<Text>("TipText", tips.tipPanel.transform);
+			tips.tipPanel.SetActive(false);
+		}
+
+		// The analytics, kept from the first scene on, with the analytics plug-in's prefab.
+		static void AddAnalytics(Transform prefabs)
+		{
+			Scenes.Add<AnalyticsManager>("AnalyticsManager").AnalyticsPrefab = Scenes.Add<GoogleAnalyticsV4>("GoogleAnalytics", prefabs);
 		}
 
 		static void AddLoader(CanvasGroup canvas, LoadingPopup popup, EventSystem events)

@@ -36,6 +36,8 @@ namespace Player
 				server.Start();
 				Combats.JSONBuilder.BaseURL = server.BaseURL;
 			}
+			// The chat server runs beside the Player, on this machine (README).
+			ChatController.serverip = "127.0.0.1";
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "combats-player-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Application.persistentDataPath);
 

@@ -119,8 +119,9 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
     public void OnSceneLoaded() {
         if (mAnalytics != null) {
             if ((mIAPManager = FindObjectOfType<IAPManager>()) != null) {
+                Unsubscribe(IAPManager.Instance);
+                Subscribe(IAPManager.Instance);
             }
-            Subscribe(IAPManager.Instance);
 
             if ((mCombatsManager = FindObjectOfType<Combats.GameManager>()) != null) {
                 Subscribe(Combats.GameManager.Instance);

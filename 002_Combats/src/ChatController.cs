@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Net;
+using System.Threading.Tasks;
 using UnityEngine;
 
 public class ChatController : Singleton <Settings> {
@@ -52,6 +53,8 @@ public class ChatController : Singleton <Settings> {
 	public static string lolinput = string.Empty;
 	public static string chatmethod = "General";
 
+	private Task<string> mNextLine;
+
 	public void Init() {
 		if (conn_status!=1) {
 			startTime = Time.time;
@@ -78,7 +81,7 @@ public class ChatController : Singleton <Settings> {
 		
 		mynick=mynick.Replace('.','n');
 		
-		Writer.WriteLine ("USER "+mynick+" client client client :"+mynick);
+		Writer.WriteLine ("USER "+mynick+" client client :"+mynick);
 		myString0 =  myString0 + "\nInformacion de usuario enviada";
 		Writer.Flush();
 		
@@ -86,5 +89,53 @@ public class ChatController : Singleton <Settings> {
 		myString0 =  myString0 + "\nInformación de Nick enviada";
 		Writer.Flush();
 		
+	}
+
+	// Every second: the server's lines come in, then what the player typed goes out.
+	private void Repeat()
+	{
+		if (mNextLine == null)
+		{
+			mNextLine = Reader.ReadLineAsync();
+		}
+		while (mNextLine.IsCompleted && mNextLine.Result != null)
+		{
+			HandleServerLine(mNextLine.Result);
+			mNextLine = Reader.ReadLineAsync();
+		}
+
+		if (conn_status == 1 && chatsend != string.Empty)
+		{
+			SendLine("PRIVMSG #" + channel + " :" + chatsend);
+			myString0 = myString0 + "\n" + mynick + ": " + chatsend;
+			chatsend = string.Empty;
+		}
+	}
+
+	// A line of the server: its ping answered; once registered, the channel joined; the channel's
+	// messages added to the chat.
+	private void HandleServerLine(string line)
+	{
+		string[] words = line.Split(' ');
+		if (words[0] == "PING")
+		{
+			SendLine("PONG " + line.Substring(5));
+		}
+		else if (words.Length > 1 && words[1] == "001")
+		{
+			conn_status = 1;
+			SendLine("JOIN #" + channel);
+		}
+		else if (words.Length > 3 && words[1] == "PRIVMSG" && string.Equals(words[2], "#" + channel, StringComparison.OrdinalIgnoreCase))
+		{
+			string nick = words[0].Substring(1).Split('!')[0];
+			myString0 = myString0 + "\n" + nick + ": " + line.Substring(line.IndexOf(" :") + 2);
+		}
+	}
+
+	private void SendLine(string line)
+	{
+		Writer.WriteLine(line);
+		Writer.Flush();
 	}
 }

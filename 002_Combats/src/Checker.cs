@@ -64,7 +64,7 @@ public static class Checker
 		TrainingCost				tc = ((fighter.IsHero) ? Singleton<Configuration>.Instance.HeroesTrainingCost.Cost (fighter.ID, attribute, level) : Singleton<Configuration>.Instance.FightersTrainingCost.Cost(attribute, level));
 		int							ml = (fighter.IsHero) ? Singleton<Configuration>.Instance.HeroesTrainingCost.MaxAttributeLevel (fighter.ID, attribute) : Singleton<Configuration>.Instance.FightersTrainingCost.MaxAttributeLevel(attribute);
 
-		if (pt != null && ml >= level)
+		if (pt != null && ml > level)
 		{
 			int		cost = tc.GetCost(Resource.Mana);
 			int		result = Singleton<Cache>.Instance.User.ManaStored - cost;

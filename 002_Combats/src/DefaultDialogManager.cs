@@ -578,12 +578,12 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 
 				contentUpgrade2.text = itemCapM + " + " + (nextItemCapM - itemCapM);
                     
-				sliderUpgradeBase3.gameObject.SetActive(true);
-				sliderUpgradeTop3.gameObject.SetActive(true);
+				sliderUpgradeBase2.gameObject.SetActive(true);
+				sliderUpgradeTop2.gameObject.SetActive(true);
 
 				//header2
 				headerUpgrade2.text = Configuration.Instance.Localization.GetText(STORAGE_CAPACITY);
-				headerUpgrade3.gameObject.SetActive(true);
+				headerUpgrade2.gameObject.SetActive(true);
 
 				bar3.SetActive(false);
 			}

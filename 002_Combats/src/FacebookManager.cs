@@ -104,6 +104,7 @@ public class FacebookManager : MonoBehaviour
         if (FB.IsLoggedIn)
         {
             FB.LogOut();
+            IsLoggedIn = FB.IsLoggedIn;
         }
         else
         {

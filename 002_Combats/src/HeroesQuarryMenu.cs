@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 public class HeroesQuarryMenu : HudMenu
 {
     public static readonly string HEROES_QUARRY_NAME = "000.text.heroes.quarry.name";
+    private static readonly string LEVEL_REQUIRED = "210.text.available.on.level.x";
     public static readonly MenuType MENU_TYPE               = MenuType.HeroesQuarry;
     private static readonly ResourceBar[] BARS_REQUIRED     = { ResourceBar.Gold, ResourceBar.Shields};
 
@@ -92,6 +93,42 @@ public class HeroesQuarryMenu : HudMenu
     //----------------------------------------------------------------------
     private void OnHeroesRetrieved(BackendResponse response, List<HeroDefinition> heroesList)
     {
+        if (response.Status == ResponseStatus.OK)
+        {
+            Building quarry = Singleton<Cache>.Instance.Buildings.Find(x => x.Type == BuildingType.HeroesQuarry);
+            int quarryLevel = (quarry != null) ? quarry.Level : -1;
+
+            SubscribeToHeroesSelection(false);
+            mAvailableHeroes = heroesList.FindAll(x => !x.Excluded && x.UnlockLevel <= quarryLevel);
+            InitRow(TopContainer, HeroTier.Top, heroesList);
+            InitRow(MiddleContainer, HeroTier.Middle, heroesList);
+            InitRow(BottomContainer, HeroTier.Bottom, heroesList);
+            SubscribeToHeroesSelection(true);
+
+            mInitialized = true;
+            mDirty = false;
+        }
+    }
+
+    //----------------------------------------------------------------------
+    // The tier's heroes to recruit, or, while the quarry's level locks them all, the level that unlocks them
+    private void InitRow(HeroesRowController row, HeroTier tier, List<HeroDefinition> heroesList)
+    {
+        List<HeroDefinition> heroes = mAvailableHeroes.FindAll(x => x.Tier == tier);
+        List<HeroDefinition> locked = heroesList.FindAll(x => x.Tier == tier && !x.Excluded && !mAvailableHeroes.Contains(x));
+        if (heroes.Count == 0 && locked.Count > 0)
+        {
+            int level = locked[0].UnlockLevel;
+            for (int i = 1; i < locked.Count; i++)
+            {
+                level = Mathf.Min(level, locked[i].UnlockLevel);
+            }
+            row.Init(Singleton<Configuration>.Instance.Localization.GetText(LEVEL_REQUIRED, (level + 1).ToString()));
+        }
+        else
+        {
+            row.Init(heroes, (heroes.Count > 0) ? heroes[0].Currency : HeroesQuarryCurrency.Gold);
+        }
     }
 
     //----------------------------------------------------------------------    

@@ -176,11 +176,13 @@ public class ShieldsShopMenu : HudMenu {
 	private void Subscribe(IAPManager manager) {
 		manager.OnPurchaseValidated.AddListener(OnProductValidated);
 		manager.OnPurchaseHasFailed.AddListener(OnPurchaseFailed);
+		manager.OnSentToValidation.AddListener(OnStartedProcessing);
 	}
 	
 	private void Unsubscribe(IAPManager manager) {
 		manager.OnPurchaseValidated.RemoveListener(OnProductValidated);
 		manager.OnPurchaseHasFailed.RemoveListener(OnPurchaseFailed);
+		manager.OnSentToValidation.RemoveListener(OnStartedProcessing);
 	}
 
 }

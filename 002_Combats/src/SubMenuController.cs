@@ -623,8 +623,8 @@ public class SubMenuController : Singleton<SubMenuController>
                     
                         if (selectedBuildingController.Building.Level > -1)
                         {
-                            infoPanel.slider2Details.sliderContentText = Singleton<Configuration>.Instance.Buildings.GetConfiguration(BuildingType.Stadium).LevelProperties[selectedBuildingController.Building.Level].GetStoreCap(Resource.Gold).ToString();
-                            infoPanel.slider3Details.sliderContentText = Singleton<Configuration>.Instance.Buildings.GetConfiguration(BuildingType.Stadium).LevelProperties[selectedBuildingController.Building.Level].GetStoreCap(Resource.Mana).ToString();
+                            infoPanel.slider2Details.sliderContentText = Singleton<Configuration>.Instance.Buildings.GetConfiguration(BuildingType.Stadium).LevelProperties[selectedBuildingController.Building.Level].GetStoreCap(Resource.Mana).ToString();
+                            infoPanel.slider3Details.sliderContentText = Singleton<Configuration>.Instance.Buildings.GetConfiguration(BuildingType.Stadium).LevelProperties[selectedBuildingController.Building.Level].GetStoreCap(Resource.Gold).ToString();
                             defaultDialog.slider1.MaximumValue = stLevelProperties.Count;
                             defaultDialog.slider1.barSlider.value = selectedBuildingController.Building.Level ;
                         }

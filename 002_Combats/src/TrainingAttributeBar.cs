@@ -30,7 +30,7 @@ public class TrainingAttributeBar : MonoBehaviour
     private Fighter mFighter;
     private TrainingCost mNextTrainingCost;
 
-    private static readonly string FINISH_TRAINING_TITLE = "046-text.title";
+    private static readonly string FINISH_TRAINING_TITLE = "046.text.title";
     private static readonly string FINISH_TRAINING_BODY = "046.text.content";
 
     public static readonly string DIALOG_901_TITLE = "901.text.title";

@@ -563,6 +563,7 @@ public class Tutorial : Singleton<Tutorial>
         BuildingController stadium = mVillage.BuildingLots.Find(x => x.Building != null && x.Building.Type == BuildingType.Stadium);
         if (stadium != null)
 		{
+			ActivateBuildings(mVillage.BuildingLots, BuildingType.Stadium);
 			StartCoroutine(TutorialPanel.Instance.ShowTutorial(true, false, 
 				delegate 
 				{

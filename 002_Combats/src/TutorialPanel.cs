@@ -40,7 +40,7 @@ public class TutorialPanel : Singleton<TutorialPanel>
         mBackgroundShadowOriginalAlpha = BackgroundShadow.alpha;
         btnAccept.SetActive(false);
         balloon.gameObject.SetActive(false);
-        mHandAnimator = hand.GetComponentInChildren<Animator>();
+        mHandAnimator = hand.GetComponentInChildren<Animator>(true);
         mHandFollower = hand.GetComponent<FollowObject>();
         hand.Init();
         Coach.gameObject.Init();

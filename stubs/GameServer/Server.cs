@@ -130,7 +130,14 @@ namespace GameServer
 			catch (Exception e)
 			{
 				Console.Error.WriteLine(e);
-				Write(context, 500, "text/plain", e.Message);
+				try
+				{
+					Write(context, 500, "text/plain", e.Message);
+				}
+				catch (Exception)
+				{
+					// Stopped, or the client gone: nobody waits for the answer
+				}
 			}
 		}
 

@@ -31,24 +31,36 @@ public static class GameHarness
 	}
 
 	// Start, then the game from its first scene until the village is up and the loading screen gone.
-	// Unless the tutorial is asked for, the device's user has already completed it.
-	public static Village StartVillage(bool tutorial = false)
+	// Unless the tutorial is asked for, the device's user has already completed it; arrange may then
+	// change that user on the server before the game asks for it.
+	public static Village StartVillage(bool tutorial = false, Action<GameServer.UserState> arrange = null)
 	{
 		Start();
 		if (!tutorial)
 		{
-			GameServer.UserState user = Server.World.CreateUser(SystemInfo.deviceUniqueIdentifier, "en");
-			foreach (TutorialStep step in Enum.GetValues(typeof(TutorialStep)))
+			GameServer.UserState user = UserWithTutorialDone();
+			if (arrange != null)
 			{
-				if (step != TutorialStep.Unknown)
-				{
-					user.Tutorials.Add(Tutorial.ToString(step));
-				}
+				arrange(user);
 			}
 		}
 		SceneManager.LoadScene(Scenes.InitialLoading);
 		Xunit.Assert.True(Pump(VillageShown), "The village was not shown.");
 		return UnityEngine.Object.FindObjectOfType<Village>();
+	}
+
+	// The device's user on the server, made before the game asks for it, with the tutorial done.
+	public static GameServer.UserState UserWithTutorialDone()
+	{
+		GameServer.UserState user = Server.World.CreateUser(SystemInfo.deviceUniqueIdentifier, "en");
+		foreach (TutorialStep step in Enum.GetValues(typeof(TutorialStep)))
+		{
+			if (step != TutorialStep.Unknown)
+			{
+				user.Tutorials.Add(Tutorial.ToString(step));
+			}
+		}
+		return user;
 	}
 
 	public static bool VillageShown()

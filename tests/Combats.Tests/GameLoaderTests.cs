@@ -42,6 +42,7 @@ public class GameLoaderTests
 	public void TheGameLoadsIntoTheVillageOfTheUsersBuildings()
 	{
 		GameHarness.Start();
+		GameHarness.UserWithTutorialDone();
 		LoadFirstScene();
 		GameLoader loader = UnityEngine.Object.FindObjectOfType<GameLoader>();
 		Slider progressBar = loader.mProgressBar;

@@ -26,6 +26,7 @@ namespace Combats
 			if (target != null)
 			{
 				target.AttachEffect(this);
+				controller.GetDiceContainer(CombatRole.Attack).AddAttackedFighter(target);
 			}
 			else
 			{

@@ -68,7 +68,7 @@ namespace Combats{
 						callback(false, node["tx"].Value, node["content"].Value, node["code"].AsInt);
 					}
 				} else {
-					callback(false, response.error, string.Empty, -1);
+					callback(false, response.error, WWW_ERROR, -1);
 				}
 			}));
 		}

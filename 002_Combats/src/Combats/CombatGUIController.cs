@@ -554,7 +554,7 @@ namespace Combats
             for (int i = 0; i < fighters.Count; i++) {
                 var fighterController = fighters[i];
                 if (!fighterController.disabled) {
-                    Singleton<AudioManager>.Instance.Play(AudioManager.SoundClip.AddSpeed, SOUNDS_VOLUME, CalculateRelativePitch(mVisitorSpeed + fighterController.Fighter.attributes.speed), false);
+                    Singleton<AudioManager>.Instance.Play(AudioManager.SoundClip.AddSpeed, SOUNDS_VOLUME, CalculateRelativePitch(result + fighterController.Fighter.attributes.speed), false);
                     fighterController.ShowAttributeValue(FighterController.Attribute.SpeedLabel, true);
                     fighterController.ThrowAttributeParticle(FighterController.Attribute.SpeedLabel, particleDestiny, 
                         particleTraversalTime);

@@ -217,6 +217,14 @@ namespace Combats
         }
 
         /// <summary>
+        /// Counts a fighter struck by one of these dice.
+        /// </summary>
+        public void AddAttackedFighter ( FighterController fighter )
+        {
+            mAttackedFighters.Add( fighter );
+        }
+
+        /// <summary>
         /// Gets the succesful dice.
         /// </summary>
         public List<DieController3d> GetSuccessfulDice ( int amount )

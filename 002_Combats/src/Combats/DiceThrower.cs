@@ -81,6 +81,8 @@ namespace Combats
         public IEnumerator ThrowDice( Dictionary<DieController3d, int> diceAmount )
         {
             throwing = true;
+            mFinishedDice = 0;
+            OnStartThrowing.Invoke();
             List<Transform> result = new List<Transform>();
 
             foreach ( var diceAmountTuple in diceAmount ) {
@@ -88,6 +90,12 @@ namespace Combats
                 yield return routine.coroutine;
                 result.AddRange( routine.Value );
             }
+
+            // Until every die has come to rest and shown its number
+            while ( mFinishedDice < result.Count ) {
+                yield return null;
+            }
+            OnFinishThrowing.Invoke();
 
             yield return result;
         }

@@ -156,7 +156,7 @@ namespace Combats
 				{
 					var spawn = FighterPrefab.Spawn(ReserveSlots[i].transform.position);
 
-					spawn.Setup(user.id, reserveFighters[i], PlayField.TeamType.Visitor);
+					spawn.Setup(user.id, reserveFighters[i], PlayField.TeamType.Allied);
 
 					var dragComponent = spawn.gameObject.GetSafeComponent<DraggableFighter>();
 

@@ -27,10 +27,12 @@ namespace UnityEngine.Events
 			mListeners.Clear();
 		}
 
-		// A copy: listeners added or removed while the event runs take effect next time.
+		// A copy: listeners added or removed while the event runs take effect next time. As in Unity,
+		// a listener on an object that has been destroyed is not called.
 		protected Delegate[] GetCalls()
 		{
-			return mListeners.ToArray();
+			foreach (Delegate d in mListeners) if (d.Target is Object && (Object)d.Target == null) System.Console.Error.WriteLine("SKIP " + d.Target.GetType() + "." + d.Method.Name + " " + ((Object)d.Target).name);
+			return mListeners.FindAll(d => !(d.Target is Object) || (Object)d.Target != null).ToArray();
 		}
 	}
 }

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Job 25: the chat button connects the chat to the chat server, Debian's ngircd on this machine
+// (.ci/run starts it), which pings each new client and registers it only once it answers; the chat
+// then joins its channel, shows the channel's messages and sends what the player types.
+public class ChatTests
+{
+	static readonly string CHANNEL = "#General";
+
+	#region Helpers
+
+	// Another user of the chat server, on a connection of its own, registered; the lines it gets
+	// are kept.
+	class Friend : IDisposable
+	{
+		readonly TcpClient mClient;
+		readonly StreamWriter mWriter;
+		readonly List<string> mLines = new List<string>();
+
+		public string Nick { get; private set; }
+
+		public Friend(string nick)
+		{
+			Nick = nick;
+			mClient = new TcpClient(ChatController.serverip, ChatController.serverport);
+			StreamReader reader = new StreamReader(mClient.GetStream());
+			mWriter = new StreamWriter(mClient.GetStream()) { AutoFlush = true };
+			Task.Run(() =>
+			{
+				string line;
+				while ((line = reader.ReadLine()) != null)
+				{
+					if (line.StartsWith("PING "))
+					{
+						Send("PONG " + line.Substring(5));
+					}
+					lock (mLines)
+					{
+						mLines.Add(line);
+					}
+				}
+			});
+			Send("NICK " + nick);
+			Send("USER " + nick + " 0 * :" + nick);
+			Assert.True(GameHarness.Pump(() => Got(" 001 " + nick + " ")));
+		}
+
+		public void Send(string line)
+		{
+			lock (mWriter)
+			{
+				mWriter.WriteLine(line);
+			}
+		}
+
+		// A line with all the parts has come.
+		public bool Got(params string[] parts)
+		{
+			lock (mLines)
+			{
+				return mLines.Exists(x => Array.TrueForAll(parts, x.Contains));
+			}
+		}
+
+		public void Dispose()
+		{
+			mClient.Dispose();
+		}
+	}
+
+	// A nick of its own for each connection: the chat server keeps the earlier ones.
+	static string NewNick()
+	{
+		return "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
+	}
+
+	// The village, with the chat pointed at the chat server on this machine, not yet connected.
+	static ChatController StartChat()
+	{
+		GameHarness.StartVillage();
+		ChatController.serverip = "127.0.0.1";
+		ChatController.mynick = NewNick();
+		ChatController.conn_status = 0;
+		ChatController.myString0 = string.Empty;
+		return UnityEngine.Object.FindObjectOfType<ChatController>();
+	}
+
+	static Button ChatButton()
+	{
+		return UnityEngine.Object.FindObjectOfType<ButtonChatController>().GetComponent<Button>();
+	}
+
+	static Sprite Icon()
+	{
+		return UnityEngine.Object.FindObjectOfType<ButtonChatController>().GetComponentInChildren<Image>().sprite;
+	}
+
+	#endregion
+
+	[Fact]
+	public void TheChatJoinsItsChannelShowsItsMessagesAndSendsWhatThePlayerTypes()
+	{
+		ChatController chat = StartChat();
+		using (Friend friend = new Friend(NewNick()))
+		{
+			friend.Send("JOIN " + CHANNEL);
+			Assert.True(GameHarness.Pump(() => friend.Got(" 366 ")));
+
+			ChatButton().onClick.Invoke();
+
+			Assert.Equal("Chat opened", Icon().name);
+			string me = ChatController.mynick;
+			Assert.True(GameHarness.Pump(() => friend.Got(":" + me + "!", " JOIN :" + CHANNEL)));
+			friend.Send("PRIVMSG " + CHANNEL + " :Hello, " + me);
+			Assert.True(GameHarness.Pump(() => ChatController.myString0.Contains("\n" + friend.Nick + ": Hello, " + me)));
+
+			chat.chatsend = "Hi there";
+			Assert.True(GameHarness.Pump(() => friend.Got(":" + me + "!", " PRIVMSG " + CHANNEL + " :Hi there")));
+			Assert.EndsWith("\n" + me + ": Hi there", ChatController.myString0);
+			Assert.Equal(string.Empty, chat.chatsend);
+		}
+	}
+
+	// The chat sends nothing before it has joined its channel, where what was typed goes once it
+	// has; the button's second click closes the chat without connecting again.
+	[Fact]
+	public void WhatIsTypedBeforeTheChatHasJoinedGoesOutOnceItHasAndClosingTheChatKeepsItsConnection()
+	{
+		ChatController chat = StartChat();
+		using (Friend friend = new Friend(NewNick()))
+		{
+			friend.Send("JOIN " + CHANNEL);
+			Assert.True(GameHarness.Pump(() => friend.Got(" 366 ")));
+			chat.chatsend = "Early";
+
+			ChatButton().onClick.Invoke();
+			Socket socket = chat.mySocket;
+			string me = ChatController.mynick;
+			Assert.True(GameHarness.Pump(() => friend.Got(":" + me + "!", " PRIVMSG " + CHANNEL + " :Early")));
+			ChatButton().onClick.Invoke();
+
+			Assert.Equal("Chat closed", Icon().name);
+			Assert.Same(socket, chat.mySocket);
+		}
+	}
+}

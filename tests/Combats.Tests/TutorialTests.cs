@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Job 20: a new user's village starts the tutorial, whose coach goes on when its accept button is
+// pressed; each step done is saved on the server, the first attack starts the combat's tutorial,
+// and the hints come after the tutorial.
+public class TutorialTests
+{
+	// The starting village: a ruined stadium on the lot at the origin, a gold mine beside it
+	static readonly int2 STADIUM = new int2(2, 2);
+	static readonly int2 GOLD_MINE = new int2(-2, 1);
+
+	// The main tutorial's steps, in order
+	static readonly string[] STEPS = { Tutorial.PRESENTATION, Tutorial.COLLECT_GOLD, Tutorial.REBUILD_STADIUM, Tutorial.FINISH_STADIUM,
+		Tutorial.OPEN_STADIUM, Tutorial.DEPLOY_PLAYER_IN_FIELD, Tutorial.CHANGE_ALINEATION, Tutorial.FIRST_ATTACK, Tutorial.BUILD_MANA_EXTRACTOR,
+		Tutorial.FINISH_MANA_EXTRACTOR, Tutorial.COLLECT_MANA, Tutorial.HEAL_PLAYERS, Tutorial.FINISH_TUTORIAL };
+
+	#region Helpers
+
+	static TutorialPanel Coach
+	{
+		get { return Singleton<TutorialPanel>.Instance; }
+	}
+
+	static string Text(string id)
+	{
+		return Singleton<Configuration>.Instance.Localization.GetText(id);
+	}
+
+	// The coach shows the text and waits on its accept button.
+	static bool Shows(string id)
+	{
+		return Coach.btnAccept.activeInHierarchy && Coach.textTutorial.text == Text(id);
+	}
+
+	static void Accept()
+	{
+		Coach.btnAccept.GetComponent<Button>().onClick.Invoke();
+	}
+
+	static bool Saved(string step)
+	{
+		return GameHarness.Server.World.GetUser(SystemInfo.deviceUniqueIdentifier).Tutorials.Contains(step);
+	}
+
+	// The village of a user who has done the first steps of the tutorial (and, when the stadium's
+	// steps are done, rebuilt it).
+	static Village StartAfter(int steps)
+	{
+		return GameHarness.StartVillage(arrange: user =>
+		{
+			user.Tutorials.Clear();
+			user.Tutorials.UnionWith(STEPS.Take(steps));
+			if (steps > Array.IndexOf(STEPS, Tutorial.FINISH_STADIUM))
+			{
+				user.Buildings.Find(x => x.Type == BuildingType.Stadium).Level = 0;
+			}
+		});
+	}
+
+	// A finger down on the tile, for one frame, where the camera shows it.
+	static void Tap(Village village, int2 tile)
+	{
+		Vector3 world = village.transform.TransformPoint(village.Grid.CartesianToIso(tile));
+		Input.touches = new[] { new Touch { phase = TouchPhase.Began, position = Camera.main.WorldToScreenPoint(world) } };
+		EngineLoop.Frame();
+		Input.touches = new Touch[0];
+	}
+
+	static BuildingController Lot(Village village, int2 tile)
+	{
+		return village.BuildingLots.Single(x => x.lotRectangle.Contains(tile));
+	}
+
+	static bool HandOn(Vector3 position)
+	{
+		return Coach.hand.activeSelf && Coach.hand.transform.position == position;
+	}
+
+	#endregion
+
+	[Fact]
+	public void ANewUserIsWelcomedAndLedToCollectGoldEachStepSavedOnTheServer()
+	{
+		Village village = GameHarness.StartVillage(tutorial: true);
+		Assert.IsType<TutorialMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		Assert.True(Shows(Tutorial.PRESENTATION_STEP));
+
+		Accept();
+		Assert.True(GameHarness.Pump(() => Saved(Tutorial.PRESENTATION) && Shows(Tutorial.COLLECT_GOLD_STEP)));
+		BuildingController mine = Lot(village, GOLD_MINE);
+		Assert.Equal(new[] { mine }, village.BuildingLots.Where(x => x.Interactable));
+		Accept();
+		Assert.True(GameHarness.Pump(() => HandOn(mine.transform.position)));
+
+		Assert.True(GameHarness.Pump(() => mine.GetComponent<ResourceGeneratorController>().IsReadyToCollect));
+		Tap(village, GOLD_MINE);
+		Assert.False(Coach.hand.activeSelf);
+		Assert.True(GameHarness.Pump(() => Saved(Tutorial.COLLECT_GOLD) && Shows(Tutorial.STADIUM_REBUILD_STEP)));
+		Accept();
+		Assert.True(GameHarness.Pump(() => HandOn(Lot(village, STADIUM).transform.position)));
+		Assert.Equal(new[] { Lot(village, STADIUM) }, village.BuildingLots.Where(x => x.Interactable));
+	}
+
+	[Fact]
+	public void TheFirstAttackStartsTheCombatsTutorial()
+	{
+		Village village = StartAfter(Array.IndexOf(STEPS, Tutorial.FIRST_ATTACK));
+		Assert.True(Shows(Tutorial.OPEN_STADIUM_STRING));
+		Accept();
+		Assert.True(GameHarness.Pump(() => HandOn(Lot(village, STADIUM).transform.position)));
+
+		Tap(village, STADIUM);
+		SubMenuController subMenu = Singleton<SubMenuController>.Instance;
+		subMenu.buildingButton.onClick.Invoke();
+		StadiumMenu stadium = Assert.IsType<StadiumMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		Assert.True(Shows(Tutorial.GO_TO_BATTLE));
+		Assert.True(stadium.CombatsButton.gameObject.activeSelf);
+		Assert.True(GameHarness.Pump(() => HandOn(stadium.CombatsButton.transform.position)));
+
+		stadium.CombatsButton.onClick.Invoke();
+		Assert.Equal(true, Singleton<DataPusher>.Instance.GetData(DataPusher.ACTIVATE_COMBATS_TUTORIAL));
+		UnityEngine.Object.FindObjectOfType<Combats.SceneLoader>().LoadScene();
+		Assert.True(GameHarness.Pump(() => Combats.Singleton<Combats.GameManager>.Instance.IsTutorial
+			&& UnityEngine.Object.FindObjectOfType<Combats.LobbyGUIController>() != null));
+	}
+
+	[Fact]
+	public void AfterTheTutorialTheCoachHintsAtTheUpgradedStadiumOnce()
+	{
+		GameHarness.StartVillage(arrange: user =>
+		{
+			user.Tutorials.Remove(Tutorial.STADIUM_UPGRADED);
+			user.Buildings.Find(x => x.Type == BuildingType.Stadium).Level = 1;
+		});
+		Assert.IsType<VillageMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		Assert.True(Shows(TutorialSandbox.STADIUM_UPGRADED_STRING));
+
+		Accept();
+		Assert.True(GameHarness.Pump(() => Saved(Tutorial.STADIUM_UPGRADED) && !Coach.btnAccept.activeInHierarchy));
+		Assert.False(UnityEngine.Object.FindObjectOfType<TutorialSandbox>().enabled);
+	}
+
+	// The village resumes the tutorial at the first step not done, with only the lots of that step
+	// to tap.
+	[Theory]
+	[InlineData(0, "700.text.tutorial.01", new[] { BuildingType.GoldMine })]
+	[InlineData(1, "700.text.tutorial.02", new[] { BuildingType.GoldMine })]
+	[InlineData(2, "700.text.tutorial.03", new[] { BuildingType.Stadium })]
+	[InlineData(7, "700.text.tutorial.05", new[] { BuildingType.Stadium })]
+	public void TheTutorialResumesAtTheFirstStepNotDone(int steps, string text, BuildingType[] interactable)
+	{
+		Village village = StartAfter(steps);
+		Assert.True(GameHarness.Pump(() => Shows(text)));
+		Assert.Equal(interactable, village.BuildingLots.Where(x => x.Interactable).Select(x => x.Building.Type));
+		Assert.Equal(STEPS.Take(steps), STEPS.Where(Saved));
+	}
+
+	// The server keeps the steps by name; each step has its own.
+	[Fact]
+	public void EachStepIsSavedUnderItsOwnName()
+	{
+		TutorialStep[] steps = ((TutorialStep[])Enum.GetValues(typeof(TutorialStep))).Where(x => x != TutorialStep.Unknown).ToArray();
+		Assert.Equal(steps, steps.Select(x => Tutorial.ParseTutorialStep(Tutorial.ToString(x))));
+		Assert.Equal(steps.Length, steps.Select(Tutorial.ToString).Distinct().Count());
+	}
+}

@@ -1,0 +1,383 @@
+using System;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs 9 to 12: buying a constructor from the workers bar; the stadium's line-up and formation;
+// training a fighter's attribute and healing a fighter, through Cache, the commands and the game
+// server stand-in, back to the HUD and the menus.
+public class VillageFightersTests
+{
+	#region Helpers
+
+	static T Open<T>(MenuType type) where T : HudMenu
+	{
+		return Assert.IsType<T>(Singleton<HudController>.Instance.OpenMenu(type));
+	}
+
+	static DefaultDialogManager Dialogs
+	{
+		get { return Singleton<DefaultDialogManager>.Instance; }
+	}
+
+	static Cache Cache
+	{
+		get { return Singleton<Cache>.Instance; }
+	}
+
+	static ResourceBarsController Bars
+	{
+		get { return Singleton<HudController>.Instance.resourceBarsPanel; }
+	}
+
+	static string Text(string id)
+	{
+		return Singleton<Configuration>.Instance.Localization.GetText(id);
+	}
+
+	// The device's user as the server keeps it, brought up to date.
+	static UserState ServerUser()
+	{
+		lock (GameHarness.Server.World)
+		{
+			return GameHarness.Server.World.GetUser(SystemInfo.deviceUniqueIdentifier);
+		}
+	}
+
+	// A stadium of level 0, which trains attributes up to 3, and a training circus of one slot on
+	// the empty lot at (6, 0).
+	static void ArrangeTraining(UserState user)
+	{
+		user.Buildings.Single(x => x.Type == BuildingType.Stadium).Level = 0;
+		user.Buildings.Add(new BuildingState { Id = user.NextBuildingId++, Type = BuildingType.TrainCircus, Level = 0, X = 6, Y = 0,
+			Start = World.Now(), Finish = World.Now() });
+	}
+
+	static FighterState ServerFighter(string id)
+	{
+		return ServerUser().Fighters.Single(x => x.Id == id);
+	}
+
+	// The training page of the fighter, as a tap on its card in the stadium opens it.
+	static TrainingFighterController TrainingCard(string fighterID)
+	{
+		StadiumMenu stadium = Open<StadiumMenu>(MenuType.Stadium);
+		stadium.FighterList.Single(x => x.mFighter.ID == fighterID).GetComponent<DraggableSoldier>().Click();
+		Assert.True(GameHarness.Pump(() => Singleton<HudController>.Instance.CurrentMenu is TrainingMenu));
+		TrainingMenu menu = (TrainingMenu)Singleton<HudController>.Instance.CurrentMenu;
+		Assert.Equal(fighterID, menu.CenteredFighter.Fighter.ID);
+		return menu.CenteredFighter;
+	}
+
+	static TrainingAttributeBar Bar(TrainingFighterController card, global::Attribute attribute)
+	{
+		return card.AttributeBars.Single(x => x.Attribute == attribute);
+	}
+
+	#endregion
+
+	#region Job 9: constructors
+
+	[Fact]
+	public void TheWorkersBarBuysAConstructorForShields()
+	{
+		GameHarness.StartVillage();
+		VillageMenu menu = UnityEngine.Object.FindObjectOfType<VillageMenu>();
+		int cost = Singleton<Configuration>.Instance.Constructors.Cost[1];
+
+		menu.workersBar.GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(cost.ToString(), Dialogs.paymentText.text);
+		Dialogs.paymentButton.onClick.Invoke();
+
+		Assert.True(GameHarness.Pump(() => ServerUser().Constructors == 2));
+		Assert.Equal(100 - cost, ServerUser().Shields);
+		Assert.Equal("0 / 2", menu.workersBar.innerText.text);
+		Assert.True(GameHarness.Pump(() => Bars.coinsBar.innerText.text == (100 - cost).ToString()));
+	}
+
+	[Fact]
+	public void ShortOfShieldsAConstructorLeadsToTheShopInstead()
+	{
+		GameHarness.StartVillage(arrange: user => user.Shields = 10);
+		VillageMenu menu = UnityEngine.Object.FindObjectOfType<VillageMenu>();
+
+		menu.workersBar.GetComponent<Button>().onClick.Invoke();
+		Dialogs.paymentButton.onClick.Invoke();
+		Assert.Equal(Text(VillageMenu.DIALOG_901_TITLE), Dialogs.titleText.text);
+		Dialogs.button1.onClick.Invoke();
+
+		Assert.IsType<ShieldsShopMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		Assert.Equal(1, Cache.User.Constructors);
+		Assert.Equal(1, ServerUser().Constructors);
+	}
+
+	[Fact]
+	public void NoConstructorIsSoldBeyondTheMaximum()
+	{
+		GameHarness.StartVillage(arrange: user => user.Constructors = 3);
+		VillageMenu menu = UnityEngine.Object.FindObjectOfType<VillageMenu>();
+
+		menu.workersBar.GetComponent<Button>().onClick.Invoke();
+
+		Assert.Equal(Text("071.text.title"), Dialogs.titleText.text);
+		Assert.False(Dialogs.paymentButton.gameObject.activeSelf);
+		Assert.Equal(100, Cache.User.Shields);
+	}
+
+	#endregion
+
+	#region Job 10: stadium
+
+	static void Drag(StadiumFighter card, DraggableSoldierSlot target)
+	{
+		DraggableSoldier soldier = card.GetComponent<DraggableSoldier>();
+		Input.mousePosition = soldier.transform.position;
+		soldier.BeginDrag();
+		EngineLoop.Frame();
+		Input.mousePosition = target.transform.position;
+		soldier.Drag();
+		EngineLoop.Frame();
+		soldier.EndDrag();
+	}
+
+	// The field's first fighter dropped on the bench's second.
+	[Fact]
+	public void AFighterDraggedOntoAnotherSwapsPlacesWithIt()
+	{
+		GameHarness.StartVillage();
+		StadiumMenu menu = Open<StadiumMenu>(MenuType.Stadium);
+		EngineLoop.RunFrames(50);
+		StadiumFighter lined = menu.FighterList.Single(x => x.mFighter.IsLinedUp && x.mFighter.Position == 0);
+		StadiumFighter reserve = menu.FighterList.Single(x => !x.mFighter.IsLinedUp && x.mFighter.Position == 1);
+		Assert.Equal(menu.FieldSlots[0].transform, lined.transform.parent);
+
+		Drag(lined, menu.BackupSlots[1]);
+
+		Assert.Equal(menu.BackupSlots[1].transform, lined.transform.parent);
+		Assert.Equal(menu.FieldSlots[0].transform, reserve.transform.parent);
+		Assert.True(GameHarness.Pump(() =>
+		{
+			FighterState a = ServerUser().Fighters.Single(x => x.Id == lined.mFighter.ID);
+			FighterState b = ServerUser().Fighters.Single(x => x.Id == reserve.mFighter.ID);
+			return !a.LinedUp && a.Position == 1 && b.LinedUp && b.Position == 0;
+		}));
+	}
+
+	// The field's places of the formation: the goalkeeper's slot 0, then its lines. In 4-4-2 the
+	// slots 5 to 8 form the second line; in 4-3-3 it is 5 to 7, and 8 is in the third.
+	[Fact]
+	public void AFormationToggleMovesTheFieldSlotsToItsPlaces()
+	{
+		GameHarness.StartVillage();
+		StadiumMenu menu = Open<StadiumMenu>(MenuType.Stadium);
+		EngineLoop.RunFrames(50);
+		Func<int, float> y = i => ((RectTransform)menu.FieldSlots[i].transform).anchoredPosition.y;
+		Assert.Equal(y(5), y(8), 3);
+		Toggle defensive = menu.FormationController.FormationToggles.Single(x => x.Formation == Formation.Defensive).GetComponent<Toggle>();
+		Toggle neutral = menu.FormationController.FormationToggles.Single(x => x.Formation == Formation.Neutral).GetComponent<Toggle>();
+
+		neutral.isOn = true;
+		EngineLoop.RunFrames(50);
+
+		Assert.False(defensive.isOn);
+		Assert.Equal(Formation.Neutral, Cache.Team.Formation);
+		Assert.Equal(y(5), y(7), 3);
+		Assert.NotEqual(y(7), y(8), 3);
+		Assert.True(GameHarness.Pump(() => ServerUser().Formation == Team.FormationToString(Formation.Neutral)));
+	}
+
+	#endregion
+
+	#region Job 11: training
+
+	// Player-1 trains its attack from 1 for 20 mana and 3 seconds, in the circus's one slot.
+	[Fact]
+	public void AnAttributeTrainsInTheCircusAndRisesWhenItsTimeIsUp()
+	{
+		GameHarness.StartVillage(arrange: ArrangeTraining);
+		TrainingFighterController card = TrainingCard("player-1");
+		TrainingAttributeBar attack = Bar(card, global::Attribute.Attack);
+		Assert.Equal("1", attack.Value.text);
+
+		attack.TrainButton.onClick.Invoke();
+
+		Assert.True(card.Fighter.IsTraining);
+		Assert.True(attack.TrainingMarker.gameObject.activeSelf);
+		Assert.Equal("1 / 1", Bars.trainSlotsBar.innerText.text);
+		Assert.True(GameHarness.Pump(() => ServerFighter("player-1").Training));
+		Assert.Equal(280, ServerUser().Mana);
+		Assert.True(GameHarness.Pump(() => Bars.manaBar.innerText.text == "280"));
+
+		Assert.True(GameHarness.Pump(() => !card.Fighter.IsTraining, 10));
+		Assert.Equal(2, card.Fighter.Attack);
+		Assert.Equal("2", attack.Value.text);
+		Assert.False(attack.TrainingMarker.gameObject.activeSelf);
+		Assert.Equal("0 / 1", Bars.trainSlotsBar.innerText.text);
+		Assert.Equal(2, ServerFighter("player-1").Attack);
+	}
+
+	[Fact]
+	public void ATrainingFinishesNowForTheShieldsOfItsTimeLeft()
+	{
+		GameHarness.StartVillage(arrange: ArrangeTraining);
+		TrainingFighterController card = TrainingCard("player-1");
+		TrainingAttributeBar attack = Bar(card, global::Attribute.Attack);
+		attack.TrainButton.onClick.Invoke();
+		Assert.True(GameHarness.Pump(() => ServerFighter("player-1").Training));
+
+		attack.TrainButton.onClick.Invoke();
+		Assert.Equal(Text("046.text.title"), Dialogs.titleText.text);
+		int cost = int.Parse(Dialogs.paymentText.text);
+		Assert.True(cost > 0);
+		Dialogs.paymentButton.onClick.Invoke();
+
+		Assert.False(card.Fighter.IsTraining);
+		Assert.Equal("2", attack.Value.text);
+		Assert.True(GameHarness.Pump(() => !ServerFighter("player-1").Training));
+		Assert.Equal(2, ServerFighter("player-1").Attack);
+		Assert.True(GameHarness.Pump(() => Cache.User.Shields == ServerUser().Shields));
+		Assert.InRange(ServerUser().Shields, 100 - cost, 99);
+	}
+
+	// With the one slot taken, a second training first finishes the first one for shields.
+	[Fact]
+	public void ABusySlotIsFreedForShieldsBeforeTheNextTraining()
+	{
+		GameHarness.StartVillage(arrange: ArrangeTraining);
+		TrainingFighterController first = TrainingCard("player-1");
+		Bar(first, global::Attribute.Attack).TrainButton.onClick.Invoke();
+		Singleton<HudController>.Instance.Back();
+		TrainingFighterController second = TrainingCard("player-2");
+
+		Bar(second, global::Attribute.Speed).TrainButton.onClick.Invoke();
+		Assert.Equal(Text("042.text.title"), Dialogs.titleText.text);
+		Dialogs.paymentButton.onClick.Invoke();
+
+		Assert.Equal(2, first.Fighter.Attack);
+		Assert.True(second.Fighter.IsTraining);
+		Assert.True(GameHarness.Pump(() => ServerFighter("player-2").Training));
+		Assert.False(ServerFighter("player-1").Training);
+		Assert.Equal(2, ServerFighter("player-1").Attack);
+	}
+
+	// No circus, no slot (047); at the stadium's cap, no more points (044): no training starts.
+	[Theory]
+	[InlineData(false, "player-1", "047.text.title")]
+	[InlineData(true, "player-3", "044.text.title")]
+	public void NoTrainingWithoutACircusOrBeyondTheStadiumsCap(bool circus, string fighterID, string dialogTitle)
+	{
+		GameHarness.StartVillage(arrange: user =>
+		{
+			ArrangeTraining(user);
+			if (!circus)
+			{
+				user.Buildings.RemoveAll(x => x.Type == BuildingType.TrainCircus);
+			}
+		});
+		TrainingFighterController card = TrainingCard(fighterID);
+
+		Bar(card, global::Attribute.Attack).TrainButton.onClick.Invoke();
+
+		Assert.Equal(Text(dialogTitle), Dialogs.titleText.text);
+		Assert.False(card.Fighter.IsTraining);
+		Assert.Equal(300, Cache.User.ManaStored);
+	}
+
+	// 20 mana with 15 stored: the 5 lacking are bought for shields, as the server charges them.
+	[Fact]
+	public void ManaLackingForATrainingIsPaidInShields()
+	{
+		GameHarness.StartVillage(arrange: user =>
+		{
+			ArrangeTraining(user);
+			user.Mana = 15;
+		});
+		TrainingFighterController card = TrainingCard("player-1");
+		int shields = Singleton<Configuration>.Instance.ConversionValues.Convert(Resource.Mana, 5);
+
+		Bar(card, global::Attribute.Attack).TrainButton.onClick.Invoke();
+		Assert.Equal("5", Dialogs.quantityText.text);
+		Assert.Equal(shields.ToString(), Dialogs.paymentText.text);
+		Dialogs.paymentButton.onClick.Invoke();
+
+		Assert.True(card.Fighter.IsTraining);
+		Assert.True(GameHarness.Pump(() => ServerFighter("player-1").Training));
+		Assert.Equal(0, ServerUser().Mana);
+		Assert.Equal(100 - shields, ServerUser().Shields);
+		Assert.Equal(0, Cache.User.ManaStored);
+		Assert.Equal(100 - shields, Cache.User.Shields);
+	}
+
+	// A training the server refuses (its circus is gone) is undone: the mana is back, the slot free.
+	[Fact]
+	public void ATrainingTheServerRefusesIsUndone()
+	{
+		GameHarness.StartVillage(arrange: ArrangeTraining);
+		lock (GameHarness.Server.World)
+		{
+			ServerUser().Buildings.RemoveAll(x => x.Type == BuildingType.TrainCircus);
+		}
+		TrainingFighterController card = TrainingCard("player-1");
+		TrainingAttributeBar attack = Bar(card, global::Attribute.Attack);
+
+		attack.TrainButton.onClick.Invoke();
+		Assert.True(card.Fighter.IsTraining);
+
+		Assert.True(GameHarness.Pump(() => !card.Fighter.IsTraining));
+		Assert.Equal(300, Cache.User.ManaStored);
+		Assert.Empty(Cache.TrainingProcesses);
+		Assert.False(attack.TrainingMarker.gameObject.activeSelf);
+		Assert.Equal("1", attack.Value.text);
+	}
+
+	// The last point of an attribute or of health: nothing more to train or heal, and no cost is
+	// looked up past it.
+	[Fact]
+	public void AnAttributeOrHealthAtItsMaximumCannotRise()
+	{
+		GameHarness.StartVillage(arrange: user =>
+		{
+			ArrangeTraining(user);
+			user.Buildings.Single(x => x.Type == BuildingType.Stadium).Level = 3;
+			user.Fighters.Single(x => x.Id == "player-1").Attack = 12;
+		});
+		int max = Singleton<Configuration>.Instance.FightersTrainingCost.MaxAttributeLevel(global::Attribute.Attack);
+		Assert.Equal(12, max);
+		TrainingFighterController card = TrainingCard("player-1");
+		TrainingAttributeBar attack = Bar(card, global::Attribute.Attack);
+
+		Assert.False(attack.TrainButton.interactable);
+		Assert.Equal(Text(TrainingAttributeBar.MAX_LEVEL_REACHED), attack.Requirements.text);
+		Assert.Equal(-1, Checker.ExtraManaRequired(card.Fighter, global::Attribute.Attack, max));
+		Assert.Equal(0, Checker.ExtraManaRequired(card.Fighter, global::Attribute.Attack, max - 1));
+		Assert.Equal(5, card.Fighter.Health);
+		Assert.False(card.HealthController.HealButton.interactable);
+		Assert.Equal(-1, Checker.ExtraManaRequired(card.Fighter, global::Attribute.Health, card.Fighter.Health));
+	}
+
+	#endregion
+
+	#region Job 12: healing
+
+	// Player-4 has 3 of 5 health; a point costs 10 mana.
+	[Fact]
+	public void AHurtFighterHealsAPointForMana()
+	{
+		GameHarness.StartVillage();
+		TrainingFighterController card = TrainingCard("player-4");
+		HealthSlot[] slots = card.HealthController.FighterHealth.GetComponentsInChildren<HealthSlot>();
+		Assert.Equal(3, slots.Count(x => x.Fill.gameObject.activeSelf));
+
+		card.HealthController.HealButton.onClick.Invoke();
+
+		Assert.Equal(4, card.Fighter.Health);
+		Assert.Equal(4, slots.Count(x => x.Fill.gameObject.activeSelf));
+		Assert.True(GameHarness.Pump(() => ServerFighter("player-4").Health == 4));
+		Assert.Equal(290, ServerUser().Mana);
+		Assert.True(GameHarness.Pump(() => Bars.manaBar.innerText.text == "290"));
+	}
+
+	#endregion
+}
