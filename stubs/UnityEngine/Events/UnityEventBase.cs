@@ -31,7 +31,6 @@ namespace UnityEngine.Events
 		// a listener on an object that has been destroyed is not called.
 		protected Delegate[] GetCalls()
 		{
-			foreach (Delegate d in mListeners) if (d.Target is Object && (Object)d.Target == null) System.Console.Error.WriteLine("SKIP " + d.Target.GetType() + "." + d.Method.Name + " " + ((Object)d.Target).name);
 			return mListeners.FindAll(d => !(d.Target is Object) || (Object)d.Target != null).ToArray();
 		}
 	}
