@@ -731,8 +731,7 @@ namespace Player
 
 			DialogTester tester = Scenes.Add<DialogTester>("DialogTester");
 			tester.messageContent = MessagePrefab("MessageContent", prefabs);
-			ProgressEntryController progress = Scenes.Add<ProgressEntryController>("ProgressEntry", prefabs);
-			progress.progressBarController = AddBar("Bar", progress.transform);
+			ProgressEntryController progress = ProgressEntryPrefab(prefabs);
 			List<BuildingVisualData> buildings = BuildingVisuals();
 			List<ResourceVisualData> resources = new List<ResourceVisualData> { ResourceVisual(Resource.Gold), ResourceVisual(Resource.Mana) };
 
@@ -755,6 +754,17 @@ namespace Player
 			upgrade.illustration = Scenes.Add<BuildingIllustrationController>("Illustration", upgrade.transform);
 			upgrade.illustration.buildingVisuals = buildings;
 			tester.buildingUpgradeContent = upgrade;
+		}
+
+		// A bar with its title and icon: the bar's fill, and the fills of more values below it, in a
+		// place of their own.
+		static ProgressEntryController ProgressEntryPrefab(Transform prefabs)
+		{
+			ProgressEntryController progress = Scenes.Add<ProgressEntryController>("ProgressEntry", prefabs);
+			progress.progressBarController = AddBar("Bar", progress.transform);
+			progress.backgroundBarImage = Scenes.Add<Image>("Background", progress.progressBarController.transform);
+			progress.foregroundBarImage = Scenes.Add<Image>("Fill", Scenes.Add<RectTransform>("Fills", progress.progressBarController.transform));
+			return progress;
 		}
 
 		static MessageDialog MessagePrefab(string name, Transform prefabs)

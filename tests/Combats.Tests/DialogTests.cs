@@ -238,6 +238,29 @@ public class DialogTests
 		Assert.Empty(PopupDialogs());
 	}
 
+	// A building of a kind and level chosen at random: its name, its progress bars and the button
+	// that closes the dialog.
+	[Fact]
+	public void TheTesterShowsABuildingsInfoInAPopupDialog()
+	{
+		GameHarness.StartVillage();
+		DialogTester tester = UnityEngine.Object.FindObjectOfType<DialogTester>();
+		BuildingsConfiguration buildings = Singleton<Configuration>.Instance.Buildings;
+		string[] names = new[] { BuildingType.Stadium, BuildingType.GoldMine, BuildingType.ManaExtractor, BuildingType.TrainCircus, BuildingType.HeroesQuarry }
+			.Select(x => Text(buildings.GetConfiguration(x).Name)).ToArray();
+
+		tester.ShowBuildingDialog();
+
+		Dialog dialog = Assert.Single(PopupDialogs());
+		Assert.True(IsShown(dialog));
+		Assert.Contains(dialog.Title, names);
+		Assert.NotEmpty(dialog.bodyContainer.GetComponentInChildren<BuildingInfoContent>().progressContainer.GetComponentsInChildren<ProgressEntryController>());
+		RichButton ok = Assert.Single(dialog.buttonRow.GetComponentsInChildren<RichButton>());
+		Assert.Equal(Text(Localisation.ACCEPT), ok.DefaultText);
+		ok.button.onClick.Invoke();
+		Assert.Empty(PopupDialogs());
+	}
+
 	// A dialog shown over another takes the focus, which goes back when it closes; an enqueued one
 	// waits until no dialog is open.
 	[Fact]

@@ -124,7 +124,6 @@ public class TutorialTests
 
 		stadium.CombatsButton.onClick.Invoke();
 		Assert.Equal(true, Singleton<DataPusher>.Instance.GetData(DataPusher.ACTIVATE_COMBATS_TUTORIAL));
-		UnityEngine.Object.FindObjectOfType<Combats.SceneLoader>().LoadScene();
 		Assert.True(GameHarness.Pump(() => Combats.Singleton<Combats.GameManager>.Instance.IsTutorial
 			&& UnityEngine.Object.FindObjectOfType<Combats.LobbyGUIController>() != null));
 	}
