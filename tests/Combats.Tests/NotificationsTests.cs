@@ -11,7 +11,7 @@ using Xunit;
 public class NotificationsTests
 {
 	// Long enough for the village to come up before it is over
-	static readonly int SECONDS_LEFT = 8;
+	static readonly int SECONDS_LEFT = 12;
 
 	#region Helpers
 
