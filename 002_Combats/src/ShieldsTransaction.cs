@@ -3,12 +3,10 @@
  */
 public class ShieldsTransaction
 {
-	private string mProductID;
 	private int mShieldsBought;
 
 	public ShieldsTransaction(string productID, int shieldsBought)
 	{
-		mProductID = productID;
 		mShieldsBought = shieldsBought;
 	}
 

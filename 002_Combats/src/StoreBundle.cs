@@ -4,10 +4,8 @@
 public class StoreBundle
 {
 	private bool mEnabled;
-	private string mDescription;
 	private string mTitle;
 	private float mPrice;
-	private string mOS;
 	private string mPurchaseID;
 	private int mShieldsAmount;
 	private string mSpriteName;
@@ -15,10 +13,8 @@ public class StoreBundle
 	public StoreBundle(bool enabled, string description, string title, float price, string os, string id, int shieldsAmount, string spriteName)
 	{
 		mEnabled = enabled;
-		mDescription = description;
 		mTitle = title;
 		mPrice = price;
-		mOS = os;
 		mPurchaseID = id;
 		mShieldsAmount = shieldsAmount;
 		mSpriteName = spriteName;

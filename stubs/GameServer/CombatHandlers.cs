@@ -12,8 +12,6 @@ namespace GameServer
 	public class CombatHandlers
 	{
 		// The combat's builders keep their URLs private
-		private static readonly string TEAM_GET_URL = "/players/get";
-		private static readonly string POTION_USE_URL = "/powerups/use";
 		private static readonly string USER_VIEW_URL = "/battle/user/view";
 		private static readonly string OPPONENT_NEW_URL = "/battle/opponent/new";
 		private static readonly string OPPONENT_VIEW_URL = "/battle/opponent/view";
@@ -39,9 +37,6 @@ namespace GameServer
 
 		public void Register(Dictionary<string, Func<JsonObject, JsonNode>> routes)
 		{
-			routes[TEAM_GET_URL] = TeamGet;
-			routes[Combats.GetPotionsBuilder.RELATIVE_URL] = PotionsGet;
-			routes[POTION_USE_URL] = PotionUse;
 			routes[USER_VIEW_URL] = UserView;
 			routes[OPPONENT_NEW_URL] = OpponentNew;
 			routes[OPPONENT_VIEW_URL] = OpponentView;
@@ -52,28 +47,6 @@ namespace GameServer
 		}
 
 		// "uid" is the user asked for
-		private JsonNode TeamGet(JsonObject request)
-		{
-			JsonObject team = new JsonObject();
-			mWorld.AddTeam(team, GetUser(request));
-			return team;
-		}
-
-		private JsonNode PotionsGet(JsonObject request)
-		{
-			return new JsonObject { ["pwu"] = CombatUser(GetUser(request))["pwu"].DeepClone() };
-		}
-
-		private JsonNode PotionUse(JsonObject request)
-		{
-			UserState user = GetUser(request);
-			if (user.Potions.RemoveAll(x => Str(x, "id") == Str(request, "id")) == 0)
-			{
-				throw new GameError(GameError.BAD_REQUEST, "No potion " + Str(request, "id"));
-			}
-			return true;
-		}
-
 		private JsonNode UserView(JsonObject request)
 		{
 			return CombatUser(GetUser(request));

@@ -32,7 +32,6 @@ namespace GameServer
 		{
 			routes[UserCheckBuilder.RELATIVE_URL] = UserCheck;
 			routes[UserGetBuilder.RELATIVE_URL] = UserGet;
-			routes[UserSaveBuilder.RELATIVE_URL] = UserSave;
 			routes[UserSetCityNameBuilder.RELATIVE_URL] = UserSetCityName;
 			routes[UserSetNameBuilder.RELATIVE_URL] = UserSetName;
 			routes[UserSetLanguageBuilder.RELATIVE_URL] = UserSetLanguage;
@@ -45,14 +44,10 @@ namespace GameServer
 			routes[UserGetAvatarBuilder.RELATIVE_URL] = UserGetAvatar;
 
 			routes[BuildingStartBuilder.RELATIVE_URL] = BuildingStart;
-			routes[BuildingGetBuilder.RELATIVE_URL] = BuildingGet;
-			routes[BuildingMoveBuilder.RELATIVE_URL] = BuildingMove;
 			routes[BuildingFinishConstructionBuilder.RELATIVE_URL] = BuildingFinish;
-			routes[BuildingDestroyBuilder.RELATIVE_URL] = BuildingDestroy;
 			routes[BuildingBuyConstructorBuilder.RELATIVE_URL] = BuildingBuyConstructor;
 			routes[ResourceCollectBuilder.RELATIVE_URL] = ResourcesCollect;
 
-			routes[FighterGetBuilder.RELATIVE_URL] = FighterGet;
 			routes[FighterHealBuilder.RELATIVE_URL] = FighterHeal;
 			routes[FighterTrainBuilder.RELATIVE_URL] = FighterTrain;
 			routes[FighterFinishTrainingBuilder.RELATIVE_URL] = FighterFinishTraining;
@@ -98,20 +93,6 @@ namespace GameServer
 		private JsonNode UserGet(JsonObject request)
 		{
 			return mWorld.UserJson(GetUser(request));
-		}
-
-		private JsonNode UserSave(JsonObject request)
-		{
-			UserState user = GetUser(request);
-			user.Name = CheckName(user, Str(request, "usn"));
-			user.CityName = Str(request, "ctn");
-			user.Language = Str(request, "lg");
-			if (request["ntf"] is JsonObject notifications)
-			{
-				user.NotificationsId = Str(notifications, "did");
-				user.NotificationsEnabled = Bool(notifications, "enabled");
-			}
-			return true;
 		}
 
 		private JsonNode UserSetName(JsonObject request)
@@ -311,27 +292,6 @@ namespace GameServer
 			return new JsonObject { ["building"] = building.ToJson(), ["gems"] = shields };
 		}
 
-		private JsonNode BuildingGet(JsonObject request)
-		{
-			BuildingState building = GetBuilding(GetUser(request), Int(request, "bid"));
-			return new JsonObject { ["buildings"] = new JsonArray(building.ToJson()) };
-		}
-
-		private JsonNode BuildingMove(JsonObject request)
-		{
-			BuildingState building = GetBuilding(GetUser(request), Int(request, "bid"));
-			building.X = Int(request, "x");
-			building.Y = Int(request, "y");
-			return new JsonObject { ["building"] = building.ToJson() };
-		}
-
-		private JsonNode BuildingDestroy(JsonObject request)
-		{
-			UserState user = GetUser(request);
-			user.Buildings.Remove(GetBuilding(user, Int(request, "bid")));
-			return true;
-		}
-
 		// The shields price of the next constructor, as BuildingBuyConstructorCommand charges
 		private JsonNode BuildingBuyConstructor(JsonObject request)
 		{
@@ -388,11 +348,6 @@ namespace GameServer
 		#endregion
 
 		#region Fighters
-
-		private JsonNode FighterGet(JsonObject request)
-		{
-			return new JsonObject { ["player"] = GetFighter(GetUser(request), Str(request, "id")).ToJson() };
-		}
 
 		// One point of health for mana, and shields for the mana lacking when allowed (FighterHealCommand)
 		private JsonNode FighterHeal(JsonObject request)

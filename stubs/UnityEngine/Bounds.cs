@@ -41,12 +41,6 @@ namespace UnityEngine
 			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
 		}
 
-		public bool IntersectRay(Ray ray)
-		{
-			float distance;
-			return IntersectRay(ray, out distance);
-		}
-
 		// Slab test; distance is where the ray enters the box (0 when it starts inside).
 		public bool IntersectRay(Ray ray, out float distance)
 		{

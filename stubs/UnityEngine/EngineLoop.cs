@@ -57,7 +57,6 @@ namespace UnityEngine
 
 				Rigidbody.StepAll(FrameStep);
 				CallOnStarted("FixedUpdate");
-				ResumeCoroutines(typeof(WaitForFixedUpdate));
 				CallOnStarted("Update");
 				ResumeCoroutines(null);
 				RunInvokes();
@@ -78,20 +77,6 @@ namespace UnityEngine
 			{
 				Frame();
 			}
-		}
-
-		// Runs frames until the condition holds (checked before each frame); false if it never did.
-		public static bool RunUntil(Func<bool> condition, int maxFrames)
-		{
-			for (int i = 0; i < maxFrames; i++)
-			{
-				if (condition())
-				{
-					return true;
-				}
-				Frame();
-			}
-			return condition();
 		}
 
 		// Destroys every object and forgets the loaded scenes, PlayerPrefs and time (for tests).
@@ -391,9 +376,14 @@ namespace UnityEngine
 				object yielded = top.Current;
 				if (yielded is IEnumerator)
 				{
-					// A nested routine (or a CustomYieldInstruction) runs inside this coroutine.
+					// A nested routine runs inside this coroutine at once; a CustomYieldInstruction (a web
+					// request, WaitUntil) is asked from the next frame on, as the engine does.
 					c.mStack.Push((IEnumerator)yielded);
-					continue;
+					if (!(yielded is CustomYieldInstruction))
+					{
+						continue;
+					}
+					yielded = null;
 				}
 				if (yielded is Coroutine && ((Coroutine)yielded).mDone)
 				{
@@ -421,8 +411,8 @@ namespace UnityEngine
 			}
 		}
 
-		// Resumes the coroutines whose wait is over; phase is WaitForFixedUpdate, WaitForEndOfFrame,
-		// or null for the pass after Update.
+		// Resumes the coroutines whose wait is over; phase is WaitForEndOfFrame, or null for the pass
+		// after Update.
 		static void ResumeCoroutines(Type phase)
 		{
 			int pass = ++sPass;
@@ -439,9 +429,9 @@ namespace UnityEngine
 				}
 				object w = c.mWaitingOn;
 				bool ready;
-				if (w is WaitForFixedUpdate || w is WaitForEndOfFrame)
+				if (w is WaitForEndOfFrame)
 				{
-					ready = w.GetType() == phase && (w is WaitForEndOfFrame ? c.mYieldPass < pass : c.mYieldFrame < Time.frameCount);
+					ready = phase == typeof(WaitForEndOfFrame) && c.mYieldPass < pass;
 				}
 				else if (phase != null || c.mYieldFrame >= Time.frameCount)
 				{

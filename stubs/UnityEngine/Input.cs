@@ -6,7 +6,6 @@ namespace UnityEngine
 	public static class Input
 	{
 		private static readonly HashSet<string> mKeysHeld = new HashSet<string>();
-		private static readonly HashSet<int> mMouseButtonsDown = new HashSet<int>();
 
 		public static Vector3 mousePosition { get; set; }
 		public static Touch[] touches { get; set; } = new Touch[0];
@@ -39,22 +38,10 @@ namespace UnityEngine
 			}
 		}
 
-		// True in the frames in which the host says the button went down.
+		// No mouse on the device that this stand-in plays.
 		public static bool GetMouseButtonDown(int button)
 		{
-			return mMouseButtonsDown.Contains(button);
-		}
-
-		public static void SetMouseButtonDown(int button, bool down)
-		{
-			if (down)
-			{
-				mMouseButtonsDown.Add(button);
-			}
-			else
-			{
-				mMouseButtonsDown.Remove(button);
-			}
+			return false;
 		}
 	}
 }

@@ -19,11 +19,6 @@ namespace UnityEngine
 			set { mName = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return mInstanceId;
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().FullName + ")";

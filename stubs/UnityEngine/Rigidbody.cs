@@ -31,17 +31,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Radians per second about each axis.
-		public Vector3 angularVelocity
-		{
-			get { return mAngularVelocity; }
-			set
-			{
-				mAngularVelocity = value;
-				mSleeping = false;
-			}
-		}
-
 		public bool IsSleeping()
 		{
 			return mSleeping;

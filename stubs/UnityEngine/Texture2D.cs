@@ -66,11 +66,6 @@ namespace UnityEngine
 			return block;
 		}
 
-		public Color32[] GetPixels32()
-		{
-			return (Color32[])mPixels.Clone();
-		}
-
 		public void SetPixels(Color[] colors)
 		{
 			SetPixels(0, 0, mWidth, mHeight, colors);

@@ -15,16 +15,6 @@ namespace UnityEngine
 			get { return EngineLoop.FrameStep; }
 		}
 
-		public static float fixedDeltaTime
-		{
-			get { return EngineLoop.FrameStep; }
-		}
-
 		public static int frameCount { get; internal set; }
-
-		public static float realtimeSinceStartup
-		{
-			get { return time; }
-		}
 	}
 }
