@@ -3,17 +3,13 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 // Job 15: the battle dialogs, which the HUD's buttons and the cache's arrival open: the ranking,
 // the battle log, the offline attacks, the failed battle and the league change. A row of the
 // ranking or of a log chooses the opponent of the next fight.
 public class BattleDialogsTests
 {
-	static GameServer.UserState ServerUser()
-	{
-		return GameHarness.Server.World.FindUser(SystemInfo.deviceUniqueIdentifier);
-	}
-
 	static T Shown<T>() where T : Component
 	{
 		T found = null;

@@ -4,6 +4,7 @@ using Combats;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 // Jobs 27 and 28: the stadium's combats button opens the combat scene, whose state machine checks
 // the user, gets the player, fills the lobby, spins the roulette on the server's section, rolls the
@@ -22,20 +23,10 @@ public class CombatTests
 		return UnityEngine.Object.FindObjectOfType<T>();
 	}
 
-	static GameServer.UserState ServerUser()
-	{
-		return GameHarness.Server.World.GetUser(SystemInfo.deviceUniqueIdentifier);
-	}
-
 	// The first opponent the server offers.
 	static GameServer.UserState FirstOpponent()
 	{
 		return GameHarness.Server.World.GetUser("bot-1");
-	}
-
-	static string Text(string id)
-	{
-		return Singleton<Configuration>.Instance.Localization.GetText(id);
 	}
 
 	static void Click(Button button)

@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 // Job 21: the village registers the dialogs of its scene once Cache and Configuration are ready, and
 // DefaultDialogManager shows them by id, and the dialogs made on the spot, on its one modal panel;
@@ -24,20 +25,6 @@ public class DialogTests
 	static DefaultDialogManager Dialogs
 	{
 		get { return Singleton<DefaultDialogManager>.Instance; }
-	}
-
-	static string Text(string id)
-	{
-		return Singleton<Configuration>.Instance.Localization.GetText(id);
-	}
-
-	// A finger down on the tile, for one frame, where the camera shows it.
-	static void Tap(Village village, int2 tile)
-	{
-		Vector3 world = village.transform.TransformPoint(village.Grid.CartesianToIso(tile));
-		Input.touches = new[] { new Touch { phase = TouchPhase.Began, position = Camera.main.WorldToScreenPoint(world) } };
-		EngineLoop.Frame();
-		Input.touches = new Touch[0];
 	}
 
 	// A rebuilt stadium of that level, and a mana extractor of level 0.

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Player;
 using UnityEngine;
@@ -61,6 +62,34 @@ public static class GameHarness
 			}
 		}
 		return user;
+	}
+
+	// The device's user as the server keeps it, brought up to date; null once it is deleted.
+	public static GameServer.UserState ServerUser()
+	{
+		lock (Server.World)
+		{
+			return Server.World.FindUser(SystemInfo.deviceUniqueIdentifier);
+		}
+	}
+
+	public static string Text(string id)
+	{
+		return Singleton<Configuration>.Instance.Localization.GetText(id);
+	}
+
+	// A finger down on the tile, for one frame, where the camera shows it.
+	public static void Tap(Village village, int2 tile)
+	{
+		Vector3 world = village.transform.TransformPoint(village.Grid.CartesianToIso(tile));
+		Input.touches = new[] { new Touch { phase = TouchPhase.Began, position = Camera.main.WorldToScreenPoint(world) } };
+		EngineLoop.Frame();
+		Input.touches = new Touch[0];
+	}
+
+	public static BuildingController Lot(Village village, int2 tile)
+	{
+		return village.BuildingLots.Single(x => x.lotRectangle.Contains(tile));
 	}
 
 	public static bool VillageShown()

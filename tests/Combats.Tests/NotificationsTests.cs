@@ -5,6 +5,7 @@ using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 // Job 23: a row of the in-game notifications tells of a construction or a training finished in the
 // village, and of an attack that failed in the combat.
@@ -14,11 +15,6 @@ public class NotificationsTests
 	static readonly int SECONDS_LEFT = 12;
 
 	#region Helpers
-
-	static string Text(string id)
-	{
-		return global::Singleton<Configuration>.Instance.Localization.GetText(id);
-	}
 
 	// A row shows the text, which its localisation has.
 	static bool RowShows(string id)

@@ -6,17 +6,13 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 // Jobs 17 to 19, from the settings menu that the user panel's button opens: the name, language,
 // audio, notifications and the debug delete (17), and the city's name; the avatar (18); the link
 // to Facebook, and the migration notice that offers it (19).
 public class SettingsTests
 {
-	static GameServer.UserState ServerUser()
-	{
-		return GameHarness.Server.World.FindUser(SystemInfo.deviceUniqueIdentifier);
-	}
-
 	static UserSettingsMenu OpenSettings()
 	{
 		UserPanelController panel = UnityEngine.Object.FindObjectOfType<HudController>().userPanel;

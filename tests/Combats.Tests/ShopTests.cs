@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static GameHarness;
 
 // Job 16: the shields shop, which the shields bar's button opens: the store's bundles, each bought
 // through the billing stand-in, checked by the game server and added to the user's shields.
@@ -17,11 +18,6 @@ public class ShopTests
 		StoreBundleSlot[] slots = null;
 		Assert.True(GameHarness.Pump(() => (slots = shop.Content.GetComponentsInChildren<StoreBundleSlot>()).Length > 0));
 		return slots;
-	}
-
-	static GameServer.UserState ServerUser()
-	{
-		return GameHarness.Server.World.FindUser(SystemInfo.deviceUniqueIdentifier);
 	}
 
 	[Fact]

@@ -5,6 +5,7 @@ using DiceMaster;
 using Facebook.Unity;
 using UnityEngine;
 using Xunit;
+using static GameHarness;
 
 // Job 29: the first commit's tools, each started as the editor starts it (placed in a scene, its
 // Start; or the handler its button calls), on the stand-ins.
@@ -13,11 +14,6 @@ public class ToolsTests
 	static DefaultDialogManager DialogManager()
 	{
 		return Singleton<DefaultDialogManager>.Instance;
-	}
-
-	static string Text(string id)
-	{
-		return Singleton<Configuration>.Instance.Localization.GetText(id);
 	}
 
 	// The tool placed in the village; its dialog shows two seconds after its Start.

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 // Job 20: a new user's village starts the tutorial, whose coach goes on when its accept button is
 // pressed; each step done is saved on the server, the first attack starts the combat's tutorial,
@@ -26,11 +27,6 @@ public class TutorialTests
 		get { return Singleton<TutorialPanel>.Instance; }
 	}
 
-	static string Text(string id)
-	{
-		return Singleton<Configuration>.Instance.Localization.GetText(id);
-	}
-
 	// The coach shows the text and waits on its accept button.
 	static bool Shows(string id)
 	{
@@ -44,7 +40,7 @@ public class TutorialTests
 
 	static bool Saved(string step)
 	{
-		return GameHarness.Server.World.GetUser(SystemInfo.deviceUniqueIdentifier).Tutorials.Contains(step);
+		return ServerUser().Tutorials.Contains(step);
 	}
 
 	// The village of a user who has done the first steps of the tutorial (and, when the stadium's
@@ -60,20 +56,6 @@ public class TutorialTests
 				user.Buildings.Find(x => x.Type == BuildingType.Stadium).Level = 0;
 			}
 		});
-	}
-
-	// A finger down on the tile, for one frame, where the camera shows it.
-	static void Tap(Village village, int2 tile)
-	{
-		Vector3 world = village.transform.TransformPoint(village.Grid.CartesianToIso(tile));
-		Input.touches = new[] { new Touch { phase = TouchPhase.Began, position = Camera.main.WorldToScreenPoint(world) } };
-		EngineLoop.Frame();
-		Input.touches = new Touch[0];
-	}
-
-	static BuildingController Lot(Village village, int2 tile)
-	{
-		return village.BuildingLots.Single(x => x.lotRectangle.Contains(tile));
 	}
 
 	static bool HandOn(Vector3 position)

@@ -4,6 +4,7 @@ using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 // Jobs 4 to 8: a tap on a lot opens the construction menu or the sub-menu; building, upgrading and
 // finishing a building, and collecting from a generator, through Cache, the commands and the game
@@ -18,20 +19,6 @@ public class VillageBuildingTests
 	static readonly int2 OTHER_LOT = new int2(-2, 4);
 
 	#region Helpers
-
-	// A finger down on the tile, for one frame, where the camera shows it.
-	static void Tap(Village village, int2 tile)
-	{
-		Vector3 world = village.transform.TransformPoint(village.Grid.CartesianToIso(tile));
-		Input.touches = new[] { new Touch { phase = TouchPhase.Began, position = Camera.main.WorldToScreenPoint(world) } };
-		EngineLoop.Frame();
-		Input.touches = new Touch[0];
-	}
-
-	static BuildingController Lot(Village village, int2 tile)
-	{
-		return village.BuildingLots.Single(x => x.lotRectangle.Contains(tile));
-	}
 
 	// The construction menu's card of that building, chosen.
 	static void Build(Village village, int2 tile, BuildingType type)
@@ -63,20 +50,6 @@ public class VillageBuildingTests
 	static User User
 	{
 		get { return Singleton<Cache>.Instance.User; }
-	}
-
-	static string Text(string id)
-	{
-		return Singleton<Configuration>.Instance.Localization.GetText(id);
-	}
-
-	// The device's user as the server keeps it, brought up to date.
-	static UserState ServerUser()
-	{
-		lock (GameHarness.Server.World)
-		{
-			return GameHarness.Server.World.GetUser(SystemInfo.deviceUniqueIdentifier);
-		}
 	}
 
 	static BuildingState Find(UserState user, Building building)

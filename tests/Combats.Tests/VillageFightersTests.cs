@@ -4,6 +4,7 @@ using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 // Jobs 9 to 12: buying a constructor from the workers bar; the stadium's line-up and formation;
 // training a fighter's attribute and healing a fighter, through Cache, the commands and the game
@@ -30,20 +31,6 @@ public class VillageFightersTests
 	static ResourceBarsController Bars
 	{
 		get { return Singleton<HudController>.Instance.resourceBarsPanel; }
-	}
-
-	static string Text(string id)
-	{
-		return Singleton<Configuration>.Instance.Localization.GetText(id);
-	}
-
-	// The device's user as the server keeps it, brought up to date.
-	static UserState ServerUser()
-	{
-		lock (GameHarness.Server.World)
-		{
-			return GameHarness.Server.World.GetUser(SystemInfo.deviceUniqueIdentifier);
-		}
 	}
 
 	// A stadium of level 0, which trains attributes up to 3, and a training circus of one slot on

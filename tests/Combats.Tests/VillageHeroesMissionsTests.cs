@@ -3,6 +3,7 @@ using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameHarness;
 
 // Jobs 13 and 14: the heroes quarry's rows and the recruitment of a hero in exchange for a fighter;
 // the missions and the claim of their rewards, through Cache, the commands and the game server
@@ -29,20 +30,6 @@ public class VillageHeroesMissionsTests
 	static ResourceBarsController Bars
 	{
 		get { return Singleton<HudController>.Instance.resourceBarsPanel; }
-	}
-
-	static string Text(string id)
-	{
-		return Singleton<Configuration>.Instance.Localization.GetText(id);
-	}
-
-	// The device's user as the server keeps it, brought up to date.
-	static UserState ServerUser()
-	{
-		lock (GameHarness.Server.World)
-		{
-			return GameHarness.Server.World.GetUser(SystemInfo.deviceUniqueIdentifier);
-		}
 	}
 
 	#endregion
