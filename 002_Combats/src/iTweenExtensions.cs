@@ -59,7 +59,7 @@ public static class iTweenExtensions
 	/// </summary>
 	public static void RotateFrom(this GameObject target, Vector3 rotation, float time, float delay)
 	{
-		GetTransformTweener(target).RotateFrom(rotation, time, delay);
+		target.GetSafeComponent<TransformTweener>().RotateFrom(rotation, time, delay);
 	}
 
 	/// <summary>
@@ -68,7 +68,7 @@ public static class iTweenExtensions
 	/// </summary>
 	public static void ShakePosition(this GameObject target, Vector3 amount, float time)
 	{
-		GetTransformTweener(target).ShakePosition(amount, time);
+		target.GetSafeComponent<TransformTweener>().ShakePosition(amount, time);
 	}
 
 	/// <summary>
@@ -83,15 +83,5 @@ public static class iTweenExtensions
 			running[i].Stop();
 		}
 		group.gameObject.AddComponent<CanvasGroupTweener>().Init(group, alpha, time, delay, onComplete);
-	}
-
-	private static TransformTweener GetTransformTweener(GameObject target)
-	{
-		TransformTweener tweener = target.GetComponent<TransformTweener>();
-		if (tweener == null)
-		{
-			tweener = target.AddComponent<TransformTweener>();
-		}
-		return tweener;
 	}
 }
