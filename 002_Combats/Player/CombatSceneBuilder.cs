@@ -115,7 +115,7 @@ namespace Player
 		{
 			FighterController fighter = Scenes.Add<FighterController>("Fighter", prefabs);
 			fighter.gameObject.AddComponent<DraggableFighter>();
-			fighter.VisualData = FighterVisuals();
+			fighter.VisualData = Scenes.FighterVisuals();
 			fighter.Name = AddTextMesh("Name", fighter.transform);
 			fighter.HeroAvatarContainer = new GameObject("HeroAvatar");
 			fighter.HeroAvatarContainer.transform.SetParent(fighter.transform, false);
@@ -134,25 +134,6 @@ namespace Player
 			fighter.HealthBar.HealthCubePrefab.gameObject.AddComponent<SpriteRenderer>();
 			fighter.HealthBar.HealthCubePrefab.FillImage = Scenes.Add<SpriteRenderer>("Fill", fighter.HealthBar.HealthCubePrefab.transform).transform;
 			return fighter;
-		}
-
-		// A sprite for each rank (D, C, B, A) of each look.
-		static FighterVisualData FighterVisuals()
-		{
-			FighterVisualData visuals = ScriptableObject.CreateInstance<FighterVisualData>();
-			visuals.Medal = Sprites("Medal");
-			visuals.Avatar = Sprites("Avatar");
-			visuals.OpponentAvatar = Sprites("OpponentAvatar");
-			visuals.HeroTorso = Sprites("HeroTorso");
-			visuals.OpponentHeroTorso = Sprites("OpponentHeroTorso");
-			visuals.HeroMedal = Sprites("HeroMedal");
-			return visuals;
-		}
-
-		static Sprite[] Sprites(string look)
-		{
-			string[] ranks = { "D", "C", "B", "A" };
-			return System.Array.ConvertAll(ranks, x => new Sprite { name = look + " " + x });
 		}
 
 		static AttributeTokenController AttributeToken(string name, Transform fighter, ResourceParticle tokenParticle, GameObject numberParticle)

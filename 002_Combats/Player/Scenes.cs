@@ -1,6 +1,6 @@
 /*
  * The game's scenes by name, each registered with its builder, and the small steps the builders
- * share: a root object with a component, and the holder of its prefabs.
+ * share: a root object with a component, the holder of its prefabs, and the fighters' blank art.
  */
 using UnityEngine;
 
@@ -45,6 +45,26 @@ namespace Player
 			holder.SetActive(false);
 			Object.DontDestroyOnLoad(holder);
 			return holder.transform;
+		}
+
+		/// <summary>
+		/// The medals, avatars and torsos of the four ranks, D to A: a blank sprite each.
+		/// </summary>
+		public static FighterVisualData FighterVisuals()
+		{
+			FighterVisualData visuals = ScriptableObject.CreateInstance<FighterVisualData>();
+			visuals.Medal = RankSprites("Medal");
+			visuals.Avatar = RankSprites("Avatar");
+			visuals.OpponentAvatar = RankSprites("Opponent avatar");
+			visuals.HeroTorso = RankSprites("Hero torso");
+			visuals.OpponentHeroTorso = RankSprites("Opponent hero torso");
+			visuals.HeroMedal = RankSprites("Hero medal");
+			return visuals;
+		}
+
+		static Sprite[] RankSprites(string name)
+		{
+			return new[] { new Sprite { name = name + " D" }, new Sprite { name = name + " C" }, new Sprite { name = name + " B" }, new Sprite { name = name + " A" } };
 		}
 	}
 }

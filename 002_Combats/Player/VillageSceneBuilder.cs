@@ -451,7 +451,7 @@ namespace Player
 			Button missions = EventButton("MissionsButton", villageMenu.transform, UIEvents.HudEvents.UserClickOnMissions);
 			villageMenu.UnclaimedMissionsHint = Scenes.Add<Text>("UnclaimedMissionsHint", missions.transform).rectTransform;
 
-			FighterVisualData visuals = FighterVisuals();
+			FighterVisualData visuals = Scenes.FighterVisuals();
 			HealthSlot healthSlot = Scenes.Add<HealthSlot>("HealthSlot", prefabs);
 			Toggle page = Scenes.Add<Toggle>("Page", prefabs);
 			hud.menus.Add(AddStadiumMenu(hud.transform, prefabs, visuals, healthSlot));
@@ -460,24 +460,6 @@ namespace Player
 			hud.menus.Add(AddHeroesScrollMenu(hud.transform, prefabs, visuals, page));
 			hud.menus.Add(AddFighterExchangeMenu(hud.transform, prefabs, visuals, page));
 			hud.menus.Add(AddMissionsMenu(hud, prefabs));
-		}
-
-		// The medals, avatars and torsos of the four ranks, D to A.
-		static FighterVisualData FighterVisuals()
-		{
-			FighterVisualData visuals = ScriptableObject.CreateInstance<FighterVisualData>();
-			visuals.Medal = RankSprites("Medal");
-			visuals.Avatar = RankSprites("Avatar");
-			visuals.OpponentAvatar = RankSprites("Opponent avatar");
-			visuals.HeroTorso = RankSprites("Hero torso");
-			visuals.OpponentHeroTorso = RankSprites("Opponent hero torso");
-			visuals.HeroMedal = RankSprites("Hero medal");
-			return visuals;
-		}
-
-		static Sprite[] RankSprites(string name)
-		{
-			return new[] { new Sprite { name = name + " D" }, new Sprite { name = name + " C" }, new Sprite { name = name + " B" }, new Sprite { name = name + " A" } };
 		}
 
 		// A fighter's health: a slot a point.
