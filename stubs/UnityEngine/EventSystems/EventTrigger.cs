@@ -1,11 +1,12 @@
-// Stand-in for the Unity engine: passes the pointer events it gets to the entries listening for them.
+// Stand-in for the Unity engine: passes the pointer and drag events it gets to the entries listening for them.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-	public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+	public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
+		IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
 		[Serializable]
 		public class TriggerEvent : UnityEvent<BaseEventData>
@@ -68,6 +69,21 @@ namespace UnityEngine.EventSystems
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			Execute(EventTriggerType.PointerClick, eventData);
+		}
+
+		public virtual void OnBeginDrag(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.BeginDrag, eventData);
+		}
+
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.Drag, eventData);
+		}
+
+		public virtual void OnEndDrag(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.EndDrag, eventData);
 		}
 	}
 }

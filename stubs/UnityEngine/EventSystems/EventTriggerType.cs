@@ -7,6 +7,9 @@ namespace UnityEngine.EventSystems
 		PointerExit = 1,
 		PointerDown = 2,
 		PointerUp = 3,
-		PointerClick = 4
+		PointerClick = 4,
+		Drag = 5,
+		BeginDrag = 13,
+		EndDrag = 14
 	}
 }

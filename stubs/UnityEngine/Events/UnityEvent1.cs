@@ -20,7 +20,15 @@ namespace UnityEngine.Events
 		{
 			foreach (Delegate call in GetCalls())
 			{
-				((UnityAction<T0>)call)(arg0);
+				// A persistent call of a method without arguments (UnityEventTools.AddVoidPersistentListener)
+				if (call is UnityAction)
+				{
+					((UnityAction)call)();
+				}
+				else
+				{
+					((UnityAction<T0>)call)(arg0);
+				}
 			}
 		}
 	}

@@ -9,7 +9,7 @@ namespace UnityEngine.Events
 	{
 		private readonly List<Delegate> mListeners = new List<Delegate>();
 
-		protected void AddCall(Delegate call)
+		protected internal void AddCall(Delegate call)
 		{
 			if (call != null)
 			{
