@@ -8,6 +8,7 @@
  * Usage: Player [SERVER_URL]
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using UnityEngine;
@@ -128,16 +129,24 @@ namespace Player
 			Console.WriteLine("  " + empty + " empty lots");
 		}
 
+		// The bars that the HUD shows.
 		static void PrintHud()
 		{
 			ResourceBarsController bars = UnityEngine.Object.FindObjectOfType<ResourceBarsController>();
-			Console.WriteLine("HUD: gold " + Bar(bars.goldBar) + ", mana " + Bar(bars.manaBar) + ", shields " + bars.coinsBar.innerText.text
-				+ ", training slots " + bars.trainSlotsBar.innerText.text);
+			List<string> shown = new List<string>();
+			Bar(shown, "gold ", bars.goldBar, true);
+			Bar(shown, "mana ", bars.manaBar, true);
+			Bar(shown, "shields ", bars.coinsBar, false);
+			Bar(shown, "training slots ", bars.trainSlotsBar, false);
+			Console.WriteLine("HUD: " + string.Join(", ", shown));
 		}
 
-		static string Bar(BarController bar)
+		static void Bar(List<string> shown, string name, BarController bar, bool maximum)
 		{
-			return bar.innerText.text + " / " + bar.MaximumValue;
+			if (bar.gameObject.activeSelf)
+			{
+				shown.Add(name + bar.innerText.text + (maximum ? " / " + bar.MaximumValue : string.Empty));
+			}
 		}
 	}
 }

@@ -31,9 +31,9 @@ namespace Player
 			AddDialogs(prefabs);
 			AddPopupDialogs(prefabs);
 			AddLinks();
-			AddCombatDoor();
+			Button attack = AddCombatDoor();
 			AddChat();
-			AddLabels();
+			AddLabels(attack.transform);
 			Scenes.Add<SceneLoadedNotifier>("SceneLoadedNotifier");
 		}
 
@@ -153,6 +153,10 @@ namespace Player
 		{
 			HudController hud = Scenes.Add<HudController>("Hud");
 			hud.Blocker = Scenes.Add<BlockingPanel>("Blocker", hud.transform);
+			hud.Blocker.CanvasGroup = Scenes.Add<CanvasGroup>("Panel", hud.Blocker.transform);
+			hud.Blocker.CanvasGroup.alpha = 0f;
+			hud.Blocker.CanvasGroup.blocksRaycasts = false;
+			hud.Blocker.CanvasGroup.gameObject.SetActive(false);
 			hud.userPanel = Scenes.Add<UserPanelController>("UserPanel", hud.transform);
 			hud.resourceBarsPanel = AddResourceBars(hud.transform);
 			AddTutorialMenu(hud);
@@ -250,9 +254,6 @@ namespace Player
 		{
 			Scenes.Add<HudEventManager>("HudEventManager");
 			DefaultDialogManager dialogs = Scenes.Add<DefaultDialogManager>("Dialogs");
-			dialogs.slider1 = AddBar("Slider1", dialogs.transform);
-			dialogs.slider2 = AddBar("Slider2", dialogs.transform);
-			dialogs.slider3 = AddBar("Slider3", dialogs.transform);
 			AddDialogPanel(dialogs);
 			DialogsRegister register = Scenes.Add<DialogsRegister>("DialogsRegister");
 			AddBuildingDialogs(register);
@@ -268,19 +269,75 @@ namespace Player
 			ready.OnConfigCacheReady.AddListener(notificationDialogs.OnConfigCacheReady);
 		}
 
-		// The modal panel: its window, its close button and three buttons with a background each, the
-		// stadium's upgrade panel of the buildings it unlocks, and the panel of an icon and a text.
+		// The modal panel: its window, its title and close button, and its panels with their texts:
+		// the info of three bars, the centred text, the cost, the payment with its button, three buttons
+		// with a background and a label each, the upgrade of three bars with its duration and its pay
+		// button, the stadium's upgrade panel of the buildings it unlocks, and the panel of an icon and
+		// a text.
 		static void AddDialogPanel(DefaultDialogManager dialogs)
 		{
 			dialogs.modalPanelObject = new GameObject("ModalPanel");
-			dialogs.modalPanelObject.transform.SetParent(dialogs.transform, false);
-			new GameObject("Window").transform.SetParent(dialogs.modalPanelObject.transform, false);
-			dialogs.closeButton = Scenes.Add<Button>("CloseButton", dialogs.modalPanelObject.transform).gameObject;
-			dialogs.button1 = Scenes.Add<Image>("Button1", dialogs.modalPanelObject.transform).gameObject.AddComponent<Button>();
-			dialogs.button2 = Scenes.Add<Image>("Button2", dialogs.modalPanelObject.transform).gameObject.AddComponent<Button>();
-			dialogs.button3 = Scenes.Add<Image>("Button3", dialogs.modalPanelObject.transform).gameObject.AddComponent<Button>();
-			dialogs.stadiumUpgradePanel = Scenes.Add<UpgradeNewBuildings>("StadiumUpgradePanel", dialogs.modalPanelObject.transform).gameObject;
-			dialogs.IconAndText = Scenes.Add<IconAndTextPanel>("IconAndText", dialogs.modalPanelObject.transform);
+			Transform modal = dialogs.modalPanelObject.transform;
+			modal.SetParent(dialogs.transform, false);
+			new GameObject("Window").transform.SetParent(modal, false);
+			dialogs.titleText = Scenes.Add<Text>("Title", modal);
+			dialogs.closeButton = Scenes.Add<Button>("CloseButton", modal).gameObject;
+
+			dialogs.infoPanel = Scenes.Add<RectTransform>("InfoPanel", modal).gameObject;
+			Transform info = dialogs.infoPanel.transform;
+			dialogs.slider1 = AddBar("Slider1", info);
+			dialogs.slider1TitleText = Scenes.Add<Text>("Slider1Title", info);
+			dialogs.slider1ContentText = Scenes.Add<Text>("Slider1Content", info);
+			dialogs.slider2 = AddBar("Slider2", info);
+			dialogs.slider2TitleText = Scenes.Add<Text>("Slider2Title", info);
+			dialogs.slider2ContentText = Scenes.Add<Text>("Slider2Content", info);
+			dialogs.slider3 = AddBar("Slider3", info);
+			dialogs.slider3TitleText = Scenes.Add<Text>("Slider3Title", info);
+			dialogs.slider3ContentText = Scenes.Add<Text>("Slider3Content", info);
+			dialogs.centeredTextPanel = Scenes.Add<RectTransform>("CenteredTextPanel", modal).gameObject;
+			dialogs.CenteredText = Scenes.Add<Text>("Text", dialogs.centeredTextPanel.transform);
+			dialogs.costPanel = Scenes.Add<RectTransform>("CostPanel", modal).gameObject;
+			dialogs.costText = Scenes.Add<Text>("Text", dialogs.costPanel.transform);
+
+			dialogs.paymentPanel = Scenes.Add<RectTransform>("PaymentPanel", modal).gameObject;
+			Transform payment = dialogs.paymentPanel.transform;
+			dialogs.needText = Scenes.Add<Text>("Need", payment);
+			dialogs.quantityText = Scenes.Add<Text>("Quantity", payment);
+			dialogs.buyText = Scenes.Add<Text>("Buy", payment);
+			dialogs.paymentButton = Scenes.Add<Button>("PaymentButton", payment);
+			dialogs.paymentText = Scenes.Add<Text>("Text", dialogs.paymentButton.transform);
+
+			dialogs.buttonsPanel = Scenes.Add<RectTransform>("ButtonsPanel", modal).gameObject;
+			dialogs.button1 = Scenes.Add<Image>("Button1", dialogs.buttonsPanel.transform).gameObject.AddComponent<Button>();
+			dialogs.button1Text = Scenes.Add<Text>("Text", dialogs.button1.transform);
+			dialogs.button2 = Scenes.Add<Image>("Button2", dialogs.buttonsPanel.transform).gameObject.AddComponent<Button>();
+			dialogs.button2Text = Scenes.Add<Text>("Text", dialogs.button2.transform);
+			dialogs.button3 = Scenes.Add<Image>("Button3", dialogs.buttonsPanel.transform).gameObject.AddComponent<Button>();
+			dialogs.button3Text = Scenes.Add<Text>("Text", dialogs.button3.transform);
+
+			dialogs.upgradePanel = Scenes.Add<RectTransform>("UpgradePanel", modal).gameObject;
+			Transform upgrade = dialogs.upgradePanel.transform;
+			dialogs.SubTitle = Scenes.Add<Text>("SubTitle", upgrade);
+			dialogs.bar1 = Scenes.Add<RectTransform>("Bar1", upgrade).gameObject;
+			dialogs.headerUpgrade1 = Scenes.Add<Text>("Header", dialogs.bar1.transform);
+			dialogs.contentUpgrade1 = Scenes.Add<Text>("Content", dialogs.bar1.transform);
+			dialogs.bar2 = Scenes.Add<RectTransform>("Bar2", upgrade).gameObject;
+			dialogs.headerUpgrade2 = Scenes.Add<Text>("Header", dialogs.bar2.transform);
+			dialogs.contentUpgrade2 = Scenes.Add<Text>("Content", dialogs.bar2.transform);
+			dialogs.bar3 = Scenes.Add<RectTransform>("Bar3", upgrade).gameObject;
+			dialogs.headerUpgrade3 = Scenes.Add<Text>("Header", dialogs.bar3.transform);
+			dialogs.contentUpgrade3 = Scenes.Add<Text>("Content", dialogs.bar3.transform);
+			dialogs.AdditionalTextContainer = Scenes.Add<RectTransform>("AdditionalText", upgrade).gameObject;
+			dialogs.AdditionalText = Scenes.Add<Text>("Text", dialogs.AdditionalTextContainer.transform);
+			dialogs.durationPayPanel = Scenes.Add<RectTransform>("DurationPayPanel", modal).gameObject;
+			dialogs.durationPanel = Scenes.Add<RectTransform>("DurationPanel", dialogs.durationPayPanel.transform).gameObject;
+			dialogs.durationTitleText = Scenes.Add<Text>("Title", dialogs.durationPanel.transform);
+			dialogs.durationContentText = Scenes.Add<Text>("Content", dialogs.durationPanel.transform);
+			dialogs.payUpgradeButton = Scenes.Add<Button>("PayButton", dialogs.durationPayPanel.transform);
+			dialogs.payUpgradeQuantity = Scenes.Add<Text>("Text", dialogs.payUpgradeButton.transform);
+
+			dialogs.stadiumUpgradePanel = Scenes.Add<UpgradeNewBuildings>("StadiumUpgradePanel", modal).gameObject;
+			dialogs.IconAndText = Scenes.Add<IconAndTextPanel>("IconAndText", modal);
 			dialogs.modalPanelObject.SetActive(false);
 		}
 
@@ -372,11 +429,14 @@ namespace Player
 
 		/// <summary>
 		/// The dialog of a web page: the device's web view over a panel, with its buttons and
-		/// checkbox (all the scene wiring's), and the button that closes it.
+		/// checkbox (the scene wiring's, but for the continue button's label on it), and the button
+		/// that closes it.
 		/// </summary>
 		public static GameObject WebPageDialogPrefab(Transform prefabs)
 		{
 			NotificationsController dialog = Scenes.Add<NotificationsController>("WebPageDialog", prefabs);
+			dialog.acceptButton = Scenes.Add<Button>("AcceptButton", dialog.transform);
+			dialog.acceptButtonText = Scenes.Add<Text>("Text", dialog.acceptButton.transform);
 			EventButton("CloseButton", dialog.transform, UIEvents.HudEvents.UserCloseInterstitial);
 			return dialog.gameObject;
 		}
@@ -428,8 +488,9 @@ namespace Player
 			hud.userPanel.userAvatar = avatar.GetComponent<RawImage>();
 			Scenes.Add<AfterConfigCache>("AvatarStart").OnConfigCacheReady.AddListener(avatar.Init);
 
-			// The user's own data, where the city is renamed
-			Scenes.Add<UserGUIController>("UserGUI", hud.transform);
+			// The user's own data, where the city is renamed, shown once the cache is ready
+			UserGUIController userGUI = Scenes.Add<UserGUIController>("UserGUI", hud.transform);
+			Scenes.Add<AfterConfigCache>("UserGUIStart").OnConfigCacheReady.AddListener(userGUI.OnCacheInitialized);
 		}
 
 		#endregion
@@ -502,11 +563,24 @@ namespace Player
 			menu.FormationController = FormationToggles(menu.transform);
 
 			StadiumFighter card = Scenes.Add<Image>("StadiumFighter", prefabs).gameObject.AddComponent<StadiumFighter>();
-			card.gameObject.AddComponent<DraggableSoldier>();
+			DraggableSoldier soldier = card.gameObject.AddComponent<DraggableSoldier>();
+			EventTrigger trigger = card.gameObject.AddComponent<EventTrigger>();
+			TriggerEntry(trigger, EventTriggerType.BeginDrag, soldier.BeginDrag);
+			TriggerEntry(trigger, EventTriggerType.Drag, soldier.Drag);
+			TriggerEntry(trigger, EventTriggerType.EndDrag, soldier.EndDrag);
+			TriggerEntry(trigger, EventTriggerType.PointerClick, soldier.Click);
 			card.FighterVisualData = visuals;
 			card.FighterHealth = AddFighterHealth(card.transform, healthSlot);
 			menu.StadiumFighterPrefab = card;
 			return menu;
+		}
+
+		// An entry of an event trigger: a persistent call of a method on one of its events.
+		static void TriggerEntry(EventTrigger trigger, EventTriggerType type, UnityEngine.Events.UnityAction call)
+		{
+			EventTrigger.Entry entry = new EventTrigger.Entry { eventID = type };
+			UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(entry.callback, call);
+			trigger.triggers.Add(entry);
 		}
 
 		static DraggableSoldierSlot[] SoldierSlots(Transform parent, int count, bool linedUp)
@@ -642,6 +716,7 @@ namespace Player
 
 			MissionsRow row = Scenes.Add<MissionsRow>("MissionRow", prefabs);
 			row.StateBarController = AddBar("StateBar", row.transform);
+			row.StateBarController.barValueAsInnerText = false;
 			row.MissionCompletedContainer = Scenes.Add<RectTransform>("Completed", row.transform);
 			row.MissionCompletedContainer.gameObject.SetActive(false);
 			menu.missionRowPrefab = row.gameObject;
@@ -785,17 +860,18 @@ namespace Player
 
 		#endregion
 
-		// The stadium's combats button loads the combat scene.
-		static void AddCombatDoor()
+		// The village menu's attack button and the stadium's combats button raise UserClickOnFight and
+		// load the combat scene. The attack button, whose label goes on it.
+		static Button AddCombatDoor()
 		{
 			Combats.SceneLoader combat = Scenes.Add<Combats.SceneLoader>("CombatLoader");
 			combat.sceneName = Scenes.Combat;
+			Button attack = EventButton("AttackButton", Object.FindObjectOfType<VillageMenu>().transform, UIEvents.HudEvents.UserClickOnFight);
+			attack.onClick.AddListener(combat.LoadScene);
 			StadiumMenu stadium = Object.FindObjectOfType<StadiumMenu>();
-			if (stadium.CombatsButton == null)
-			{
-				stadium.CombatsButton = Scenes.Add<Button>("CombatsButton", stadium.transform);
-			}
+			stadium.CombatsButton = EventButton("CombatsButton", stadium.transform, UIEvents.HudEvents.UserClickOnFight);
 			stadium.CombatsButton.onClick.AddListener(combat.LoadScene);
+			return attack;
 		}
 
 		// The chat, which its button opens (swapping its icon): the controller connects to the chat
@@ -814,9 +890,9 @@ namespace Player
 
 		// Labels in the user's language: the attack button's, localised once Configuration and Cache
 		// are ready and again on a change of language, and the level's, localised a while after start.
-		static void AddLabels()
+		static void AddLabels(Transform attackButton)
 		{
-			LocalizeOnLoad attack = Scenes.Add<Text>("AttackLabel").gameObject.AddComponent<LocalizeOnLoad>();
+			LocalizeOnLoad attack = Scenes.Add<Text>("AttackLabel", attackButton).gameObject.AddComponent<LocalizeOnLoad>();
 			attack.localizationID = "000.text.attack";
 			attack.GetComponent<AfterConfigCache>().OnConfigCacheReady.AddListener(attack.TryToInit);
 			Scenes.Add<Text>("LevelLabel").gameObject.AddComponent<LocalizationText>().textId = "000.text.level";

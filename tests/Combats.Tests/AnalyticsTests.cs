@@ -102,6 +102,9 @@ public class AnalyticsTests
 			Village village = GameHarness.StartVillage();
 			gold = Collect(village);
 			transaction = Buy(true);
+			Singleton<HudController>.Instance.OpenMenu(MenuType.Village);
+			UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Single(x => x.name == "AttackButton").OnPointerClick(null);
+			Assert.True(GameHarness.Pump(() => UnityEngine.Object.FindObjectOfType<Combats.GameManager>() != null));
 		});
 
 		Assert.True(gold > 0);
@@ -111,7 +114,7 @@ public class AnalyticsTests
 			"screen: 010 Villa",
 			"event: category=Villa action=Recolección de oro label= value=" + gold,
 			"screen: 060 Compra Escudos Premium"
-		}.Concat(Purchase(transaction)).ToArray(), hits);
+		}.Concat(Purchase(transaction)).Concat(new[] { "screen: 010 Villa", "event: category=Villa action=Atacar desde villa label= value=0" }).ToArray(), hits);
 	}
 
 	// The shop, kept across scenes, is listened to once however often the village is loaded; a
@@ -129,8 +132,13 @@ public class AnalyticsTests
 		{
 			transaction = Buy(true);
 			Buy(false);
+			Assert.IsType<StadiumMenu>(Singleton<HudController>.Instance.OpenMenu(MenuType.Stadium)).CombatsButton.OnPointerClick(null);
 		});
 
-		AssertHits(Purchase(transaction).Append("event: category=Shop Escudos action=Error en compra label=" + BUNDLE + " value=0").ToArray(), hits);
+		AssertHits(Purchase(transaction).Concat(new[]
+		{
+			"event: category=Shop Escudos action=Error en compra label=" + BUNDLE + " value=0",
+			"event: category=Estadio action=Atacar desde estadio label= value=0"
+		}).ToArray(), hits);
 	}
 }

@@ -89,8 +89,11 @@ public class DialogTests
 		Assert.Equal(level.GetStoreCap(Resource.Gold), Dialogs.slider3.MaximumValue);
 		Assert.True(GameHarness.Pump(() => Dialogs.slider2.BarValue == user.ManaStored && Dialogs.slider3.BarValue == user.GoldStored));
 
+		Assert.Equal(Text(Localisation.ACCEPT), Dialogs.button1.GetComponentInChildren<Text>().text);
+
 		Dialogs.button1.onClick.Invoke();
 		Assert.False(Dialogs.modalPanelObject.activeSelf);
+		Assert.Empty(Dialogs.GetComponentsInChildren<Text>());
 	}
 
 	[Fact]
@@ -111,6 +114,7 @@ public class DialogTests
 
 		Dialogs.payUpgradeButton.onClick.Invoke();
 		Assert.False(Dialogs.modalPanelObject.activeSelf);
+		Assert.Empty(Dialogs.GetComponentsInChildren<Text>());
 		Assert.True(GameHarness.Pump(() => GameHarness.Server.World.GetUser(SystemInfo.deviceUniqueIdentifier).Buildings
 			.Single(x => x.Type == BuildingType.ManaExtractor).Constructing));
 	}

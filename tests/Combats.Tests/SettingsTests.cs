@@ -114,6 +114,8 @@ public class SettingsTests
 		GameHarness.StartVillage();
 		UserGUIController user = UnityEngine.Object.FindObjectOfType<UserGUIController>();
 		EngineLoop.Frame();
+		Assert.Equal(ServerUser().CityName, user.cityInputField.text);
+		Assert.Equal(ServerUser().Name, user.nameInputField.text);
 
 		user.cityInputField.onEndEdit.Invoke("Goalton");
 
@@ -230,6 +232,7 @@ public class SettingsTests
 		NotificationsController terms = null;
 		Assert.True(GameHarness.Pump(() => (terms = UnityEngine.Object.FindObjectOfType<NotificationsController>()) != null));
 		Assert.Equal("http://static.terms.example:8080/pub/web/terms/terms_mini.html?lang=en", terms.webView.URL);
+		Assert.Equal(Text("950.text.continue"), terms.acceptButton.GetComponentInChildren<Text>().text);
 		terms.checkboxToggle.isOn = true;
 		terms.acceptButton.onClick.Invoke();
 	}

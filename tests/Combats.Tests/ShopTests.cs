@@ -29,6 +29,7 @@ public class ShopTests
 		DefaultDialogManager dialogs = Singleton<DefaultDialogManager>.Instance;
 		BlockingPanel blocker = Object.FindObjectOfType<HudController>().Blocker;
 		Localisation texts = Singleton<Configuration>.Instance.Localization;
+		Assert.False(blocker.CanvasGroup.gameObject.activeSelf);
 
 		UnityPurchasing.AnswersPaid = true;
 		try

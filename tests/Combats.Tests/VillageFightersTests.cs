@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GameServer;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static GameHarness;
@@ -51,7 +52,7 @@ public class VillageFightersTests
 	static TrainingFighterController TrainingCard(string fighterID)
 	{
 		StadiumMenu stadium = Open<StadiumMenu>(MenuType.Stadium);
-		stadium.FighterList.Single(x => x.mFighter.ID == fighterID).GetComponent<DraggableSoldier>().Click();
+		stadium.FighterList.Single(x => x.mFighter.ID == fighterID).GetComponent<EventTrigger>().OnPointerClick(null);
 		Assert.True(GameHarness.Pump(() => Singleton<HudController>.Instance.CurrentMenu is TrainingMenu));
 		TrainingMenu menu = (TrainingMenu)Singleton<HudController>.Instance.CurrentMenu;
 		Assert.Equal(fighterID, menu.CenteredFighter.Fighter.ID);
@@ -119,14 +120,14 @@ public class VillageFightersTests
 
 	static void Drag(StadiumFighter card, DraggableSoldierSlot target)
 	{
-		DraggableSoldier soldier = card.GetComponent<DraggableSoldier>();
-		Input.mousePosition = soldier.transform.position;
-		soldier.BeginDrag();
+		EventTrigger trigger = card.GetComponent<EventTrigger>();
+		Input.mousePosition = card.transform.position;
+		trigger.OnBeginDrag(null);
 		EngineLoop.Frame();
 		Input.mousePosition = target.transform.position;
-		soldier.Drag();
+		trigger.OnDrag(null);
 		EngineLoop.Frame();
-		soldier.EndDrag();
+		trigger.OnEndDrag(null);
 	}
 
 	// The field's first fighter dropped on the bench's second.

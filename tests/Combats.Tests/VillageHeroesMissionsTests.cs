@@ -191,6 +191,7 @@ public class VillageHeroesMissionsTests
 		Assert.Equal(600, ServerUser().Gold);
 		Assert.Equal(600, Cache.User.GoldStored);
 		Assert.True(GameHarness.Pump(() => Bars.goldBar.innerText.text == "600"));
+		Assert.Equal("1 / 5", collector.StateBarController.innerText.text);
 		Assert.False(village.UnclaimedMissionsHint.gameObject.activeSelf);
 	}
 
