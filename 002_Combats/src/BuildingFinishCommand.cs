@@ -40,11 +40,11 @@ public class BuildingFinishCommand : Command<BuildingTransaction>
 	public override void Undo()
 	{
 		mBuilding.Level = mLastLevel;
+		ConstructionProcess newProcess = Cache.Instance.AddConstructionProcess( mBuilding );
 		mBuilding.SetConstructing( mLastIsBeingBuilt, mLastStartTime, mLastFinishTime );
 
 		Cache.Instance.User.Shields += mShieldsSpent;
 
-		ConstructionProcess newProcess = Cache.Instance.AddConstructionProcess( mBuilding );
 		if (Cache.Instance.OnBuildingStart != null)
 			Cache.Instance.OnBuildingStart.Invoke( newProcess );
 	}
