@@ -246,7 +246,7 @@ public class SubMenuController : Singleton<SubMenuController>
     public void ClickOnInfoButton()
     {
         Singleton<SoundManager>.Instance.PlaySoundByName("InfoPanel");
-        defaultDialog.ShowDialog(infoPanel);
+        defaultDialog.ShowInfoDialog(selectedBuildingController.Building.Type);
         HideSubMenu();
         if (OnInfoButtonClicked != null)
         {

@@ -101,6 +101,8 @@ public class AnalyticsTests
 		{
 			Village village = GameHarness.StartVillage();
 			gold = Collect(village);
+			GameHarness.Tap(village, GOLD_MINE);
+			Singleton<SubMenuController>.Instance.infoButton.onClick.Invoke();
 			transaction = Buy(true);
 		});
 
@@ -110,6 +112,7 @@ public class AnalyticsTests
 			"session start (version 1.0)",
 			"screen: 010 Villa",
 			"event: category=Villa action=Recolección de oro label= value=" + gold,
+			"screen: 024 Popup Info Edificios",
 			"screen: 060 Compra Escudos Premium"
 		}.Concat(Purchase(transaction)).ToArray(), hits);
 	}
