@@ -226,9 +226,10 @@ public class DialogTests
 	}
 
 	// A building of a kind and level chosen at random: its name, its progress bars and the button
-	// that closes the dialog.
+	// that closes the dialog. Then the upgrade of a gold mine of level 0 in the tester's upgrade
+	// body, twice (the body is reused): the next level's price and time, and its two bars.
 	[Fact]
-	public void TheTesterShowsABuildingsInfoInAPopupDialog()
+	public void TheTesterShowsABuildingsInfoAndUpgradeInAPopupDialog()
 	{
 		GameHarness.StartVillage();
 		DialogTester tester = UnityEngine.Object.FindObjectOfType<DialogTester>();
@@ -246,6 +247,19 @@ public class DialogTests
 		Assert.Equal(Text(Localisation.ACCEPT), ok.DefaultText);
 		ok.button.onClick.Invoke();
 		Assert.Empty(PopupDialogs());
+
+		Upgrade next = Level(BuildingType.GoldMine, 1);
+		for (int i = 0; i < 2; i++)
+		{
+			BuildingUpgradeContent upgrade = EasyPooling.ObjectPool.Spawn(tester.buildingUpgradeContent);
+			dialog = FootballImperivm.Locator.Get<DialogService>("popupDialog").NewDialog();
+			upgrade.Setup(new ResourceGenerator(0, BuildingType.GoldMine, 0, new int2(0, 0), false, DateTime.UtcNow, DateTime.UtcNow, Resource.Gold, DateTime.UtcNow, 0), dialog);
+			dialog.Show();
+			Assert.Equal(next.Cost.ToString(), upgrade.footerContainer.GetComponentInChildren<IconButton>().DefaultText);
+			Assert.Equal(TimeUtils.GetVerboseTime(next.ConstructionTime), upgrade.timeCostText.text);
+			Assert.Equal(2, upgrade.progressContainer.childCount);
+			dialog.closeButton.onClick.Invoke();
+		}
 	}
 
 	// A dialog shown over another takes the focus, which goes back when it closes; an enqueued one

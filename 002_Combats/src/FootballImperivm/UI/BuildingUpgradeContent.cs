@@ -86,11 +86,11 @@ namespace FootballImperivm.UI
                 SetupProgressPanel( buildingConfiguration, building );
                 SetupAdditionalInfo( buildingConfiguration, building );
 
-                timeCostText.text = TimeUtils.GetVerboseTime( buildingConfiguration.LevelProperties[ building.Level ].ConstructionTime );
+                timeCostText.text = TimeUtils.GetVerboseTime( buildingConfiguration.LevelProperties[ building.Level + 1 ].ConstructionTime );
 
                 okButton                   = iconButtonPrefab.Spawn( footerContainer );
                 okButton.ButtonType        = ButtonType.Positive;
-                okButton.DefaultText       = buildingConfiguration.LevelProperties[ building.Level ].Cost.ToString();
+                okButton.DefaultText       = buildingConfiguration.LevelProperties[ building.Level + 1 ].Cost.ToString();
                 ResourceVisualData goldVis = resourceVisuals.Find( x => x.resource == Resource.Gold );
                 okButton.SetIcon(  goldVis.sprite);
             }
@@ -306,6 +306,12 @@ namespace FootballImperivm.UI
 
         private void Dispose()
         {
+            while( progressContainer.childCount > 0 ) {
+                Transform tempTransform = progressContainer.GetChild( 0 );
+                tempTransform.SetParent( null );
+                tempTransform.Recycle();
+            }
+
             if( additionalInfoContainer != null ) {
                 while( additionalInfoContainer.childCount > 0 ) {
                     Transform tempTransform = additionalInfoContainer.GetChild( 0 );
