@@ -201,12 +201,12 @@ public class DialogTests
 
 	static Dialog[] PopupDialogs()
 	{
-		return UnityEngine.Object.FindObjectOfType<PopupDialogCanvas>().GetComponentsInChildren<Dialog>();
+		return UnityEngine.Object.FindObjectOfType<PopupDialogCanvas>().GetComponentsInChildren<Dialog>(true);
 	}
 
 	static bool IsShown(Dialog dialog)
 	{
-		return dialog.BackgroundShadow.GetComponent<CanvasGroup>().alpha == 1f;
+		return dialog.gameObject.activeInHierarchy && dialog.BackgroundShadow.GetComponent<CanvasGroup>().alpha == 1f;
 	}
 
 	[Fact]
@@ -276,9 +276,9 @@ public class DialogTests
 		tester.EnqueueMessageDialog();
 		Dialog queued = PopupDialogs().Single(x => x != first && x != second);
 
-		Assert.True(!first.HasFocus && second.HasFocus && !IsShown(queued));
+		Assert.True(!first.HasFocus && second.HasFocus && !queued.gameObject.activeSelf);
 		second.closeButton.onClick.Invoke();
-		Assert.True(first.HasFocus && !IsShown(queued));
+		Assert.True(first.HasFocus && !queued.gameObject.activeSelf);
 		first.closeButton.onClick.Invoke();
 		Assert.True(IsShown(queued) && queued.HasFocus);
 	}

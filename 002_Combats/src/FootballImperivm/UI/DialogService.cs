@@ -31,6 +31,7 @@ namespace FootballImperivm.UI
 				mOpenDialogs[mOpenDialogs.Count - 1].OnFocusLost();
 			}
 			mOpenDialogs.Add(dialog);
+			dialog.gameObject.SetActive(true);
 			dialog.transform.SetAsLastSibling();
 			dialog.OnFocusGained();
 		}
@@ -61,6 +62,7 @@ namespace FootballImperivm.UI
 			}
 			else
 			{
+				dialog.gameObject.SetActive(false);
 				mQueue.Enqueue(dialog);
 			}
 		}
