@@ -60,7 +60,7 @@ public class DialogTester : MonoBehaviour {
 		while (type == BuildingType.Unknown || type == BuildingType.AlchemyLaboratory || type == BuildingType.ResearchCenter) {
 			type = ((BuildingType)UnityEngine.Random.Range (1, 8));
 		}
-		int level = UnityEngine.Random.Range (0, Singleton<Configuration>.Instance.Buildings.GetConfiguration (type).LevelProperties.Count);
+		int level = UnityEngine.Random.Range (0, Singleton<Configuration>.Instance.Buildings.GetConfiguration (type).LevelProperties.Count - (canReachMaxLevel ? 0 : 1));
 
 		Building returnValue;
 		if (Singleton<Configuration>.Instance.Buildings.GetConfiguration (type).Function == BuildingFunction.ResourceGenerator) {

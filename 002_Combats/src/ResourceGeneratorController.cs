@@ -192,9 +192,13 @@ public class ResourceGeneratorController : MonoBehaviour
 
 	private void OnBuildingStartsConstructing(Building building)
 	{
-		// Whatever has built up is collected before the upgrade begins. Then the balloon and
-		// particles are cleared, and the rate and cap are reloaded for the building's new state.
-		Collect();
+		// Whatever has built up is collected before the upgrade begins (a generator not built yet
+		// holds nothing). Then the balloon and particles are cleared, and the rate and cap are
+		// reloaded for the building's new state.
+		if (building.Level >= 0)
+		{
+			Collect();
+		}
 
 		RemoveBalloon();
 

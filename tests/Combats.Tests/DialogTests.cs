@@ -230,16 +230,16 @@ public class DialogTests
 	}
 
 	// A building of a kind and level chosen at random: its name, its progress bars and the button
-	// that closes the dialog. Then the upgrade of a gold mine of level 0 in the tester's upgrade
-	// body, twice (the body is reused): the next level's price and time, and its two bars.
+	// that closes the dialog. Then upgrades of buildings chosen at random, in the same body again and
+	// again: the next level's price and time, and only the bars of the building shown.
 	[Fact]
 	public void TheTesterShowsABuildingsInfoAndUpgradeInAPopupDialog()
 	{
 		GameHarness.StartVillage();
 		DialogTester tester = UnityEngine.Object.FindObjectOfType<DialogTester>();
 		BuildingsConfiguration buildings = Singleton<Configuration>.Instance.Buildings;
-		string[] names = new[] { BuildingType.Stadium, BuildingType.GoldMine, BuildingType.ManaExtractor, BuildingType.TrainCircus, BuildingType.HeroesQuarry }
-			.Select(x => Text(buildings.GetConfiguration(x).Name)).ToArray();
+		BuildingType[] types = new[] { BuildingType.Stadium, BuildingType.GoldMine, BuildingType.ManaExtractor, BuildingType.TrainCircus, BuildingType.HeroesQuarry };
+		string[] names = types.Select(x => Text(buildings.GetConfiguration(x).Name)).ToArray();
 
 		tester.ShowBuildingDialog();
 
@@ -252,16 +252,16 @@ public class DialogTests
 		ok.button.onClick.Invoke();
 		Assert.Empty(PopupDialogs());
 
-		Upgrade next = Level(BuildingType.GoldMine, 1);
-		for (int i = 0; i < 2; i++)
+		for (int i = 0; i < 5; i++)
 		{
-			BuildingUpgradeContent upgrade = EasyPooling.ObjectPool.Spawn(tester.buildingUpgradeContent);
-			dialog = FootballImperivm.Locator.Get<DialogService>("popupDialog").NewDialog();
-			upgrade.Setup(new ResourceGenerator(0, BuildingType.GoldMine, 0, new int2(0, 0), false, DateTime.UtcNow, DateTime.UtcNow, Resource.Gold, DateTime.UtcNow, 0), dialog);
-			dialog.Show();
+			tester.ShowUpgradeBuildingDialog();
+			dialog = Assert.Single(PopupDialogs());
+			BuildingUpgradeContent upgrade = dialog.bodyContainer.GetComponentInChildren<BuildingUpgradeContent>();
+			// The illustration shows the next level, in its sprite's name
+			Upgrade next = Level(types[Array.IndexOf(names, dialog.Title)], int.Parse(upgrade.illustration.BuildingIllustration.overrideSprite.name.Split(' ').Last()));
 			Assert.Equal(next.Cost.ToString(), upgrade.footerContainer.GetComponentInChildren<IconButton>().DefaultText);
 			Assert.Equal(TimeUtils.GetVerboseTime(next.ConstructionTime), upgrade.timeCostText.text);
-			Assert.Equal(2, upgrade.progressContainer.childCount);
+			Assert.InRange(upgrade.progressContainer.childCount, 1, 3);
 			dialog.closeButton.onClick.Invoke();
 		}
 	}

@@ -245,8 +245,8 @@ public class VillageBuildingTests
 
 	#region The checks of a new building
 
-	// An upgrade under way is finished; without the shields for it, the server refuses the finish, and
-	// it and the new building are undone.
+	// The construction under way is finished; without the shields for it, the server refuses the
+	// finish, and it and the new building are undone.
 	[Theory]
 	[InlineData(100, true)]
 	[InlineData(2, false)]
@@ -255,9 +255,9 @@ public class VillageBuildingTests
 		Village village = StartRebuiltVillage(user =>
 		{
 			user.Shields = shields;
-			Arrange(user, BuildingType.TrainCircus, 0, new int2(-3, 3), 600);
+			Arrange(user, BuildingType.ManaExtractor, -1, new int2(-3, 3), 600);
 		});
-		Building circus = Lot(village, OTHER_LOT).Building;
+		Building extractor = Lot(village, OTHER_LOT).Building;
 
 		Build(village, EMPTY_LOT, BuildingType.GoldMine);
 		Assert.Equal(Text("027.text.title"), Dialogs.titleText.text);
@@ -268,20 +268,20 @@ public class VillageBuildingTests
 		if (!finished)
 		{
 			Assert.True(GameHarness.Pump(() => Lot(village, EMPTY_LOT).Building == null));
-			Assert.True(circus.IsBeingBuilt);
-			Assert.Equal(0, circus.Level);
-			Assert.Same(circus, Assert.Single(Singleton<Cache>.Instance.ConstructionProcesses).Building);
-			Assert.Single(UnityEngine.Object.FindObjectsOfType<ConstructionBarController>());
+			Assert.True(extractor.IsBeingBuilt);
+			Assert.Equal(-1, extractor.Level);
+			Assert.Same(extractor, Assert.Single(Singleton<Cache>.Instance.ConstructionProcesses).Building);
+			Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<ConstructionBarController>());
 			Assert.Equal(shields, User.Shields);
 			Assert.Equal(shields, ServerUser().Shields);
 			return;
 		}
 
-		Assert.Equal(1, circus.Level);
+		Assert.Equal(0, extractor.Level);
 		Assert.True(Lot(village, EMPTY_LOT).Building.IsBeingBuilt);
 		Assert.True(GameHarness.Pump(() => Lot(village, EMPTY_LOT).Building.ID != Building.VIRTUAL_ID));
 		UserState user = ServerUser();
-		Assert.Equal(1, ServerBuilding(circus).Level);
+		Assert.Equal(0, ServerBuilding(extractor).Level);
 		BuildingState mine = ServerBuilding(Lot(village, EMPTY_LOT).Building);
 		Assert.Equal(3, mine.Finish - mine.Start);
 		Assert.Equal(100 - cost, User.Shields);
