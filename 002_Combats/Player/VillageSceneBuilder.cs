@@ -799,7 +799,8 @@ namespace Player
 		}
 
 		// The chat, which its button opens (swapping its icon): the controller connects to the chat
-		// server whose address the host sets (ChatController.serverip).
+		// server whose address the host sets (ChatController.serverip) and shows each message as a
+		// copy of its row prefab in the message list.
 		static void AddChat()
 		{
 			ChatController chat = Scenes.Add<ChatController>("Chat");
@@ -810,6 +811,10 @@ namespace Player
 			Button button = chatButton.gameObject.AddComponent<Button>();
 			button.onClick.AddListener(chatButton.OnButtonClick);
 			button.onClick.AddListener(chat.Init);
+
+			chat.messagePrefab = Scenes.Add<MessageTextChat>("MessageRow", Scenes.PrefabHolder());
+			chat.messagePrefab.gameObject.AddComponent<LayoutElement>();
+			chat.messageList = Scenes.Add<RectTransform>("MessageList", chat.transform);
 		}
 
 		// Labels in the user's language: the attack button's, localised once Configuration and Cache

@@ -14,6 +14,10 @@ public class ChatController : Singleton <Settings> {
 
 	public string chatsend = string.Empty;
 
+	// Each message of the chat: a copy of this row, under the list.
+	public MessageTextChat messagePrefab;
+	public Transform messageList;
+
 	public static bool init = false;
 	public static bool kickclone = false;
 	public static bool ksent = false;
@@ -107,7 +111,7 @@ public class ChatController : Singleton <Settings> {
 		if (conn_status == 1 && chatsend != string.Empty)
 		{
 			SendLine("PRIVMSG #" + channel + " :" + chatsend);
-			myString0 = myString0 + "\n" + mynick + ": " + chatsend;
+			AddMessage(mynick, chatsend, cc_myself);
 			chatsend = string.Empty;
 		}
 	}
@@ -129,8 +133,22 @@ public class ChatController : Singleton <Settings> {
 		else if (words.Length > 3 && words[1] == "PRIVMSG" && string.Equals(words[2], "#" + channel, StringComparison.OrdinalIgnoreCase))
 		{
 			string nick = words[0].Substring(1).Split('!')[0];
-			myString0 = myString0 + "\n" + nick + ": " + line.Substring(line.IndexOf(" :") + 2);
+			AddMessage(nick, line.Substring(line.IndexOf(" :") + 2), cc_msg);
 		}
+	}
+
+	// A message added to the log and drawn as a row of the list, in the colour's hex (the tag
+	// without its brackets: DrawMessage reads the hex after "C ").
+	private void AddMessage(string user, string message, string color)
+	{
+		myString0 = myString0 + "\n" + user + ": " + message;
+		MessageTextChat row = Instantiate(messagePrefab);
+		row.transform.SetParent(messageList, false);
+		row.username = user;
+		row.message = message;
+		row.color = color.Trim('[', ']');
+		row.hour = DateTime.Now.ToString("HH:mm");
+		row.DrawMessage();
 	}
 
 	private void SendLine(string line)

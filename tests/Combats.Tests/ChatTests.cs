@@ -97,6 +97,12 @@ public class ChatTests
 		return UnityEngine.Object.FindObjectOfType<ButtonChatController>().GetComponent<Button>();
 	}
 
+	// The rows of the chat's message list, in order.
+	static MessageTextChat[] Rows(ChatController chat)
+	{
+		return chat.messageList.GetComponentsInChildren<MessageTextChat>();
+	}
+
 	static Sprite Icon()
 	{
 		return UnityEngine.Object.FindObjectOfType<ButtonChatController>().GetComponentInChildren<Image>().sprite;
@@ -119,12 +125,19 @@ public class ChatTests
 			string me = ChatController.mynick;
 			Assert.True(GameHarness.Pump(() => friend.Got(":" + me + "!", " JOIN :" + CHANNEL)));
 			friend.Send("PRIVMSG " + CHANNEL + " :Hello, " + me);
-			Assert.True(GameHarness.Pump(() => ChatController.myString0.Contains("\n" + friend.Nick + ": Hello, " + me)));
+			friend.Send("PRIVMSG " + CHANNEL + " :How are you?");
+			Assert.True(GameHarness.Pump(() => Rows(chat).Length == 2));
+			Assert.Equal(new[] { "Hello, " + me, "How are you?" }, Array.ConvertAll(Rows(chat), x => x.message));
+			Assert.Equal("<color=#33EE66FF>" + friend.Nick + " </color> : How are you?", Rows(chat)[1].textMessage.text);
+			Assert.Contains("\n" + friend.Nick + ": Hello, " + me, ChatController.myString0);
 
 			chat.chatsend = "Hi there";
 			Assert.True(GameHarness.Pump(() => friend.Got(":" + me + "!", " PRIVMSG " + CHANNEL + " :Hi there")));
 			Assert.EndsWith("\n" + me + ": Hi there", ChatController.myString0);
 			Assert.Equal(string.Empty, chat.chatsend);
+			Assert.Equal(3, Rows(chat).Length);
+			Assert.Equal("<color=#338899FF>" + me + " </color> : Hi there", Rows(chat)[2].textMessage.text);
+			Assert.Matches(@"^\d\d:\d\d$", Rows(chat)[2].hour);
 		}
 	}
 
