@@ -800,7 +800,8 @@ namespace Player
 
 		// The chat, which its button opens (swapping its icon): the controller connects to the chat
 		// server whose address the host sets (ChatController.serverip) and shows each message as a
-		// copy of its row prefab in the message list.
+		// copy of its row prefab in the message list; the input field, at the end of an edit, hands
+		// its text to the chat and is emptied.
 		static void AddChat()
 		{
 			ChatController chat = Scenes.Add<ChatController>("Chat");
@@ -815,6 +816,9 @@ namespace Player
 			chat.messagePrefab = Scenes.Add<MessageTextChat>("MessageRow", Scenes.PrefabHolder());
 			chat.messagePrefab.gameObject.AddComponent<LayoutElement>();
 			chat.messageList = Scenes.Add<RectTransform>("MessageList", chat.transform);
+			InputField input = Scenes.Add<InputField>("InputField", chat.transform);
+			input.onEndEdit.AddListener(chat.OnEndEdit);
+			input.onEndEdit.AddListener(x => input.text = string.Empty);
 		}
 
 		// Labels in the user's language: the attack button's, localised once Configuration and Cache

@@ -151,6 +151,12 @@ public class ChatController : Singleton <Settings> {
 		row.DrawMessage();
 	}
 
+	// The end of an edit of the chat's input field: what the player typed goes out next.
+	public void OnEndEdit(string message)
+	{
+		chatsend = message;
+	}
+
 	private void SendLine(string line)
 	{
 		Writer.WriteLine(line);

@@ -131,7 +131,10 @@ public class ChatTests
 			Assert.Equal("<color=#33EE66FF>" + friend.Nick + " </color> : How are you?", Rows(chat)[1].textMessage.text);
 			Assert.Contains("\n" + friend.Nick + ": Hello, " + me, ChatController.myString0);
 
-			chat.chatsend = "Hi there";
+			InputField input = chat.GetComponentInChildren<InputField>();
+			input.text = "Hi there";
+			input.onEndEdit.Invoke(input.text);
+			Assert.Equal(string.Empty, input.text);
 			Assert.True(GameHarness.Pump(() => friend.Got(":" + me + "!", " PRIVMSG " + CHANNEL + " :Hi there")));
 			Assert.EndsWith("\n" + me + ": Hi there", ChatController.myString0);
 			Assert.Equal(string.Empty, chat.chatsend);
