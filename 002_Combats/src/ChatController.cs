@@ -157,6 +157,16 @@ public class ChatController : Singleton <Settings> {
 		chatsend = message;
 	}
 
+	// The chat goes with its scene: its connection closes, so that a new chat connects again.
+	void OnDestroy()
+	{
+		if (mySocket != null)
+		{
+			mySocket.Close();
+		}
+		conn_status = 0;
+	}
+
 	private void SendLine(string line)
 	{
 		Writer.WriteLine(line);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -66,6 +67,15 @@ public class ChatTests
 			lock (mLines)
 			{
 				return mLines.Exists(x => Array.TrueForAll(parts, x.Contains));
+			}
+		}
+
+		// The lines with all the parts that have come.
+		public int Count(params string[] parts)
+		{
+			lock (mLines)
+			{
+				return mLines.FindAll(x => Array.TrueForAll(parts, x.Contains)).Count;
 			}
 		}
 
@@ -141,6 +151,17 @@ public class ChatTests
 			Assert.Equal(3, Rows(chat).Length);
 			Assert.Equal("<color=#338899FF>" + me + " </color> : Hi there", Rows(chat)[2].textMessage.text);
 			Assert.Matches(@"^\d\d:\d\d$", Rows(chat)[2].hour);
+
+			// The village reloaded from the first scene, as a language change reloads it: its new chat
+			// connects again.
+			Village village = UnityEngine.Object.FindObjectOfType<Village>();
+			SceneManager.LoadScene(Player.Scenes.InitialLoading);
+			Assert.True(GameHarness.Pump(() => village == null && GameHarness.VillageShown()));
+			chat = UnityEngine.Object.FindObjectOfType<ChatController>();
+			ChatButton().onClick.Invoke();
+			Assert.True(GameHarness.Pump(() => friend.Count(":" + me + "!", " JOIN :" + CHANNEL) == 2));
+			friend.Send("PRIVMSG " + CHANNEL + " :Welcome back");
+			Assert.True(GameHarness.Pump(() => Rows(chat).Length == 1 && Rows(chat)[0].message == "Welcome back"));
 		}
 	}
 
