@@ -4,6 +4,7 @@ using System.IO;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -69,6 +70,15 @@ public class ChatTests
 			}
 		}
 
+		// The lines with all the parts that have come.
+		public int Count(params string[] parts)
+		{
+			lock (mLines)
+			{
+				return mLines.FindAll(x => Array.TrueForAll(parts, x.Contains)).Count;
+			}
+		}
+
 		public void Dispose()
 		{
 			mClient.Dispose();
@@ -97,6 +107,12 @@ public class ChatTests
 		return UnityEngine.Object.FindObjectOfType<ButtonChatController>().GetComponent<Button>();
 	}
 
+	// The rows of the chat's message list, in order.
+	static MessageTextChat[] Rows(ChatController chat)
+	{
+		return chat.messageList.GetComponentsInChildren<MessageTextChat>();
+	}
+
 	static Sprite Icon()
 	{
 		return UnityEngine.Object.FindObjectOfType<ButtonChatController>().GetComponentInChildren<Image>().sprite;
@@ -119,12 +135,33 @@ public class ChatTests
 			string me = ChatController.mynick;
 			Assert.True(GameHarness.Pump(() => friend.Got(":" + me + "!", " JOIN :" + CHANNEL)));
 			friend.Send("PRIVMSG " + CHANNEL + " :Hello, " + me);
-			Assert.True(GameHarness.Pump(() => ChatController.myString0.Contains("\n" + friend.Nick + ": Hello, " + me)));
+			friend.Send("PRIVMSG " + CHANNEL + " :How are you?");
+			Assert.True(GameHarness.Pump(() => Rows(chat).Length == 2));
+			Assert.Equal(new[] { "Hello, " + me, "How are you?" }, Array.ConvertAll(Rows(chat), x => x.message));
+			Assert.Equal("<color=#33EE66FF>" + friend.Nick + " </color> : How are you?", Rows(chat)[1].textMessage.text);
+			Assert.Contains("\n" + friend.Nick + ": Hello, " + me, ChatController.myString0);
 
-			chat.chatsend = "Hi there";
+			InputField input = chat.GetComponentInChildren<InputField>();
+			input.text = "Hi there";
+			input.onEndEdit.Invoke(input.text);
+			Assert.Equal(string.Empty, input.text);
 			Assert.True(GameHarness.Pump(() => friend.Got(":" + me + "!", " PRIVMSG " + CHANNEL + " :Hi there")));
 			Assert.EndsWith("\n" + me + ": Hi there", ChatController.myString0);
 			Assert.Equal(string.Empty, chat.chatsend);
+			Assert.Equal(3, Rows(chat).Length);
+			Assert.Equal("<color=#338899FF>" + me + " </color> : Hi there", Rows(chat)[2].textMessage.text);
+			Assert.Matches(@"^\d\d:\d\d$", Rows(chat)[2].hour);
+
+			// The village reloaded from the first scene, as a language change reloads it: its new chat
+			// connects again.
+			Village village = UnityEngine.Object.FindObjectOfType<Village>();
+			SceneManager.LoadScene(Player.Scenes.InitialLoading);
+			Assert.True(GameHarness.Pump(() => village == null && GameHarness.VillageShown()));
+			chat = UnityEngine.Object.FindObjectOfType<ChatController>();
+			ChatButton().onClick.Invoke();
+			Assert.True(GameHarness.Pump(() => friend.Count(":" + me + "!", " JOIN :" + CHANNEL) == 2));
+			friend.Send("PRIVMSG " + CHANNEL + " :Welcome back");
+			Assert.True(GameHarness.Pump(() => Rows(chat).Length == 1 && Rows(chat)[0].message == "Welcome back"));
 		}
 	}
 
