@@ -32,7 +32,7 @@ namespace Player
 			AddPopupDialogs(prefabs);
 			AddLinks();
 			Button attack = AddCombatDoor();
-			AddChat();
+			AddChat(prefabs);
 			AddLabels(attack.transform);
 			Scenes.Add<SceneLoadedNotifier>("SceneLoadedNotifier");
 		}
@@ -878,7 +878,7 @@ namespace Player
 		// server whose address the host sets (ChatController.serverip) and shows each message as a
 		// copy of its row prefab in the message list; the input field, at the end of an edit, hands
 		// its text to the chat and is emptied.
-		static void AddChat()
+		static void AddChat(Transform prefabs)
 		{
 			ChatController chat = Scenes.Add<ChatController>("Chat");
 			ButtonChatController chatButton = Scenes.Add<ButtonChatController>("ChatButton", chat.transform);
@@ -889,7 +889,7 @@ namespace Player
 			button.onClick.AddListener(chatButton.OnButtonClick);
 			button.onClick.AddListener(chat.Init);
 
-			chat.messagePrefab = Scenes.Add<MessageTextChat>("MessageRow", Scenes.PrefabHolder());
+			chat.messagePrefab = Scenes.Add<MessageTextChat>("MessageRow", prefabs);
 			chat.messagePrefab.gameObject.AddComponent<LayoutElement>();
 			chat.messageList = Scenes.Add<RectTransform>("MessageList", chat.transform);
 			InputField input = Scenes.Add<InputField>("InputField", chat.transform);
