@@ -273,8 +273,9 @@ namespace Player
 			return die;
 		}
 
-		// A side's dice: its container and the thrower that throws them forward, spinning, from a
-		// point along its line; its recorded throws replay in the tutorial.
+		// A side's dice: its container and the thrower that throws them forward from a point along its
+		// line, spinning about an axis at random, so that a die turns any face up; its recorded throws
+		// replay in the tutorial.
 		static DiceContainerController AddDiceContainer(string name, float x, DiceProvider provider, Camera diceCamera, Transform prefabs)
 		{
 			DiceContainerController container = Scenes.Add<DiceContainerController>(name);
@@ -294,8 +295,8 @@ namespace Player
 			push.throwStrength = 8f;
 			DiceMaster.Spinner spin = thrower.gameObject.AddComponent<DiceMaster.Spinner>();
 			spin.axis = Vector3.right;
-			spin.randomAxisOffset = 1f;
-			spin.spinTorque = 20f;
+			spin.randomAxisOffset = 5f;
+			spin.spinTorque = 10f;
 			PositionWarper warper = thrower.gameObject.AddComponent<PositionWarper>();
 			warper.target = thrower.transform;
 			warper.x = true;

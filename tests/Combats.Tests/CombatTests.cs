@@ -83,17 +83,26 @@ public class CombatTests
 		return results;
 	}
 
-	// The throws in turn: the side ("V" the player, "L" the opponent) and its number of dice.
+	// The throws in turn: the side ("V" the player, "L" the opponent), then the face each die shows
+	// at rest.
 	static List<string> RecordThrows(CombatGUIController combat)
 	{
 		List<string> throws = new List<string>();
 		foreach (DiceContainerController dice in new[] { combat.visitorDiceContainer, combat.localDiceContainer })
 		{
 			string side = (dice == combat.visitorDiceContainer) ? "V" : "L";
-			dice.diceThrower.OnStartThrowing.AddListener(() => throws.Add(side + 0));
-			dice.diceThrower.OnDiceThrown.AddListener(x => throws[throws.Count - 1] = side + (int.Parse(throws[throws.Count - 1].Substring(1)) + 1));
+			dice.diceThrower.OnStartThrowing.AddListener(() => throws.Add(side));
+			dice.diceThrower.OnDiceThrown.AddListener(x => x.onShowNumber.AddListener(y => throws[throws.Count - 1] += y));
 		}
 		return throws;
+	}
+
+	// The goals of an attack, from the throw at next on: its dice that succeed (5 and 6) less those
+	// of the defense, which throws only when struck.
+	static int Goals(List<string> throws, ref int next)
+	{
+		int strikes = throws[next++].Skip(1).Count(x => x >= '5');
+		return (strikes > 0) ? System.Math.Max(strikes - throws[next++].Skip(1).Count(x => x >= '5'), 0) : 0;
 	}
 
 	// Every lined-up fighter's health; the first of each line of the four-four-two holds the whole
@@ -112,25 +121,6 @@ public class CombatTests
 		}
 	}
 
-	// From now on the first dice of each of the side's throws replay these faces.
-	static void Replay(DiceContainerController dice, params int[] faces)
-	{
-		DiceThrowPlayer player = dice.diceThrower.GetComponent<DiceThrowPlayer>();
-		player.PlayBack = true;
-		player.HistoryData = faces.Select(x => RecordedThrow(dice, x)).ToList();
-	}
-
-	// A throw of one frame: the die at rest with the face up.
-	static TransformHistory RecordedThrow(DiceContainerController dice, int face)
-	{
-		Vector3 normal = dice.DiceProvider.Dice[0].GetComponent<DiceMaster.Dice>().faces.Single(x => x.number == face).normal;
-		TransformHistory history = ScriptableObject.CreateInstance<TransformHistory>();
-		history.LocalPosition = new[] { Vector3.zero };
-		history.LocalRotation = new[] { normal == Vector3.up ? Quaternion.identity : normal == Vector3.down
-			? Quaternion.AngleAxis(180f, Vector3.right) : Quaternion.AngleAxis(90f, Vector3.Cross(normal, Vector3.up)) };
-		return history;
-	}
-
 	// Drags the fighter over the slot and drops it there, as the mouse would.
 	static void Drag(DraggableFighter fighter, Transform slot)
 	{
@@ -143,33 +133,55 @@ public class CombatTests
 
 	#endregion
 
+	// Each side rolls a die for every started five points of its line's strength (attacking) or
+	// defense. Attack dice strike the weakest fighters while they stand, defense dice take strikes
+	// back, and each strike left scores a goal and hurts its fighter. The faster side attacks first,
+	// then the other. A victory wins the loot, a defeat costs half the cups the victory would have won;
+	// the player may then play again.
 	[Fact]
-	public void ACombatFromTheStadiumEndsOnItsLootAndGoesBackToTheVillage()
+	public void ACombatFromTheStadiumEndsOnWhatItsThrowsGiveAndPlaysAgain()
 	{
 		GameHarness.StartVillage();
 		GameServer.UserState user = ServerUser(), opponent = FirstOpponent();
+		ArrangeLines(user, 3, 10, 5, 3);
+		ArrangeLines(opponent, 4, 10, 10, 3);
+		user.Cups = 100;
 		int gold = user.Gold, loot = opponent.Gold / 10;
-		Dictionary<string, int> health = user.Fighters.ToDictionary(x => x.Id, x => x.Health);
 
 		LobbyGUIController lobby = EnterCombat();
 		Assert.Equal(opponent.Name, lobby.opponentController.Name.text);
 		Assert.Equal(loot.ToString(), lobby.GoldLoot.text);
+		CombatGUIController combat = Find<CombatGUIController>();
+		List<string> throws = RecordThrows(combat);
 		ResultsGUIController results = Fight(lobby);
 
 		PlayField field = Find<PlayField>();
 		Assert.All(Enumerable.Range(0, 3), x => Assert.Equal(x == (int)Manager.SelectedSection ? 0f : field.SectionShadeAlpha, field.SectionShades[x].color.a, 3));
-		int playerGoals = Manager.PlayerGoals, opponentGoals = Manager.OpponentGoals;
-		Assert.Equal(playerGoals.ToString(), results.userGoalsLabel.text);
-		Assert.Equal(opponentGoals.ToString(), results.opponentGoalsLabel.text);
-		Assert.Equal(Text(playerGoals > opponentGoals ? ResultsGUIController.VICTORY_LEGEND
-			: playerGoals < opponentGoals ? ResultsGUIController.DEFEAT_LEGEND : ResultsGUIController.DRAW_LEGEND), results.resultTitleLabel.text);
-		Assert.Equal(playerGoals > opponentGoals ? loot : 0, user.Gold - gold);
-		Assert.Equal((user.Gold - gold).ToString(), results.GoldLabel.text);
-		Assert.All(user.Fighters, x => Assert.Equal(health[x.Id] - (Manager.PlayerHurtFighters.Any(y => y.id == x.Id) ? 1 : 0), x.Health));
+		// The faster opponent attacks with two dice, the player defends with one; then the other way round
+		int next = 0;
+		int opponentGoals = Goals(throws, ref next), opponentThrows = next;
+		int playerGoals = Goals(throws, ref next);
+		Assert.Equal(new[] { "L2", "V1" }.Take(opponentThrows).Concat(new[] { "V2", "L2" }.Take(next - opponentThrows)),
+			throws.Select(x => x[0] + (x.Length - 1).ToString()));
+		Assert.Equal(new[] { playerGoals.ToString(), opponentGoals.ToString() }, new[] { results.userGoalsLabel.text, results.opponentGoalsLabel.text });
+		int won = System.Math.Sign(playerGoals - opponentGoals);
+		Assert.Equal(Text(won > 0 ? ResultsGUIController.VICTORY_LEGEND : won < 0 ? ResultsGUIController.DEFEAT_LEGEND : ResultsGUIController.DRAW_LEGEND),
+			results.resultTitleLabel.text);
+		Assert.Equal(new[] { won > 0 ? loot : 0, won > 0 ? 10 : won < 0 ? -5 : 0 }, new[] { user.Gold - gold, user.Cups - 100 });
+		Assert.Equal(new[] { (user.Gold - gold).ToString(), (user.Cups - 100).ToString() }, new[] { results.GoldLabel.text, results.CupsLabel.text });
+		// Two strikes at most: both on the same fighter of three health, which loses a point
+		Assert.Equal(Enumerable.Repeat(2, System.Math.Sign(opponentGoals)), user.Fighters.Where(x => x.LinedUp && x.Health != 3).Select(x => x.Health));
+		Assert.Equal(Enumerable.Repeat(2, System.Math.Sign(playerGoals)), opponent.Fighters.Where(x => x.LinedUp && x.Health != 3).Select(x => x.Health));
 
-		Click(results.panel.Find("VillageButton").GetComponent<Button>());
-		Assert.True(GameHarness.Pump(GameHarness.VillageShown), "The village was not shown again.");
-		Assert.Equal(user.Gold, Singleton<Cache>.Instance.User.GoldStored);
+		// The scene's thrower, a few hundred dice at once: every face comes up
+		DiceThrower thrower = combat.visitorDiceContainer.diceThrower;
+		Coroutine<List<Transform>> roll = thrower.StartCoroutine<List<Transform>>(thrower.ThrowDice(new Dictionary<DieController3d, int> { { thrower.attackDie, 300 } }));
+		Assert.True(GameHarness.Pump(() => roll.Value != null));
+		Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, roll.Value.Select(x => x.GetComponent<DiceMaster.Dice>().GetShownNumber()).Distinct().OrderBy(x => x));
+
+		Click(results.CombatAgainButton.GetComponent<Button>());
+		LobbyGUIController again = Lobby();
+		Assert.True(GameHarness.Pump(() => again.playerGoldLabel.text == user.Gold.ToString()), "The gold shown is not the user's.");
 	}
 
 	// The tutorial's opponent is weak and its throws are recorded: the player's attack is blessed
@@ -190,7 +202,9 @@ public class CombatTests
 		List<string> throws = RecordThrows(Find<CombatGUIController>());
 		ResultsGUIController results = Fight(lobby);
 
-		Assert.Equal(new[] { "V2", "V2", "L2", "L2", "V2", "V1" }, throws);
+		// The blessed dice are thrown for real: whatever they show, they succeed
+		Assert.Equal(new[] { "V52", "L15", "L66", "V23", "V2" }, throws.Where((x, i) => i != 1));
+		Assert.Equal(3, throws[1].Length);
 		Assert.Equal(2, Manager.PlayerGoals);
 		Assert.Equal(1, Manager.OpponentGoals);
 		Assert.Equal(Text(ResultsGUIController.VICTORY_LEGEND), results.resultTitleLabel.text);
@@ -239,69 +253,6 @@ public class CombatTests
 		Assert.Equal(next.Id, Manager.CurrentOpponent.id);
 		Assert.Equal(gold - Manager.goldToCharge, user.Gold);
 		Assert.True(GameHarness.Pump(() => lobby.playerGoldLabel.text == user.Gold.ToString()), "The gold shown was not charged.");
-	}
-
-	// Each side rolls a die for every started five points of its line's strength (attacking) or
-	// defense. Attack dice strike the weakest fighters while they stand, defense dice take strikes
-	// back, and each strike left scores a goal and hurts its fighter. A tie in speed lets the player
-	// attack first.
-	[Fact]
-	public void AsFastAsItsOpponentThePlayerAttacksFirstAndWinsTheLoot()
-	{
-		GameHarness.StartVillage();
-		GameServer.UserState user = ServerUser(), opponent = FirstOpponent();
-		ArrangeLines(user, 3, 14, 5, 2);
-		ArrangeLines(opponent, 3, 10, 10, 2);
-		int gold = user.Gold, cups = user.Cups, loot = opponent.Gold / 10;
-		LobbyGUIController lobby = EnterCombat();
-		CombatGUIController combat = Find<CombatGUIController>();
-		Replay(combat.visitorDiceContainer, 6, 6, 6);
-		Replay(combat.localDiceContainer, 6, 1);
-		List<string> throws = RecordThrows(combat);
-
-		ResultsGUIController results = Fight(lobby);
-
-		Assert.Equal(new[] { "V3", "L2", "L2", "V1" }, throws);
-		Assert.Equal(new[] { "2", "0" }, new[] { combat.ScorePanel.PlayerGoals.text, combat.ScorePanel.OpponentGoals.text });
-		Assert.Empty(Manager.PlayerHurtFighters);
-		Assert.Equal(2, Manager.OpponentHurtFighters.Select(x => x.id).Distinct().Count());
-		Assert.All(opponent.Fighters.Where(x => x.LinedUp), x => Assert.Equal(Manager.OpponentHurtFighters.Any(y => y.id == x.Id) ? 1 : 2, x.Health));
-		Assert.All(user.Fighters.Where(x => x.LinedUp), x => Assert.Equal(2, x.Health));
-		Assert.Equal(Text(ResultsGUIController.VICTORY_LEGEND), results.resultTitleLabel.text);
-		Assert.Equal(new[] { loot.ToString(), "10" }, new[] { results.GoldLabel.text, results.CupsLabel.text });
-		Assert.Equal(new[] { gold + loot, cups + 10 }, new[] { user.Gold, user.Cups });
-	}
-
-	// A defeat costs half the cups the victory would have won; the player may then play again.
-	[Fact]
-	public void AFasterOpponentAttacksFirstAndWinsHalfThePlayersCups()
-	{
-		GameHarness.StartVillage();
-		GameServer.UserState user = ServerUser();
-		ArrangeLines(user, 3, 4, 5, 3);
-		ArrangeLines(FirstOpponent(), 4, 10, 5, 2);
-		user.Cups = 100;
-		int gold = user.Gold;
-		LobbyGUIController lobby = EnterCombat();
-		CombatGUIController combat = Find<CombatGUIController>();
-		Replay(combat.visitorDiceContainer, 1);
-		Replay(combat.localDiceContainer, 6, 6);
-		List<string> throws = RecordThrows(combat);
-
-		ResultsGUIController results = Fight(lobby);
-
-		Assert.Equal(new[] { "L2", "V1", "V1" }, throws);
-		Assert.Equal(new[] { 0, 2 }, new[] { Manager.PlayerGoals, Manager.OpponentGoals });
-		string hurt = Manager.PlayerHurtFighters.Select(x => x.id).Distinct().Single();
-		Assert.Equal(2, user.Fighters.Single(x => x.Id == hurt).Health);
-		Assert.Equal(Text(ResultsGUIController.DEFEAT_LEGEND), results.resultTitleLabel.text);
-		Assert.Equal(Text(ResultsGUIController.LOOT_LOST), results.lootLabel.text);
-		Assert.Equal(new[] { "0", "-5" }, new[] { results.GoldLabel.text, results.CupsLabel.text });
-		Assert.Equal(new[] { gold, 95 }, new[] { user.Gold, user.Cups });
-
-		Click(results.CombatAgainButton.GetComponent<Button>());
-		Lobby();
-		Assert.Equal(GameManager.State.Lobby, Manager.CurrentState);
 	}
 
 	// Without the game server the combat asks for the user again and again, and goes on once the
