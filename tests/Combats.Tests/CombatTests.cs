@@ -186,15 +186,20 @@ public class CombatTests
 
 	// The tutorial's opponent is weak and its throws are recorded: the player's attack is blessed
 	// with two sure dice, and its defense helped with one when the opponent's strikes would match
-	// the player's goals. The server keeps no trace of it.
+	// the player's goals. The server keeps no trace of it but the step done.
 	[Fact]
-	public void TheCombatTutorialReplaysItsThrowsToAVictory()
+	public void TheCombatTutorialReplaysItsThrowsToAVictoryAndSavesItsStep()
 	{
-		GameHarness.StartVillage();
+		string[] steps = { Tutorial.FIRST_ATTACK, Tutorial.BUILD_MANA_EXTRACTOR, Tutorial.FINISH_MANA_EXTRACTOR, Tutorial.COLLECT_MANA,
+			Tutorial.HEAL_PLAYERS, Tutorial.FINISH_TUTORIAL };
+		GameHarness.StartVillage(arrange: x =>
+		{
+			x.Tutorials.ExceptWith(steps);
+			x.Buildings.Find(y => y.Type == BuildingType.Stadium).Level = 0;
+		});
 		GameServer.UserState user = ServerUser();
 		int gold = user.Gold, cups = user.Cups, reports = user.BattleReports.Count;
 		Dictionary<string, int> health = user.Fighters.ToDictionary(x => x.Id, x => x.Health);
-		Singleton<DataPusher>.Instance.Push(DataPusher.ACTIVATE_COMBATS_TUTORIAL, true);
 
 		LobbyGUIController lobby = EnterCombat();
 		Assert.True(Manager.IsTutorial);
@@ -210,6 +215,8 @@ public class CombatTests
 		Assert.Equal(Text(ResultsGUIController.VICTORY_LEGEND), results.resultTitleLabel.text);
 		Assert.False(results.CombatAgainButton.gameObject.activeSelf);
 		Assert.Equal(false, Singleton<DataPusher>.Instance.GetData(DataPusher.ACTIVATE_COMBATS_TUTORIAL));
+		Assert.True(GameHarness.Pump(() => user.Tutorials.Contains(Tutorial.FIRST_ATTACK)), "The first attack was not saved.");
+		Assert.Equal(steps.Skip(1), steps.Where(x => !user.Tutorials.Contains(x)));
 		Assert.Equal(new[] { gold, cups, reports }, new[] { user.Gold, user.Cups, user.BattleReports.Count });
 		Assert.All(user.Fighters, x => Assert.Equal(health[x.Id], x.Health));
 	}

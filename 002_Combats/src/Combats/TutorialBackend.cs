@@ -8,7 +8,8 @@ namespace Combats
 	/// <summary>
 	/// The combat tutorial's backend: it answers every call from its own script, without the server.
 	/// The player is the village's user and team; the opponent is a weak scripted squad. Answers come a
-	/// frame later, as the server's would.
+	/// frame later, as the server's would. The battle's end completes the tutorial's first attack, which
+	/// the village's cache saves as it saves every step.
 	/// </summary>
 	public class TutorialBackend : MonoBehaviour, IServerCommunication
 	{
@@ -24,7 +25,7 @@ namespace Combats
 		private static readonly int OPPONENT_SPEED = 1;
 		private static readonly int OPPONENT_STRENGTH = 3;
 		private static readonly int OPPONENT_DEFENSE = 2;
-		// The tutorial changes nothing on the server, so it promises and gives no loot
+		// The tutorial's combat changes nothing on the server but its step, so it promises and gives no loot
 		private static readonly int GOLD_LOOT = 0;
 		private static readonly int CUPS_LOOT = 0;
 
@@ -111,6 +112,7 @@ namespace Combats
 		public void BattleEnds(int visitorVirtualGoals, int localVirtualGoals, List<Fighter> opponentHurtFighters, List<Fighter> playerHurtFighters,
 		                       Potion playerUsedPotion, Potion opponentUsedPotion, Action<Loot, string, string, int> callback)
 		{
+			Cache.Instance.CompleteTutorial(TutorialStep.FirstAttack);
 			Answer(() => callback(new Loot(GOLD_LOOT, CUPS_LOOT, 0, 0, 0, string.Empty), string.Empty, string.Empty, -1));
 		}
 
