@@ -25,10 +25,10 @@ namespace Player
 			Transform prefabs = Scenes.PrefabHolder();
 			AddCamera();
 			Village village = AddVillage(prefabs);
+			AddDialogs(prefabs);
 			AddHud(prefabs);
 			AddSubMenu(village);
 			AddTutorial(village);
-			AddDialogs(prefabs);
 			AddPopupDialogs(prefabs);
 			AddLinks();
 			AddCombatDoor();
@@ -245,7 +245,8 @@ namespace Player
 		}
 
 		// The dialogs that show once Cache and Configuration are ready: the registered ones, the
-		// failed battle and offline attacks, and the promo or push page.
+		// failed battle and offline attacks, and the promo or push page. They start before the HUD,
+		// so that the league check has answered when the HUD shows its first menu to the tutorial.
 		static void AddDialogs(Transform prefabs)
 		{
 			Scenes.Add<HudEventManager>("HudEventManager");

@@ -110,6 +110,7 @@ public class TutorialTests
 			&& UnityEngine.Object.FindObjectOfType<Combats.LobbyGUIController>() != null));
 	}
 
+	// The hint waits until the offline attacks, shown on arrival, are accepted.
 	[Fact]
 	public void AfterTheTutorialTheCoachHintsAtTheUpgradedStadiumOnce()
 	{
@@ -119,7 +120,10 @@ public class TutorialTests
 			user.Buildings.Find(x => x.Type == BuildingType.Stadium).Level = 1;
 		});
 		Assert.IsType<VillageMenu>(Singleton<HudController>.Instance.CurrentMenu);
-		Assert.True(Shows(TutorialSandbox.STADIUM_UPGRADED_STRING));
+		Assert.False(Shows(TutorialSandbox.STADIUM_UPGRADED_STRING));
+		UnityEngine.Object.FindObjectOfType<BattleOfflineAttacksLogController>().GetComponentsInChildren<Button>().Single(x => x.name == "AcceptButton").onClick.Invoke();
+		Assert.True(GameHarness.Pump(() => Shows(TutorialSandbox.STADIUM_UPGRADED_STRING)));
+
 
 		Accept();
 		Assert.True(GameHarness.Pump(() => Saved(Tutorial.STADIUM_UPGRADED) && !Coach.btnAccept.activeInHierarchy));
