@@ -1,7 +1,7 @@
 /*
  * The village scene: the camera, the isometric village with its lots and bounds, the HUD, the
  * dialogs raised once Cache and Configuration are ready, and the door to the combat. The sizes are
- * in tiles: lots of 3x3 around a 6x6 stadium lot at the origin, where the game server puts the
+ * in tiles: lots of 3x3 around a 3x3 stadium lot at the origin, where the game server puts the
  * starting buildings.
  */
 using System.Collections.Generic;
@@ -15,9 +15,9 @@ namespace Player
 {
 	public static class VillageSceneBuilder
 	{
-		static readonly int2 VILLAGE = new int2(18, 18);
+		static readonly int2 VILLAGE = new int2(15, 15);
 		static readonly int2 LOT = new int2(3, 3);
-		static readonly int2 STADIUM = new int2(6, 6);
+		static readonly int2 STADIUM = new int2(3, 3);
 		static readonly int2 BOUND = new int2(3, 3);
 
 		public static void Build()

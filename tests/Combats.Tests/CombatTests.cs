@@ -186,9 +186,10 @@ public class CombatTests
 
 	// The tutorial's opponent is weak and its throws are recorded: the player's attack is blessed
 	// with two sure dice, and its defense helped with one when the opponent's strikes would match
-	// the player's goals. The server keeps no trace of it but the step done.
+	// the player's goals. The server keeps no trace of it but the step done; back in the village the
+	// coach goes on to the mana extractor, on the empty lot above the stadium's.
 	[Fact]
-	public void TheCombatTutorialReplaysItsThrowsToAVictoryAndSavesItsStep()
+	public void TheCombatTutorialReplaysItsThrowsToAVictoryAndTheCoachGoesOn()
 	{
 		string[] steps = { Tutorial.FIRST_ATTACK, Tutorial.BUILD_MANA_EXTRACTOR, Tutorial.FINISH_MANA_EXTRACTOR, Tutorial.COLLECT_MANA,
 			Tutorial.HEAL_PLAYERS, Tutorial.FINISH_TUTORIAL };
@@ -219,6 +220,19 @@ public class CombatTests
 		Assert.Equal(steps.Skip(1), steps.Where(x => !user.Tutorials.Contains(x)));
 		Assert.Equal(new[] { gold, cups, reports }, new[] { user.Gold, user.Cups, user.BattleReports.Count });
 		Assert.All(user.Fighters, x => Assert.Equal(health[x.Id], x.Health));
+
+		Click(results.panel.Find("VillageButton").GetComponent<Button>());
+		Assert.True(GameHarness.Pump(GameHarness.VillageShown), "The village was not shown again.");
+		TutorialPanel coach = Find<TutorialPanel>();
+		Assert.True(GameHarness.Pump(() => coach.textTutorial.text == Text(Tutorial.CONSTRUCT_MANA_EXTRACTOR_0)));
+		BuildingController lot = Lot(Find<Village>(), new int2(2, 4));
+		Assert.True(GameHarness.Pump(() =>
+		{
+			ClickCoach();
+			return coach.hand.activeSelf && coach.hand.transform.position == lot.transform.position;
+		}), "The coach did not point at the lot.");
+		Assert.Null(lot.Building);
+		Assert.True(lot.Interactable);
 	}
 
 	[Fact]

@@ -59,7 +59,7 @@ public class GameLoaderTests
 		Assert.True(loadingScreen.alpha <= 0f);
 		Village village = UnityEngine.Object.FindObjectOfType<Village>();
 		Cache cache = Singleton<Cache>.Instance;
-		Assert.Equal(33, village.BuildingLots.Count);
+		Assert.Equal(25, village.BuildingLots.Count);
 		List<Building> buildings = cache.Buildings;
 		Assert.Equal(buildings.OrderBy(x => x.ID), village.BuildingLots.Where(x => x.Building != null).Select(x => x.Building).OrderBy(x => x.ID));
 		foreach (Building building in buildings)

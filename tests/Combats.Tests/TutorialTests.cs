@@ -14,6 +14,8 @@ public class TutorialTests
 	// The starting village: a ruined stadium on the lot at the origin, a gold mine beside it
 	static readonly int2 STADIUM = new int2(2, 2);
 	static readonly int2 GOLD_MINE = new int2(-2, 1);
+	// The empty lot above the stadium's, where the coach has the mana extractor built
+	static readonly int2 EXTRACTOR = new int2(2, 4);
 
 	// The main tutorial's steps, in order
 	static readonly string[] STEPS = { Tutorial.PRESENTATION, Tutorial.COLLECT_GOLD, Tutorial.REBUILD_STADIUM, Tutorial.FINISH_STADIUM,
@@ -44,7 +46,8 @@ public class TutorialTests
 	}
 
 	// The village of a user who has done the first steps of the tutorial (and, when the stadium's
-	// steps are done, rebuilt it).
+	// steps are done, rebuilt it; after the first attack, a fighter knocked out, whom the coach has
+	// healed: the server's new users have none).
 	static Village StartAfter(int steps)
 	{
 		return GameHarness.StartVillage(arrange: user =>
@@ -54,6 +57,10 @@ public class TutorialTests
 			if (steps > Array.IndexOf(STEPS, Tutorial.FINISH_STADIUM))
 			{
 				user.Buildings.Find(x => x.Type == BuildingType.Stadium).Level = 0;
+			}
+			if (steps > Array.IndexOf(STEPS, Tutorial.FIRST_ATTACK))
+			{
+				user.Fighters.Find(x => x.Id == "player-1").Health = 0;
 			}
 		});
 	}
@@ -110,6 +117,54 @@ public class TutorialTests
 			&& UnityEngine.Object.FindObjectOfType<Combats.LobbyGUIController>() != null));
 	}
 
+	// After the first attack the coach has a mana extractor built on an empty lot, finished for
+	// shields and collected, then the knocked out fighter healed, and the tutorial ends.
+	[Fact]
+	public void AfterTheFirstAttackTheCoachLeadsToTheTutorialsEnd()
+	{
+		Village village = StartAfter(Array.IndexOf(STEPS, Tutorial.BUILD_MANA_EXTRACTOR));
+		BuildingController lot = Lot(village, EXTRACTOR);
+		Assert.True(GameHarness.Pump(() => Shows(Tutorial.CONSTRUCT_MANA_EXTRACTOR_0)));
+		Accept();
+		Assert.True(GameHarness.Pump(() => Shows(Tutorial.CONSTRUCT_MANA_EXTRACTOR_1)));
+		Accept();
+		Assert.True(GameHarness.Pump(() => HandOn(lot.transform.position)));
+		Assert.Null(lot.Building);
+
+		Tap(village, EXTRACTOR);
+		ConstructionMenu menu = Assert.IsType<ConstructionMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		NewBuildingSlotGUI slot = menu.BuildingSlotContainer.GetComponentsInChildren<NewBuildingSlotGUI>().Single(x => x.BuildingType == BuildingType.ManaExtractor);
+		slot.GetComponent<Button>().onClick.Invoke();
+		Assert.True(GameHarness.Pump(() => Saved(Tutorial.BUILD_MANA_EXTRACTOR) && Shows(Tutorial.FINISH_MANA_EXTRACTOR_STEP)));
+		Accept();
+		SubMenuController subMenu = Singleton<SubMenuController>.Instance;
+		Assert.True(GameHarness.Pump(() => HandOn(subMenu.finishButton.transform.position)));
+		subMenu.finishButton.onClick.Invoke();
+		Singleton<DefaultDialogManager>.Instance.paymentButton.onClick.Invoke();
+		Assert.True(GameHarness.Pump(() => Saved(Tutorial.FINISH_MANA_EXTRACTOR) && Shows(Tutorial.COLLECT_MANA_STEP)));
+		Accept();
+		Assert.True(GameHarness.Pump(() => HandOn(lot.transform.position)));
+		Assert.True(GameHarness.Pump(() => lot.GetComponent<ResourceGeneratorController>().IsReadyToCollect));
+		Tap(village, EXTRACTOR);
+		Assert.True(GameHarness.Pump(() => Saved(Tutorial.COLLECT_MANA) && Shows(Tutorial.HEAL_FIGHTERS_STRING)));
+		Accept();
+		Assert.True(GameHarness.Pump(() => HandOn(Lot(village, STADIUM).transform.position)));
+		Tap(village, STADIUM);
+		subMenu.buildingButton.onClick.Invoke();
+		StadiumMenu stadium = Assert.IsType<StadiumMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		StadiumFighter hurt = stadium.FighterList.Single(x => x.mFighter.ID == "player-1");
+		Assert.True(GameHarness.Pump(() => HandOn(hurt.transform.position)));
+		hurt.GetComponent<DraggableSoldier>().Click();
+		Assert.True(GameHarness.Pump(() => Singleton<HudController>.Instance.CurrentMenu is TrainingMenu));
+		Button heal = ((TrainingMenu)Singleton<HudController>.Instance.CurrentMenu).CenteredFighter.HealthController.HealButton;
+		Assert.True(GameHarness.Pump(() => HandOn(heal.transform.position)));
+		heal.onClick.Invoke();
+		Assert.True(GameHarness.Pump(() => Saved(Tutorial.HEAL_PLAYERS) && Shows(Tutorial.FINISH_TUTORIAL_STRING)));
+		Accept();
+		Assert.True(GameHarness.Pump(() => Saved(Tutorial.FINISH_TUTORIAL)));
+		Assert.Equal(STEPS, STEPS.Where(Saved));
+	}
+
 	// The hint waits until the offline attacks, shown on arrival, are accepted.
 	[Fact]
 	public void AfterTheTutorialTheCoachHintsAtTheUpgradedStadiumOnce()
@@ -123,7 +178,6 @@ public class TutorialTests
 		Assert.False(Shows(TutorialSandbox.STADIUM_UPGRADED_STRING));
 		UnityEngine.Object.FindObjectOfType<BattleOfflineAttacksLogController>().GetComponentsInChildren<Button>().Single(x => x.name == "AcceptButton").onClick.Invoke();
 		Assert.True(GameHarness.Pump(() => Shows(TutorialSandbox.STADIUM_UPGRADED_STRING)));
-
 
 		Accept();
 		Assert.True(GameHarness.Pump(() => Saved(Tutorial.STADIUM_UPGRADED) && !Coach.btnAccept.activeInHierarchy));
