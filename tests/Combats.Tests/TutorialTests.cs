@@ -154,7 +154,7 @@ public class TutorialTests
 		StadiumMenu stadium = Assert.IsType<StadiumMenu>(Singleton<HudController>.Instance.CurrentMenu);
 		StadiumFighter hurt = stadium.FighterList.Single(x => x.mFighter.ID == "player-1");
 		Assert.True(GameHarness.Pump(() => HandOn(hurt.transform.position)));
-		hurt.GetComponent<DraggableSoldier>().Click();
+		hurt.GetComponent<UnityEngine.EventSystems.EventTrigger>().OnPointerClick(null);
 		Assert.True(GameHarness.Pump(() => Singleton<HudController>.Instance.CurrentMenu is TrainingMenu));
 		Button heal = ((TrainingMenu)Singleton<HudController>.Instance.CurrentMenu).CenteredFighter.HealthController.HealButton;
 		Assert.True(GameHarness.Pump(() => HandOn(heal.transform.position)));
