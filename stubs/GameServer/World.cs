@@ -16,6 +16,8 @@ namespace GameServer
 		private static readonly string[] BOT_NAMES = { "Ana", "Bruno", "Carla", "Diego", "Elena", "Fede" };
 		private static readonly int[] BOT_CUPS = { 15, 35, 55, 70, 90, 140 };
 		private static readonly int LINED_UP = 11;
+		// The lined-up fighter who starts knocked out, whom the tutorial has healed after the first attack
+		private static readonly int KNOCKED_OUT = 10;
 		private static readonly int EXPERIENCE_PER_LEVEL = 100;
 		// Where the starting buildings stand: the stadium's lot starts at the village's origin and
 		// the gold mine's lot beside it
@@ -137,7 +139,7 @@ namespace GameServer
 			user.Buildings.Add(new BuildingState { Id = user.NextBuildingId++, Type = BuildingType.GoldMine, Level = 0,
 				X = GOLD_MINE_POSITION[0], Y = GOLD_MINE_POSITION[1], Start = now, Finish = now, LastHarvest = now - GOLD_MINE_AGE });
 
-			// Eleven lined up in the formation, the rest in reserve; a few are hurt
+			// Eleven lined up in the formation, the rest in reserve; a few are hurt, one knocked out
 			for (int i = 0; i < FIGHTER_NAMES.Length; i++)
 			{
 				FighterState fighter = new FighterState
@@ -147,7 +149,7 @@ namespace GameServer
 					Attack = 1 + i % 3,
 					Defense = 1 + (i + 1) % 3,
 					Speed = 1 + (i + 2) % 3,
-					Health = (i % 4 == 3) ? 3 : 5,
+					Health = (i == KNOCKED_OUT) ? 0 : (i % 4 == 3) ? 3 : 5,
 					Position = (i < LINED_UP) ? i : i - LINED_UP,
 					LinedUp = i < LINED_UP,
 					Start = now,

@@ -46,8 +46,7 @@ public class TutorialTests
 	}
 
 	// The village of a user who has done the first steps of the tutorial (and, when the stadium's
-	// steps are done, rebuilt it; after the first attack, a fighter knocked out, whom the coach has
-	// healed: the server's new users have none).
+	// steps are done, rebuilt it).
 	static Village StartAfter(int steps)
 	{
 		return GameHarness.StartVillage(arrange: user =>
@@ -57,10 +56,6 @@ public class TutorialTests
 			if (steps > Array.IndexOf(STEPS, Tutorial.FINISH_STADIUM))
 			{
 				user.Buildings.Find(x => x.Type == BuildingType.Stadium).Level = 0;
-			}
-			if (steps > Array.IndexOf(STEPS, Tutorial.FIRST_ATTACK))
-			{
-				user.Fighters.Find(x => x.Id == "player-1").Health = 0;
 			}
 		});
 	}
@@ -152,7 +147,7 @@ public class TutorialTests
 		Tap(village, STADIUM);
 		subMenu.buildingButton.onClick.Invoke();
 		StadiumMenu stadium = Assert.IsType<StadiumMenu>(Singleton<HudController>.Instance.CurrentMenu);
-		StadiumFighter hurt = stadium.FighterList.Single(x => x.mFighter.ID == "player-1");
+		StadiumFighter hurt = stadium.FighterList.Single(x => x.mFighter.Health == 0);
 		Assert.True(GameHarness.Pump(() => HandOn(hurt.transform.position)));
 		hurt.GetComponent<UnityEngine.EventSystems.EventTrigger>().OnPointerClick(null);
 		Assert.True(GameHarness.Pump(() => Singleton<HudController>.Instance.CurrentMenu is TrainingMenu));
