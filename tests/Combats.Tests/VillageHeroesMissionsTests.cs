@@ -67,7 +67,8 @@ public class VillageHeroesMissionsTests
 		card.RecruitButton.onClick.Invoke();
 	}
 
-	// The fighter given for the hero, in the exchange menu; the hero's welcome accepted.
+	// The fighter given for the hero, in the exchange menu; the hero's welcome accepted once the
+	// server has the exchange, as a user reading it would.
 	static void Give(string fighterID)
 	{
 		HeroFighterExchangeScrollMenu exchange = Assert.IsType<HeroFighterExchangeScrollMenu>(CurrentMenu);
@@ -75,6 +76,7 @@ public class VillageHeroesMissionsTests
 		exchange.Scroll.GetComponent<ScrollRect>().content.GetComponentsInChildren<FighterExchangeSlotController>()
 			.Single(x => x.Fighter.ID == fighterID).SellButton.onClick.Invoke();
 		Assert.Equal(Text("084.text.title"), Dialogs.titleText.text);
+		Assert.True(GameHarness.Pump(() => !ServerUser().Fighters.Exists(x => x.Id == fighterID)));
 		Dialogs.button1.onClick.Invoke();
 	}
 
