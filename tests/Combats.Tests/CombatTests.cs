@@ -145,6 +145,8 @@ public class CombatTests
 		GameServer.UserState user = ServerUser(), opponent = FirstOpponent();
 		ArrangeLines(user, 3, 10, 5, 3);
 		ArrangeLines(opponent, 4, 10, 10, 3);
+		user.Potions.Clear();
+		opponent.Potions.Clear();
 		user.Cups = 100;
 		int gold = user.Gold, loot = opponent.Gold / 10;
 
@@ -154,6 +156,9 @@ public class CombatTests
 		CombatGUIController combat = Find<CombatGUIController>();
 		List<string> throws = RecordThrows(combat);
 		ResultsGUIController results = Fight(lobby);
+		// The server rolled the battle's dice: three for the player's line, four for the opponent's,
+		// neither with a potion
+		Assert.Equal(7, Manager.ConsumeDice(10).Count(x => x >= 1 && x <= 6));
 
 		PlayField field = Find<PlayField>();
 		Assert.All(Enumerable.Range(0, 3), x => Assert.Equal(x == (int)Manager.SelectedSection ? 0f : field.SectionShadeAlpha, field.SectionShades[x].color.a, 3));

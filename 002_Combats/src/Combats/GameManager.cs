@@ -247,7 +247,7 @@ namespace Combats
 			{
 				this.selectedSection = section;
 				this.mFocusManager.SetStrict(false);
-                SetState(GameManager.State.Roulette);
+				backend.RollD6(CalculateNumDice(player, currentOpponent), OnDiceRetrieved);
 			}
 			else
 			{
