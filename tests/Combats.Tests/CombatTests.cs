@@ -281,6 +281,25 @@ public class CombatTests
 		Assert.True(GameHarness.Pump(() => lobby.playerGoldLabel.text == user.Gold.ToString()), "The gold shown was not charged.");
 	}
 
+	// A hero of the heroes' file, asked for twice before its picture arrives, is downloaded for
+	// both callers (the game server stand-in has no pictures: one of its documents stands in).
+	[Fact]
+	public void AHeroOfTheHeroesFileAskedForTwiceReachesBothCallers()
+	{
+		GameHarness.Start();
+		GameObject holder = new GameObject("HeroesSpriteLoader");
+		holder.SetActive(false);
+		HeroesSpriteLoader loader = holder.AddComponent<HeroesSpriteLoader>();
+		loader.heroesXML = new TextAsset("<heroes><heroe><id>7</id><name>Hero</name><icon>hero</icon></heroe></heroes>");
+		holder.SetActive(true);
+
+		Hero hero = new Hero("7", "Hero", GameHarness.Server.BaseURL + HeroesBundleLoader.RELATIVE_URL);
+		List<Texture2D> textures = new List<Texture2D>();
+		loader.DownloadHero(hero, textures.Add);
+		loader.DownloadHero(hero, textures.Add);
+		Assert.True(GameHarness.Pump(() => textures.Count == 2), "The hero's picture did not reach both callers.");
+	}
+
 	// Without the game server the combat asks for the user again and again, and goes on once the
 	// server is back.
 	[Fact]

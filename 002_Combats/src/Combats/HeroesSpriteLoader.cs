@@ -86,7 +86,7 @@ namespace Combats
                 callback(heroTextures[hero.id]);
             else
             {
-                heroNames.Add(hero.id, hero.name);
+                heroNames[hero.id] = hero.name;
                 StartCoroutine(DownloadTexture(hero.url, hero.id, callback));
             }
         }
@@ -99,7 +99,7 @@ namespace Combats
 
             if (string.IsNullOrEmpty(www.error))
             {
-                heroTextures.Add(heroId, www.texture);
+                heroTextures[heroId] = www.texture;
                 callback(heroTextures[heroId]);
             }
         }
