@@ -281,6 +281,26 @@ public class CombatTests
 		Assert.True(GameHarness.Pump(() => lobby.playerGoldLabel.text == user.Gold.ToString()), "The gold shown was not charged.");
 	}
 
+	// The speed panel's places are its parent's: shown, it moves from where it starts to its final
+	// place; hidden, to its hidden place.
+	[Fact]
+	public void TheSpeedPanelMovesToThePlacesSetInItsParent()
+	{
+		GameHarness.StartVillage();
+		EnterCombat();
+		SpeedCounterGUIController panel = Find<CombatGUIController>().speedPanelController;
+		panel.FinalPosition = new Vector3(0f, 2f, 0f);
+		panel.HidePosition = new Vector3(0f, 9f, 0f);
+		panel.displayPanel.localPosition = new Vector3(0f, -3f, 0f);
+
+		panel.StartCoroutine(panel.ShowPanel());
+		Assert.True(GameHarness.Pump(() => !panel.speedLabel.gameObject.activeSelf), "The speed panel was not shown.");
+		Assert.Equal(panel.FinalPosition, panel.displayPanel.localPosition);
+		panel.StartCoroutine(panel.HidePanel(0.5f, EaseType.easeInOutQuad));
+		Assert.True(GameHarness.Pump(() => !panel.displayPanel.gameObject.activeSelf), "The speed panel was not hidden.");
+		Assert.Equal(panel.HidePosition, panel.displayPanel.localPosition);
+	}
+
 	// A hero of the heroes' file, asked for twice before its picture arrives, is downloaded for
 	// both callers (the game server stand-in has no pictures: one of its documents stands in).
 	[Fact]

@@ -96,7 +96,7 @@ namespace Combats
 
             //--Move Panel
             iTween.MoveTo(displayPanel.gameObject, iTween.Hash(
-                "position", displayPanel.transform.TransformPoint(FinalPosition),
+                "position", displayPanel.transform.parent.TransformPoint(FinalPosition),
                 "time", displacementTime,
                 "easetype", displacementTweenType.ToString()));
 
@@ -158,7 +158,7 @@ namespace Combats
         public IEnumerator HidePanel(float time, [Optional, DefaultParameterValue(EaseType.easeInOutQuad)] EaseType easing)
         {
             iTween.MoveTo(displayPanel.gameObject, iTween.Hash(
-                "position", displayPanel.transform.TransformPoint(HidePosition),
+                "position", displayPanel.transform.parent.TransformPoint(HidePosition),
                 "time", time,
                 "easetype", displacementTweenType.ToString()));
 
