@@ -163,6 +163,11 @@ public class SlotBattle : MonoBehaviour {
         HudEventManager.StartListening(UIEvents.HudEvents.UserClickOnUserRanking, listener);
     }
 
+    void OnDestroy()
+    {
+        HudEventManager.StopListening(UIEvents.HudEvents.UserClickOnUserRanking, listener);
+    }
+
     #region COMBAT   
     /// <summary>
     /// Flips the selection on every toggle change, whatever the new state is. When selected, it
