@@ -44,6 +44,10 @@ public class SlotRanking : MonoBehaviour {
 		HudEventManager.StartListening (UIEvents.HudEvents.UserClickOnUserRanking, listener);
 	}
 
+	void OnDestroy(){
+		HudEventManager.StopListening (UIEvents.HudEvents.UserClickOnUserRanking, listener);
+	}
+
 	public void Setup(RankingEntry rankingEntry, int position) {
 		mRankingEntry = rankingEntry;
 
