@@ -21,7 +21,7 @@ public class PowerUpBarController : MonoBehaviour
 			Debug.LogWarning("Please asign in Editor mode the bar controller to improve performance");
 			bc = base.transform.GetChild(0).GetComponent<BarController>();
 		}
-		StartCountingDown(100f, 10f);
+		StartCountingDown(totalTime, timeLeft);
 	}
 
 	public void StartCountingDown(float totalTime, float timeLeft)

@@ -472,4 +472,28 @@ public class VillageBuildingTests
 		Assert.True(GameHarness.Pump(() => mine.IsReadyToCollect && GoldShown()));
 		Assert.Equal(500, ServerUser().Gold);
 	}
+
+	// A power-up bar counts down the time set on it, and says it is finished only once that is up.
+	[Fact]
+	public void APowerUpBarCountsDownTheTimeSetOnIt()
+	{
+		GameHarness.Start();
+		GameObject holder = new GameObject("PowerUpBar");
+		holder.SetActive(false);
+		PowerUpBarController bar = holder.AddComponent<PowerUpBarController>();
+		bar.bc = Player.Scenes.Add<BarController>("Bar", holder.transform);
+		bar.bc.barSlider = Player.Scenes.Add<Slider>("Slider", bar.bc.transform);
+		bar.totalTime = 60f;
+		bar.timeLeft = 30f;
+		bar.barEvent = new PowerUpCountDownFinished();
+		int finished = 0;
+		bar.barEvent.AddListener(x => finished++);
+		holder.SetActive(true);
+
+		EngineLoop.RunFrames((int)(15f / EngineLoop.FrameStep));
+		Assert.Equal(0, finished);
+		Assert.Equal(new[] { 60f, 15f }, new[] { bar.bc.barSlider.maxValue, bar.bc.barSlider.value });
+		EngineLoop.RunFrames((int)(16f / EngineLoop.FrameStep));
+		Assert.Equal(1, finished);
+	}
 }
