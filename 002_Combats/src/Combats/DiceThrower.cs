@@ -95,6 +95,7 @@ namespace Combats
             while ( mFinishedDice < result.Count ) {
                 yield return null;
             }
+            throwing = false;
             OnFinishThrowing.Invoke();
 
             yield return result;
