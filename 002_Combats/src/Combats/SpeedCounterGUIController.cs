@@ -160,7 +160,7 @@ namespace Combats
             iTween.MoveTo(displayPanel.gameObject, iTween.Hash(
                 "position", displayPanel.transform.parent.TransformPoint(HidePosition),
                 "time", time,
-                "easetype", displacementTweenType.ToString()));
+                "easetype", easing.ToString()));
 
             yield return new WaitForSeconds(time);
 
