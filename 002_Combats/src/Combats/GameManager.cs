@@ -300,7 +300,7 @@ namespace Combats
 			{
 				this.potionsUsed.Add(user, potion);
 			}
-			PlayField.TeamType teamType = user == player ? PlayField.TeamType.Local : PlayField.TeamType.Visitor;
+			PlayField.TeamType teamType = user == player ? PlayField.TeamType.Visitor : PlayField.TeamType.Local;
 			user.team.UsePotion(PlayField.ResolveFieldPosition(teamType,selectedSection));
 		}
 
