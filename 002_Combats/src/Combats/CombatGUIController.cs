@@ -1001,7 +1001,7 @@ namespace Combats
             }
             else {
                 clip = mTeamAttackTurn == PlayField.TeamType.Local ? 
-                    AudioManager.SoundClip.LocalDefendsPoint : AudioManager.SoundClip.VisitorDefendsPoints;
+                    AudioManager.SoundClip.VisitorDefendsPoints : AudioManager.SoundClip.LocalDefendsPoint;
             }
             Singleton<AudioManager>.Instance.Play(clip, 1f, 1f, false);
 
