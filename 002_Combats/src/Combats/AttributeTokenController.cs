@@ -61,7 +61,6 @@ namespace Combats
 					HideValue(time * timePercent, delay);
 
 					total = 1f - timePercent;
-					delay = 0f;
 				}
 
 
