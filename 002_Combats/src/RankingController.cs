@@ -199,6 +199,9 @@ public class RankingController : MonoBehaviour {
 	public void ShowSpecialPrices ()
 	{
 		string platform = ANDROID_PLATFORM;
+#if UNITY_IOS
+		platform = IOS_PLATFORM;
+#endif
 		string language = Singleton<Cache>.Instance.User.Language;
 		string url = this.mRanking.PrizeText + string.Format (QUERY_STRING, language, platform);
 		NotificationsDialogManager.Instance().ShowInterstitial(url);
