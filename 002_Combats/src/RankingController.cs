@@ -118,7 +118,7 @@ public class RankingController : MonoBehaviour {
 
 	public void setTimeLeft(DateTime timeDate){
 		string stringInTime = string.Empty;
-		TimeSpan timeSpan = new TimeSpan(timeDate.Ticks - DateTime.UtcNow.Ticks);
+		TimeSpan timeSpan = new TimeSpan(timeDate.Ticks - DateTime.UtcNow.Ticks).Duration();
 		double totalSeconds = Math.Abs (timeSpan.TotalSeconds);
 		if (totalSeconds > 86400) {
 			stringInTime += timeSpan.Days + " D ";
