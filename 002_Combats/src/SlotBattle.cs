@@ -294,7 +294,7 @@ public class SlotBattle : MonoBehaviour {
         string res = string.Empty;
         System.DateTime actual = System.DateTime.UtcNow;
 
-        System.TimeSpan diffResult = new System.TimeSpan(actual.Ticks - timeDate.Ticks);
+        System.TimeSpan diffResult = new System.TimeSpan(actual.Ticks - timeDate.Ticks).Duration();
         double duration = System.Math.Abs(diffResult.TotalSeconds);
 
         if (duration > 86400)
