@@ -171,7 +171,7 @@ public class DraggableSoldier : MonoBehaviour {
 		}
 
 		if(closestSlot != null) {
-			if(closestSlot != lastSlot && !mBannedSlots.Contains(closestSlot)) {
+			if(closestSlot != lastSlot && !closestSlot.isEmpty && !mBannedSlots.Contains(closestSlot)) {
 				Fighter targetFighter	= closestSlot.currentSoldier.mFighter;
 				Singleton<Cache>.Instance.FighterSwap(mFighter, targetFighter);	
 			} else  {

@@ -153,6 +153,23 @@ public class VillageFightersTests
 		}));
 	}
 
+	// A squad of fourteen leaves the bench's last slot empty: a fighter dropped on it goes back.
+	[Fact]
+	public void AFighterDroppedOnAnEmptySlotGoesBackToItsOwn()
+	{
+		GameHarness.StartVillage(arrange: user => user.Fighters.RemoveAll(x => !x.LinedUp && x.Position == 3));
+		StadiumMenu menu = Open<StadiumMenu>(MenuType.Stadium);
+		EngineLoop.RunFrames(50);
+		StadiumFighter lined = menu.FighterList.Single(x => x.mFighter.IsLinedUp && x.mFighter.Position == 0);
+		Assert.True(menu.BackupSlots[3].isEmpty);
+
+		Drag(lined, menu.BackupSlots[3]);
+
+		Assert.Equal(menu.FieldSlots[0].transform, lined.transform.parent);
+		Assert.Same(lined.mDraggableSoldier, menu.FieldSlots[0].currentSoldier);
+		Assert.True(lined.mFighter.IsLinedUp && lined.mFighter.Position == 0);
+	}
+
 	// The field's places of the formation: the goalkeeper's slot 0, then its lines. In 4-4-2 the
 	// slots 5 to 8 form the second line; in 4-3-3 it is 5 to 7, and 8 is in the third.
 	[Fact]
