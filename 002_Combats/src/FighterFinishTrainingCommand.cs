@@ -72,7 +72,7 @@ public class FighterFinishTrainingCommand : Command<FighterTransaction> {
 
         Fighter fighter = retrievedObject.Fighter;
 
-        Cache.Instance.User.Shields += retrievedObject.ShieldsSpent - mShieldsSpent;
+        Cache.Instance.User.Shields += mShieldsSpent - retrievedObject.ShieldsSpent;
         mFighter.UpdateTrainingInfo(fighter.AttributeTraining, fighter.StartTime, fighter.FinishTime);
         if(mFighter.Rank != fighter.Rank) {
             mFighter.Rank = fighter.Rank;

@@ -246,6 +246,30 @@ public class VillageFightersTests
 		Assert.InRange(ServerUser().Shields, 100 - cost, 99);
 	}
 
+	// The server counts an hour more of the training left than the game did: its price stands.
+	[Fact]
+	public void TheServersPriceForFinishingATrainingNowStands()
+	{
+		GameHarness.StartVillage(arrange: ArrangeTraining);
+		TrainingFighterController card = TrainingCard("player-1");
+		TrainingAttributeBar attack = Bar(card, global::Attribute.Attack);
+		attack.TrainButton.onClick.Invoke();
+		Assert.True(GameHarness.Pump(() => ServerFighter("player-1").Training));
+		lock (GameHarness.Server.World)
+		{
+			ServerFighter("player-1").Finish += 3600;
+		}
+
+		attack.TrainButton.onClick.Invoke();
+		int cost = int.Parse(Dialogs.paymentText.text);
+		Dialogs.paymentButton.onClick.Invoke();
+
+		Assert.Equal(100 - cost, Cache.User.Shields);
+		Assert.True(GameHarness.Pump(() => !ServerFighter("player-1").Training));
+		Assert.True(ServerUser().Shields < 100 - cost);
+		Assert.True(GameHarness.Pump(() => Cache.User.Shields == ServerUser().Shields, 5));
+	}
+
 	// With the one slot taken, a second training first finishes the first one for shields.
 	[Fact]
 	public void ABusySlotIsFreedForShieldsBeforeTheNextTraining()
