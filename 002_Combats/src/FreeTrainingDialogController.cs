@@ -66,10 +66,10 @@ public class FreeTrainingDialogController : MonoBehaviour
 
     private void OnProcessTick(Process<Fighter> process, int elapsedTime)
     {
-        int shiledsCost = GetCost(mProcess);
-        if (shiledsCost >= 0)
+        mShieldsCost = GetCost(mProcess);
+        if (mShieldsCost >= 0)
         {
-            Singleton<DefaultDialogManager>.Instance.UpdateCost(shiledsCost);
+            Singleton<DefaultDialogManager>.Instance.UpdateCost(mShieldsCost);
         }
     }
 

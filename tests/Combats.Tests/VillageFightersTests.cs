@@ -270,6 +270,33 @@ public class VillageFightersTests
 		Assert.True(GameHarness.Pump(() => Cache.User.Shields == ServerUser().Shields, 5));
 	}
 
+	// Player-1's attack trains with 64 seconds left: finishing it now costs 3 shields, and 2 once a
+	// minute or less is left, which the 2 shields of the user pay.
+	[Fact]
+	public void ATrainingFinishesNowForThePriceTheDialogShowsLast()
+	{
+		GameHarness.StartVillage(arrange: user =>
+		{
+			ArrangeTraining(user);
+			user.Shields = 2;
+			FighterState fighter = user.Fighters.Single(x => x.Id == "player-1");
+			fighter.Training = true;
+			fighter.TrainingAttribute = global::Attribute.Attack;
+			fighter.Start = World.Now();
+			fighter.Finish = World.Now() + 64;
+		});
+		TrainingFighterController card = TrainingCard("player-1");
+
+		Bar(card, global::Attribute.Attack).TrainButton.onClick.Invoke();
+		Assert.Equal("3", Dialogs.paymentText.text);
+		Assert.True(GameHarness.Pump(() => Dialogs.paymentText.text == "2", 10));
+		Dialogs.paymentButton.onClick.Invoke();
+
+		Assert.False(card.Fighter.IsTraining);
+		Assert.True(GameHarness.Pump(() => !ServerFighter("player-1").Training));
+		Assert.Equal(0, ServerUser().Shields);
+	}
+
 	// With the one slot taken, a second training first finishes the first one for shields.
 	[Fact]
 	public void ABusySlotIsFreedForShieldsBeforeTheNextTraining()
