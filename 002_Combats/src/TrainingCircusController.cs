@@ -97,7 +97,7 @@ public class TrainingCircusController : MonoBehaviour
         // fails Remove and only refreshes this balloon's text.
         if (mFighterList.Remove(process.mObj) && mFighterList.Count == 0 && mBalloon != null)
         {
-            mBalloon.Remove();
+            RemoveBalloon();
         }
         else
         {

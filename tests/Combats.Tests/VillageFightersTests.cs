@@ -297,6 +297,25 @@ public class VillageFightersTests
 		Assert.Equal(0, ServerUser().Shields);
 	}
 
+	// The circus's balloon goes when its last training is over, and comes back with the next one.
+	[Fact]
+	public void TheCircusBalloonComesBackWithTheNextTraining()
+	{
+		GameHarness.StartVillage(arrange: ArrangeTraining);
+		Func<BalloonController[]> balloons = () => UnityEngine.Object.FindObjectsOfType<BalloonController>()
+			.Where(x => x.name.StartsWith("TrainingBalloon")).ToArray();
+		TrainingFighterController card = TrainingCard("player-1");
+		Bar(card, global::Attribute.Attack).TrainButton.onClick.Invoke();
+		Assert.Equal("1 / 1", balloons().Single().Occupation.text);
+		Assert.True(GameHarness.Pump(() => !card.Fighter.IsTraining, 10));
+		Assert.True(GameHarness.Pump(() => balloons().Length == 0));
+
+		Bar(card, global::Attribute.Defense).TrainButton.onClick.Invoke();
+
+		Assert.True(card.Fighter.IsTraining);
+		Assert.Equal("1 / 1", balloons().Single().Occupation.text);
+	}
+
 	// With the one slot taken, a second training first finishes the first one for shields.
 	[Fact]
 	public void ABusySlotIsFreedForShieldsBeforeTheNextTraining()
