@@ -68,6 +68,11 @@ public class TrainingCircusController : MonoBehaviour
         Destroy(this);
     }
 
+    private void OnDestroy()
+    {
+        Unsubscribe(mBuildingLot);
+    }
+
     private void ShowTrainingBalloon()
     {
         mBalloon = mVillage.TrainingBalloonPrefab.Spawn(mBalloonPosition);
