@@ -40,6 +40,11 @@ public class TrainingFighterController : MonoBehaviour
 
     public void Init(Fighter fighter)
     {
+        if (Fighter != null)
+        {
+            Unsubscribe(Fighter);
+        }
+
         Fighter = fighter;
 
         OnFighterChange(fighter);
@@ -54,6 +59,10 @@ public class TrainingFighterController : MonoBehaviour
         if (fighter.IsTraining)
         {
             OnFighterStartsTraining(fighter);
+        }
+        else
+        {
+            OnFighterStopsTraining(fighter);
         }
 
         OnFighterHealthChange(fighter);

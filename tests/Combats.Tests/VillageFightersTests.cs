@@ -316,6 +316,48 @@ public class VillageFightersTests
 		Assert.Equal("1 / 1", balloons().Single().Occupation.text);
 	}
 
+	// Player-1, training its attack from 3 to 4 (rank D to C), is given for Titan: its training card
+	// shows the hero from then on, neither the training nor the new rank of the fighter sold.
+	[Fact]
+	public void AFighterGivenForAHeroLeavesItsTrainingCardToTheHero()
+	{
+		GameHarness.StartVillage(arrange: user =>
+		{
+			ArrangeTraining(user);
+			user.Buildings.Add(new BuildingState { Id = user.NextBuildingId++, Type = BuildingType.HeroesQuarry, Level = 0, X = -3, Y = 3,
+				Start = World.Now(), Finish = World.Now() });
+			user.Shields = 300;
+			FighterState fighter = user.Fighters.Single(x => x.Id == "player-1");
+			fighter.Attack = 3;
+			fighter.Defense = fighter.Speed = 1;
+			fighter.Rank = Rank.D;
+			fighter.Training = true;
+			fighter.TrainingAttribute = global::Attribute.Attack;
+			fighter.Start = World.Now();
+			fighter.Finish = World.Now() + 8;
+		});
+		TrainingFighterController card = TrainingCard("player-1");
+		Fighter sold = card.Fighter;
+		EngineLoop.Frame(); // the card shown for a frame
+		HeroesQuarryMenu quarry = Open<HeroesQuarryMenu>(MenuType.HeroesQuarry);
+		Assert.True(GameHarness.Pump(() => quarry.TopContainer.HeroesContainer.GetComponentInChildren<HeroSlotController>() != null));
+		quarry.TopContainer.HeroesContainer.GetComponentInChildren<HeroSlotController>().OnPointerClick(null);
+		HeroesQuarryScrollMenu scroll = Assert.IsType<HeroesQuarryScrollMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		scroll.Scroll.GetComponent<ScrollRect>().content.GetChild(scroll.Scroll.CurrentScreen()).GetComponent<HeroesScrollSlotController>()
+			.RecruitButton.onClick.Invoke();
+		Dialogs.paymentButton.onClick.Invoke();
+		HeroFighterExchangeScrollMenu exchange = Assert.IsType<HeroFighterExchangeScrollMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		exchange.Scroll.GetComponent<ScrollRect>().content.GetComponentsInChildren<FighterExchangeSlotController>()
+			.Single(x => x.Fighter == sold).SellButton.onClick.Invoke();
+
+		Assert.True(card.Fighter.IsHero);
+		Assert.True(sold.IsTraining);
+		Assert.Equal(0, card.TrainingParticlesPosition.childCount);
+		Assert.True(GameHarness.Pump(() => sold.Rank == Rank.C, 15));
+		Assert.True(card.HeroContainer.gameObject.activeSelf);
+		Assert.False(card.Avatar.gameObject.activeSelf);
+	}
+
 	// With the one slot taken, a second training first finishes the first one for shields.
 	[Fact]
 	public void ABusySlotIsFreedForShieldsBeforeTheNextTraining()
