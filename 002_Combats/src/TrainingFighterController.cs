@@ -31,6 +31,7 @@ public class TrainingFighterController : MonoBehaviour
         {
             Unsubscribe(Fighter);
         }
+        Singleton<Cache>.Instance.OnReplaceFighter.RemoveListener(OnReplaceFighter);
     }
 
     void Start()
