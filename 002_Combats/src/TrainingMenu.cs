@@ -36,7 +36,7 @@ public class TrainingMenu : HudMenu
     {
         int currentScreen = ScrollSnapper.CurrentScreen();
 
-        if(currentScreen != mLastScreen)
+        if(mInitialized && currentScreen != mLastScreen)
         {
             Singleton<HudController>.Instance.SetTitle(mFighterControllerList[currentScreen].Fighter.Name);
             mLastScreen = currentScreen;
