@@ -79,6 +79,10 @@ public class TrainingMenu : HudMenu
         }
 
         int index = mFighterControllerList.FindIndex(x => x.Fighter == fighter);
+        if (index < 0)
+        {
+            return;
+        }
 
         ScrollSnapper.CenterOn(index);
         Singleton<HudController>.Instance.SetTitle(mFighterControllerList[index].Fighter.Name);
