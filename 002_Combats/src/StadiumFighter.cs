@@ -162,7 +162,7 @@ public class StadiumFighter : MonoBehaviour {
 	}
 
 	private void OnFighterHealthChange(Fighter fighter) {
-		ContentCanvasGroup.alpha	= fighter.Health > 0? 1f : DISABLED_ALPHA;
+		ContentCanvasGroup.alpha	= fighter.Health > 0 && !fighter.IsTraining? 1f : DISABLED_ALPHA;
 	}
 
 	private void Subscribe(Fighter fighter) {
