@@ -57,7 +57,9 @@ public class ScrollRectSnap : MonoBehaviour {
 		this.distance = new float[numElements];
 		
 		//Get the distance between elements
-		elementDistance = (int)Mathf.Abs(Elements [1].GetComponent<RectTransform> ().anchoredPosition.x - Elements[0].GetComponent<RectTransform>().anchoredPosition.x);
+		if (numElements > 1) {
+			elementDistance = (int)Mathf.Abs(Elements [1].GetComponent<RectTransform> ().anchoredPosition.x - Elements[0].GetComponent<RectTransform>().anchoredPosition.x);
+		}
 	}
 	//main function to centre and item in the list
 	public void CenterOn(int index)
