@@ -68,6 +68,11 @@ public class TrainingCircusController : MonoBehaviour
         Destroy(this);
     }
 
+    private void OnDestroy()
+    {
+        Unsubscribe(mBuildingLot);
+    }
+
     private void ShowTrainingBalloon()
     {
         mBalloon = mVillage.TrainingBalloonPrefab.Spawn(mBalloonPosition);
@@ -97,7 +102,7 @@ public class TrainingCircusController : MonoBehaviour
         // fails Remove and only refreshes this balloon's text.
         if (mFighterList.Remove(process.mObj) && mFighterList.Count == 0 && mBalloon != null)
         {
-            mBalloon.Remove();
+            RemoveBalloon();
         }
         else
         {

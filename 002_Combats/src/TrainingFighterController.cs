@@ -31,6 +31,7 @@ public class TrainingFighterController : MonoBehaviour
         {
             Unsubscribe(Fighter);
         }
+        Singleton<Cache>.Instance.OnReplaceFighter.RemoveListener(OnReplaceFighter);
     }
 
     void Start()
@@ -40,6 +41,11 @@ public class TrainingFighterController : MonoBehaviour
 
     public void Init(Fighter fighter)
     {
+        if (Fighter != null)
+        {
+            Unsubscribe(Fighter);
+        }
+
         Fighter = fighter;
 
         OnFighterChange(fighter);
@@ -54,6 +60,10 @@ public class TrainingFighterController : MonoBehaviour
         if (fighter.IsTraining)
         {
             OnFighterStartsTraining(fighter);
+        }
+        else
+        {
+            OnFighterStopsTraining(fighter);
         }
 
         OnFighterHealthChange(fighter);

@@ -36,7 +36,7 @@ public class TrainingMenu : HudMenu
     {
         int currentScreen = ScrollSnapper.CurrentScreen();
 
-        if(currentScreen != mLastScreen)
+        if(mInitialized && currentScreen != mLastScreen)
         {
             Singleton<HudController>.Instance.SetTitle(mFighterControllerList[currentScreen].Fighter.Name);
             mLastScreen = currentScreen;
@@ -79,6 +79,10 @@ public class TrainingMenu : HudMenu
         }
 
         int index = mFighterControllerList.FindIndex(x => x.Fighter == fighter);
+        if (index < 0)
+        {
+            return;
+        }
 
         ScrollSnapper.CenterOn(index);
         Singleton<HudController>.Instance.SetTitle(mFighterControllerList[index].Fighter.Name);

@@ -153,6 +153,23 @@ public class VillageFightersTests
 		}));
 	}
 
+	// A squad of fourteen leaves the bench's last slot empty: a fighter dropped on it goes back.
+	[Fact]
+	public void AFighterDroppedOnAnEmptySlotGoesBackToItsOwn()
+	{
+		GameHarness.StartVillage(arrange: user => user.Fighters.RemoveAll(x => !x.LinedUp && x.Position == 3));
+		StadiumMenu menu = Open<StadiumMenu>(MenuType.Stadium);
+		EngineLoop.RunFrames(50);
+		StadiumFighter lined = menu.FighterList.Single(x => x.mFighter.IsLinedUp && x.mFighter.Position == 0);
+		Assert.True(menu.BackupSlots[3].isEmpty);
+
+		Drag(lined, menu.BackupSlots[3]);
+
+		Assert.Equal(menu.FieldSlots[0].transform, lined.transform.parent);
+		Assert.Same(lined.mDraggableSoldier, menu.FieldSlots[0].currentSoldier);
+		Assert.True(lined.mFighter.IsLinedUp && lined.mFighter.Position == 0);
+	}
+
 	// The field's places of the formation: the goalkeeper's slot 0, then its lines. In 4-4-2 the
 	// slots 5 to 8 form the second line; in 4-3-3 it is 5 to 7, and 8 is in the third.
 	[Fact]
@@ -227,6 +244,118 @@ public class VillageFightersTests
 		Assert.Equal(2, ServerFighter("player-1").Attack);
 		Assert.True(GameHarness.Pump(() => Cache.User.Shields == ServerUser().Shields));
 		Assert.InRange(ServerUser().Shields, 100 - cost, 99);
+	}
+
+	// The server counts an hour more of the training left than the game did: its price stands.
+	[Fact]
+	public void TheServersPriceForFinishingATrainingNowStands()
+	{
+		GameHarness.StartVillage(arrange: ArrangeTraining);
+		TrainingFighterController card = TrainingCard("player-1");
+		TrainingAttributeBar attack = Bar(card, global::Attribute.Attack);
+		attack.TrainButton.onClick.Invoke();
+		Assert.True(GameHarness.Pump(() => ServerFighter("player-1").Training));
+		lock (GameHarness.Server.World)
+		{
+			ServerFighter("player-1").Finish += 3600;
+		}
+
+		attack.TrainButton.onClick.Invoke();
+		int cost = int.Parse(Dialogs.paymentText.text);
+		Dialogs.paymentButton.onClick.Invoke();
+
+		Assert.Equal(100 - cost, Cache.User.Shields);
+		Assert.True(GameHarness.Pump(() => !ServerFighter("player-1").Training));
+		Assert.True(ServerUser().Shields < 100 - cost);
+		Assert.True(GameHarness.Pump(() => Cache.User.Shields == ServerUser().Shields, 5));
+	}
+
+	// Player-1's attack trains with 64 seconds left: finishing it now costs 3 shields, and 2 once a
+	// minute or less is left, which the 2 shields of the user pay.
+	[Fact]
+	public void ATrainingFinishesNowForThePriceTheDialogShowsLast()
+	{
+		GameHarness.StartVillage(arrange: user =>
+		{
+			ArrangeTraining(user);
+			user.Shields = 2;
+			FighterState fighter = user.Fighters.Single(x => x.Id == "player-1");
+			fighter.Training = true;
+			fighter.TrainingAttribute = global::Attribute.Attack;
+			fighter.Start = World.Now();
+			fighter.Finish = World.Now() + 64;
+		});
+		TrainingFighterController card = TrainingCard("player-1");
+
+		Bar(card, global::Attribute.Attack).TrainButton.onClick.Invoke();
+		Assert.Equal("3", Dialogs.paymentText.text);
+		Assert.True(GameHarness.Pump(() => Dialogs.paymentText.text == "2", 10));
+		Dialogs.paymentButton.onClick.Invoke();
+
+		Assert.False(card.Fighter.IsTraining);
+		Assert.True(GameHarness.Pump(() => !ServerFighter("player-1").Training));
+		Assert.Equal(0, ServerUser().Shields);
+	}
+
+	// The circus's balloon goes when its last training is over, and comes back with the next one.
+	[Fact]
+	public void TheCircusBalloonComesBackWithTheNextTraining()
+	{
+		GameHarness.StartVillage(arrange: ArrangeTraining);
+		Func<BalloonController[]> balloons = () => UnityEngine.Object.FindObjectsOfType<BalloonController>()
+			.Where(x => x.name.StartsWith("TrainingBalloon")).ToArray();
+		TrainingFighterController card = TrainingCard("player-1");
+		Bar(card, global::Attribute.Attack).TrainButton.onClick.Invoke();
+		Assert.Equal("1 / 1", balloons().Single().Occupation.text);
+		Assert.True(GameHarness.Pump(() => !card.Fighter.IsTraining, 10));
+		Assert.True(GameHarness.Pump(() => balloons().Length == 0));
+
+		Bar(card, global::Attribute.Defense).TrainButton.onClick.Invoke();
+
+		Assert.True(card.Fighter.IsTraining);
+		Assert.Equal("1 / 1", balloons().Single().Occupation.text);
+	}
+
+	// Player-1, training its attack from 3 to 4 (rank D to C), is given for Titan: its training card
+	// shows the hero from then on, neither the training nor the new rank of the fighter sold.
+	[Fact]
+	public void AFighterGivenForAHeroLeavesItsTrainingCardToTheHero()
+	{
+		GameHarness.StartVillage(arrange: user =>
+		{
+			ArrangeTraining(user);
+			user.Buildings.Add(new BuildingState { Id = user.NextBuildingId++, Type = BuildingType.HeroesQuarry, Level = 0, X = -3, Y = 3,
+				Start = World.Now(), Finish = World.Now() });
+			user.Shields = 300;
+			FighterState fighter = user.Fighters.Single(x => x.Id == "player-1");
+			fighter.Attack = 3;
+			fighter.Defense = fighter.Speed = 1;
+			fighter.Rank = Rank.D;
+			fighter.Training = true;
+			fighter.TrainingAttribute = global::Attribute.Attack;
+			fighter.Start = World.Now();
+			fighter.Finish = World.Now() + 8;
+		});
+		TrainingFighterController card = TrainingCard("player-1");
+		Fighter sold = card.Fighter;
+		EngineLoop.Frame(); // the card shown for a frame
+		HeroesQuarryMenu quarry = Open<HeroesQuarryMenu>(MenuType.HeroesQuarry);
+		Assert.True(GameHarness.Pump(() => quarry.TopContainer.HeroesContainer.GetComponentInChildren<HeroSlotController>() != null));
+		quarry.TopContainer.HeroesContainer.GetComponentInChildren<HeroSlotController>().OnPointerClick(null);
+		HeroesQuarryScrollMenu scroll = Assert.IsType<HeroesQuarryScrollMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		scroll.Scroll.GetComponent<ScrollRect>().content.GetChild(scroll.Scroll.CurrentScreen()).GetComponent<HeroesScrollSlotController>()
+			.RecruitButton.onClick.Invoke();
+		Dialogs.paymentButton.onClick.Invoke();
+		HeroFighterExchangeScrollMenu exchange = Assert.IsType<HeroFighterExchangeScrollMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		exchange.Scroll.GetComponent<ScrollRect>().content.GetComponentsInChildren<FighterExchangeSlotController>()
+			.Single(x => x.Fighter == sold).SellButton.onClick.Invoke();
+
+		Assert.True(card.Fighter.IsHero);
+		Assert.True(sold.IsTraining);
+		Assert.Equal(0, card.TrainingParticlesPosition.childCount);
+		Assert.True(GameHarness.Pump(() => sold.Rank == Rank.C, 15));
+		Assert.True(card.HeroContainer.gameObject.activeSelf);
+		Assert.False(card.Avatar.gameObject.activeSelf);
 	}
 
 	// With the one slot taken, a second training first finishes the first one for shields.
