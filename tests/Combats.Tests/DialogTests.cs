@@ -229,6 +229,27 @@ public class DialogTests
 		Assert.Empty(PopupDialogs());
 	}
 
+	// A message whose width was fixed has it freed when its dialog closes, for the next message
+	// that the copy shows; fixed again, it takes that width back.
+	[Fact]
+	public void AMessagesFixedWidthIsFreedWhenItsDialogCloses()
+	{
+		GameHarness.StartVillage();
+		DialogTester tester = UnityEngine.Object.FindObjectOfType<DialogTester>();
+		tester.ShowMessageDialog();
+		Dialog dialog = Assert.Single(PopupDialogs());
+		MessageDialog message = dialog.bodyContainer.GetComponentInChildren<MessageDialog>();
+		message.PreferredWidth = 300f;
+		dialog.closeButton.onClick.Invoke();
+
+		tester.ShowMessageDialog();
+
+		Assert.Same(message, Assert.Single(PopupDialogs()).bodyContainer.GetComponentInChildren<MessageDialog>());
+		Assert.True(message.FreeWidth);
+		message.FreeWidth = false;
+		Assert.Equal(300f, message.PreferredWidth);
+	}
+
 	// A building of a kind and level chosen at random: its name, its progress bars and the button
 	// that closes the dialog. Then upgrades of buildings chosen at random, in the same body again and
 	// again: the next level's price and time, and only the bars of the building shown.

@@ -50,7 +50,7 @@ namespace FootballImperivm.UI
             get { return layout.preferredWidth == -1f; }
             set
             {
-                if( value ) {
+                if( !value ) {
                     if( cachedPreferredWidth != -1f ) {
                         layout.preferredWidth = cachedPreferredWidth;
                     } else if( layoutRectTransform != null ) {
