@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using EasyPooling;
+using FootballImperivm;
 using FootballImperivm.UI;
 using GameServer;
 using UnityEngine;
@@ -248,6 +250,24 @@ public class DialogTests
 		Assert.True(message.FreeWidth);
 		message.FreeWidth = false;
 		Assert.Equal(300f, message.PreferredWidth);
+	}
+
+	// The info of a building not built yet, the starting village's ruined stadium, shows its ruins.
+	[Fact]
+	public void TheInfoOfTheRuinedStadiumShowsItsRuins()
+	{
+		GameHarness.StartVillage();
+		DialogTester tester = UnityEngine.Object.FindObjectOfType<DialogTester>();
+		Building stadium = Singleton<Cache>.Instance.Buildings.Single(x => x.Type == BuildingType.Stadium);
+		Assert.Equal(-1, stadium.Level);
+
+		BuildingInfoContent content = tester.buildingInfoContent.Spawn();
+		Dialog dialog = Locator.Get<DialogService>("popupDialog").NewDialog();
+		content.Setup(stadium, dialog);
+		dialog.Show();
+
+		Assert.True(IsShown(dialog));
+		Assert.Equal("Stadium ruins", content.illustration.BuildingIllustration.overrideSprite.name);
 	}
 
 	// A building of a kind and level chosen at random: its name, its progress bars and the button

@@ -18,7 +18,7 @@ namespace FootballImperivm.UI {
         public void Setup(Building building, int levelToIllustrate) {
             var buildingVisual = buildingVisuals.Find(x => x.buildingType == building.Type);
             if (buildingVisual != null) {
-                BuildingIllustration.overrideSprite = buildingVisual.sprites[levelToIllustrate];
+                BuildingIllustration.overrideSprite = levelToIllustrate < 0 ? buildingVisual.destroyedSprite : buildingVisual.sprites[levelToIllustrate];
             }
         }
     }
