@@ -83,6 +83,7 @@ public class ConstructionPanelGUIController : MonoBehaviour {
 				ResourceGeneratorUpgrade upgrade = Singleton<Configuration>.Instance.Buildings.GetConfiguration (building.Type).LevelProperties[building.Level] as ResourceGeneratorUpgrade;
 				mResourcePerSecond = upgrade.GetProduction (upgrade.GetAvailableResourcesProduction () [0]);
 				mResourceCap = upgrade.GetStoreCap (upgrade.GetAvailableResourcesStorage () [0]);
+				lastAvailableResource = -1;
 				UpdateResourceAvailable ();
 				mIsResourceGenerator = true;
 			} else {

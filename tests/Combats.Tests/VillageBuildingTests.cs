@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using GameServer;
+using Player;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -241,6 +242,30 @@ public class VillageBuildingTests
 		Assert.True(OnServer(user => user.Gold == User.GoldStored));
 		Assert.True(GameHarness.Pump(GoldShown));
 		Assert.Equal(0, ServerBuilding(mine.Generator).Stored);
+	}
+
+	// The construction panel shows what the generator selected holds, though the one selected
+	// before it held more.
+	[Fact]
+	public void TheConstructionPanelShowsWhatTheSelectedGeneratorHolds()
+	{
+		Village village = GameHarness.StartVillage(arrange: user =>
+		{
+			user.Buildings.Find(x => x.Type == BuildingType.GoldMine).LastHarvest = World.Now() - 10000;
+			Arrange(user, BuildingType.ManaExtractor, 0, new int2(-3, 3));
+		});
+		ConstructionPanelGUIController panel = Scenes.Add<ConstructionPanelGUIController>("ConstructionPanel");
+		panel.buildingSelected = Scenes.Add<Text>("Building", panel.transform);
+		panel.resourceAmount = Scenes.Add<Text>("Amount", panel.transform);
+		panel.constructionButton = panel.upgradeButton = panel.terminateButton = panel.collectResourceButton = Scenes.Add<Button>("Button", panel.transform);
+		panel.OnBuildingLotSelected(Lot(village, GOLD_MINE));
+		EngineLoop.Frame();
+		Assert.Equal("500", panel.resourceAmount.text);
+
+		panel.OnBuildingLotSelected(Lot(village, OTHER_LOT));
+
+		ResourceGeneratorController extractor = Lot(village, OTHER_LOT).GetComponent<ResourceGeneratorController>();
+		Assert.True(GameHarness.Pump(() => panel.resourceAmount.text == extractor.ResourceStored.ToString(), 5));
 	}
 
 	#region The checks of a new building
