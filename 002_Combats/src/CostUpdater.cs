@@ -35,11 +35,11 @@ public class CostUpdater : MonoBehaviour
 		if (building != null && building.Type != BuildingType.Unknown && building.IsBeingBuilt) 
 		{
 			mProcess = Singleton<Cache> .Instance.FindConstructionProcess (building);
-			mBuilding = mProcess.Building;
-			mLastCost = -1;
-			OnBuildingUpdateConstructionInfo (mBuilding);
-			UpdateCost (mProcess.elapsedTime);
 			if (mProcess != null) {
+				mBuilding = mProcess.Building;
+				mLastCost = -1;
+				OnBuildingUpdateConstructionInfo (mBuilding);
+				UpdateCost (mProcess.elapsedTime);
 				Subscribe (mProcess, mBuilding);
 			}
 		}
