@@ -34,12 +34,12 @@ namespace FootballImperivm.UI {
         /// <param name="icon">Sprite to show in the icon</param>
         public void SetIcon(Sprite icon)
         {
-            if (this.icon != null)
+            if (this.icon != null && icon != null)
             {
                 this.icon.gameObject.SetActive(true);
                 this.icon.overrideSprite = icon;
             }
-            else
+            else if (this.icon != null)
                 this.icon.gameObject.SetActive(false);
         }
         
