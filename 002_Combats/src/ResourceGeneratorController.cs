@@ -2,9 +2,10 @@
  * Tracks how much resource a generator building has produced since its last collection, and shows
  * a collect balloon and full-storage particles over the lot. Each frame while collecting, the
  * stored amount is recomputed from the backend clock and the level's production rate and cap.
- * Reaching the cap stops these updates until a collection resets them. A tap on the lot or on the
- * balloon calls Collect, which first checks the stadium's storage limit. Init must be called after
- * the component is added, because it subscribes to the generator and the lot.
+ * Reaching the cap stops these updates until a collection, or a new collection time, resets them.
+ * A tap on the lot or on the balloon calls Collect, which first checks the stadium's storage limit.
+ * Init must be called after the component is added, because it subscribes to the generator and the
+ * lot.
  */
 using UnityEngine;
 
@@ -26,7 +27,7 @@ public class ResourceGeneratorController : MonoBehaviour
 
 	/// <summary>
 	/// Gates Update. It is cleared when storage is full or the building is under construction, and
-	/// set again after a collection.
+	/// set again after a collection or a new collection time.
 	/// </summary>
 	private bool mIsCollecting = true;
 
@@ -85,6 +86,10 @@ public class ResourceGeneratorController : MonoBehaviour
 
 			Unsubscribe(mGenerator, buildingLot);
 		}
+
+		RemoveBalloon();
+
+		RemoveFullParticlesBalloon();
 	}
 
 	public void Init(ResourceGenerator generator)
@@ -168,6 +173,12 @@ public class ResourceGeneratorController : MonoBehaviour
 
 	private void OnLastCollectionTimeUpdated(ResourceGenerator generator)
 	{		
+		mIsCollecting = generator.IsBeingBuilt ? false : true;
+
+		mResourceStored = -1;
+
+		UpdateResourceAvailable();
+
 		TryToTriggerBalloon();
 	}	
 
