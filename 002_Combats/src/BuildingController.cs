@@ -88,6 +88,8 @@ public class BuildingController : MonoBehaviour
 		Unsubscribe(mBuilding);
 
 		Unsubscribe(mVillage);
+
+		Singleton<SubMenuController>.Instance.OnSubmenuClosed.RemoveListener(HideGroundSelection);
 	}
 
 	public void Init(Village village, Building building)
