@@ -635,8 +635,8 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				sliderUpgradeBase1.maxValue = bsconfigS.Count;
 				sliderUpgradeTop1.maxValue = bsconfigS.Count;
 
-				sliderUpgradeBase1.value = bController.Building.Level + 1;
-				sliderUpgradeTop1.value = bController.Building.Level;
+				sliderUpgradeBase1.value = bController.Building.Level + 2;
+				sliderUpgradeTop1.value = bController.Building.Level + 1;
 
 				sliderUpgradeBase1.gameObject.SetActive(true);
 				sliderUpgradeTop1.gameObject.SetActive(true);
