@@ -325,6 +325,7 @@ namespace FootballImperivm.UI
             if( okButton != null ) {
                 okButton.Dispose();
                 okButton.Recycle();
+                okButton = null;
             }
         }
         #endregion
