@@ -78,7 +78,7 @@ public class ConstructionPanelGUIController : MonoBehaviour {
 			}
 			constructionButton.interactable = false;
 
-			if (building.GetType () == typeof(ResourceGenerator)) {
+			if (building.GetType () == typeof(ResourceGenerator) && building.Level >= 0) {
 				collectResourceButton.interactable = true;
 				ResourceGeneratorUpgrade upgrade = Singleton<Configuration>.Instance.Buildings.GetConfiguration (building.Type).LevelProperties[building.Level] as ResourceGeneratorUpgrade;
 				mResourcePerSecond = upgrade.GetProduction (upgrade.GetAvailableResourcesProduction () [0]);

@@ -245,11 +245,11 @@ public class VillageBuildingTests
 	}
 
 	// The construction panel shows what the generator selected holds, though the one selected
-	// before it held more.
+	// before it held more; a new one being built holds nothing to collect yet.
 	[Fact]
 	public void TheConstructionPanelShowsWhatTheSelectedGeneratorHolds()
 	{
-		Village village = GameHarness.StartVillage(arrange: user =>
+		Village village = StartRebuiltVillage(user =>
 		{
 			user.Buildings.Find(x => x.Type == BuildingType.GoldMine).LastHarvest = World.Now() - 10000;
 			Arrange(user, BuildingType.ManaExtractor, 0, new int2(-3, 3));
@@ -257,7 +257,10 @@ public class VillageBuildingTests
 		ConstructionPanelGUIController panel = Scenes.Add<ConstructionPanelGUIController>("ConstructionPanel");
 		panel.buildingSelected = Scenes.Add<Text>("Building", panel.transform);
 		panel.resourceAmount = Scenes.Add<Text>("Amount", panel.transform);
-		panel.constructionButton = panel.upgradeButton = panel.terminateButton = panel.collectResourceButton = Scenes.Add<Button>("Button", panel.transform);
+		panel.constructionButton = Scenes.Add<Button>("Build", panel.transform);
+		panel.upgradeButton = Scenes.Add<Button>("Upgrade", panel.transform);
+		panel.terminateButton = Scenes.Add<Button>("Finish", panel.transform);
+		panel.collectResourceButton = Scenes.Add<Button>("Collect", panel.transform);
 		panel.OnBuildingLotSelected(Lot(village, GOLD_MINE));
 		EngineLoop.Frame();
 		Assert.Equal("500", panel.resourceAmount.text);
@@ -266,6 +269,11 @@ public class VillageBuildingTests
 
 		ResourceGeneratorController extractor = Lot(village, OTHER_LOT).GetComponent<ResourceGeneratorController>();
 		Assert.True(GameHarness.Pump(() => panel.resourceAmount.text == extractor.ResourceStored.ToString(), 5));
+
+		Build(village, EMPTY_LOT, BuildingType.GoldMine);
+		panel.OnBuildingLotSelected(Lot(village, EMPTY_LOT));
+		Assert.Equal("GoldMine", panel.buildingSelected.text);
+		Assert.True(panel.terminateButton.interactable && !panel.collectResourceButton.interactable);
 	}
 
 	#region The checks of a new building
