@@ -78,11 +78,12 @@ public class ConstructionPanelGUIController : MonoBehaviour {
 			}
 			constructionButton.interactable = false;
 
-			if (building.GetType () == typeof(ResourceGenerator)) {
+			if (building.GetType () == typeof(ResourceGenerator) && building.Level >= 0) {
 				collectResourceButton.interactable = true;
 				ResourceGeneratorUpgrade upgrade = Singleton<Configuration>.Instance.Buildings.GetConfiguration (building.Type).LevelProperties[building.Level] as ResourceGeneratorUpgrade;
 				mResourcePerSecond = upgrade.GetProduction (upgrade.GetAvailableResourcesProduction () [0]);
 				mResourceCap = upgrade.GetStoreCap (upgrade.GetAvailableResourcesStorage () [0]);
+				lastAvailableResource = -1;
 				UpdateResourceAvailable ();
 				mIsResourceGenerator = true;
 			} else {
