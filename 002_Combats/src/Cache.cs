@@ -646,6 +646,7 @@ public class Cache : Singleton<Cache>
 			handler.CleanUp(-1);
 		}else
 		{
+			mInitializing = false;
 			if (OnErrorDuringInitialization != null)
 				OnErrorDuringInitialization.Invoke(response);
 		}
@@ -685,6 +686,7 @@ public class Cache : Singleton<Cache>
 			OnBackendCallFinished();
 		}else
 		{
+			mInitializing = false;
 			if (OnErrorDuringInitialization != null)
 				OnErrorDuringInitialization.Invoke(response);
 		}
@@ -710,6 +712,7 @@ public class Cache : Singleton<Cache>
 			OnBackendCallFinished();
 		}else
 		{
+			mInitializing = false;
 			if (OnErrorDuringInitialization != null)
 				OnErrorDuringInitialization.Invoke(response);
 		}

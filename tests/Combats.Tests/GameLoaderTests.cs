@@ -198,6 +198,24 @@ public class GameLoaderTests
 		Assert.True(GameHarness.Pump(GameHarness.VillageShown));
 	}
 
+	// A cache start that found no server is started again by the village, the next scene that asks.
+	[Fact]
+	public void AFailedCacheStartIsTakenUpAgainByTheVillage()
+	{
+		GameHarness.Start();
+		GameHarness.UserWithTutorialDone();
+		int port = GameHarness.Server.Port;
+		GameHarness.Server.Stop();
+		bool failed = false;
+		Singleton<Cache>.Instance.OnErrorDuringInitialization.AddListener(x => failed = true);
+		Singleton<Cache>.Instance.Initialize();
+		Assert.True(GameHarness.Pump(() => failed));
+
+		GameHarness.Server.Start(port);
+		SceneManager.LoadScene(Scenes.Village);
+		Assert.True(GameHarness.Pump(GameHarness.VillageShown));
+	}
+
 	[Fact]
 	public void AConfigurationDocumentOfTheCurrentVersionIsReadFromDisk()
 	{
