@@ -217,6 +217,12 @@ public class Cache : Singleton<Cache>
 	{
 		Command command = new UserSetAvatarCommand(mUser, mAvatar, avatar);
 		LaunchCommand(command);
+		if (callback != null)
+		{
+			//Subscribed after the Cache's own handlers, so it runs after them, as a command's custom callback does
+			command.OnCommitted += (committed, response) => callback(response, mAvatar.Texture);
+			command.OnBackendError += (failed, response) => callback(response, null);
+		}
 	}
 
 	//Building

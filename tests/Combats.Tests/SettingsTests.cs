@@ -173,6 +173,21 @@ public class SettingsTests
 		Assert.False(UnityEngine.Object.FindObjectOfType<HudController>().Blocker.CanvasGroup.blocksRaycasts);
 	}
 
+	// Whoever sets the avatar with a callback hears how it went.
+	[Fact]
+	public void SettingTheAvatarAnswersItsCallback()
+	{
+		GameHarness.StartVillage();
+		BackendResponse answer = null;
+		Texture2D avatar = null;
+
+		Singleton<Cache>.Instance.UserSetAvatar(Image(8, 8, x => GREEN), (response, texture) => { answer = response; avatar = texture; });
+
+		Assert.True(GameHarness.Pump(() => answer != null));
+		Assert.Equal(ResponseStatus.OK, answer.Status);
+		Assert.Equal(8, avatar.width);
+	}
+
 	// On the device the plug-in asks for the storage and the camera, and the pick goes on only once
 	// both are answered (the stand-in device then still answers each check with "not granted").
 	[Fact]
