@@ -79,6 +79,17 @@ public class UserSettingsMenu : HudMenu
         Singleton<Configuration>.Instance.OnInitialized.AddListener(TryInitialize);
     }
 
+    private void OnDestroy()
+    {
+        Singleton<Cache>.Instance.OnInitialized.RemoveListener(TryInitialize);
+        Singleton<Configuration>.Instance.OnInitialized.RemoveListener(TryInitialize);
+
+        if (mUser != null)
+        {
+            mUser.OnUserChanged -= OnUserChanged;
+        }
+    }
+
     private void Update()
     {
         if (UsernameInputField.isFocused)

@@ -108,6 +108,21 @@ public class SettingsTests
 		Assert.Equal(ServerUser().Name, Singleton<Cache>.Instance.User.Name);
 	}
 
+	// The menu, gone with the village on the way to a combat, no longer follows the cached user.
+	[Fact]
+	public void ASettingsMenuGoneWithTheVillageNoLongerFollowsTheUser()
+	{
+		GameHarness.StartVillage();
+		UserSettingsMenu settings = OpenSettings();
+		InputField name = settings.UsernameInputField;
+		Assert.IsType<StadiumMenu>(Singleton<HudController>.Instance.OpenMenu(MenuType.Stadium)).CombatsButton.OnPointerClick(null);
+		Assert.True(GameHarness.Pump(() => settings == null));
+
+		Singleton<Cache>.Instance.UserSetName("Kickoff");
+
+		Assert.NotEqual("Kickoff", name.text);
+	}
+
 	[Fact]
 	public void TheCityIsRenamed()
 	{
