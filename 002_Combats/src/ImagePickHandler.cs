@@ -32,6 +32,7 @@ public class ImagePickHandler : Singleton<ImagePickHandler> {
 
     public void PickImage(Action<Texture2D, PickImageFinishReason> callback, bool crop = true, bool resize = true, int resizeMinSize = RESIZE_MIN_SIZE) {
         mTextureCallback = callback;
+        mStringCallback = null;
 
         CheckPermissions(
             () => {
@@ -41,6 +42,7 @@ public class ImagePickHandler : Singleton<ImagePickHandler> {
 
     public void PickImage(Action<string, PickImageFinishReason> callback, bool crop = true, bool resize = true, int resizeMinSize = RESIZE_MIN_SIZE) {
         mStringCallback = callback;
+        mTextureCallback = null;
 
         CheckPermissions(
             () => {

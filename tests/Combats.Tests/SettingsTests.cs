@@ -225,6 +225,26 @@ public class SettingsTests
 		Assert.Equal(4, calls("checkPermission"));
 	}
 
+	// A pick that both permissions were refused to leaves no callback behind: a later pick that
+	// wants the image as text gets its own answer.
+	[Fact]
+	public void APickRefusedBothPermissionsLeavesTheNextPickItsAnswer()
+	{
+		GameHarness.StartVillage();
+		Application.platform = RuntimePlatform.Android;
+		typeof(PermissionGranter).GetField("isDummy", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Action<string> answer = granted => GameObject.Find("PermissionGranter").SendMessage("OnPermissionRequested", "{\"permissions\":[{\"permission\":\""
+			+ Permission.READ_EXTERNAL_STORAGE + "\",\"isGranted\":" + granted + "},{\"permission\":\"" + Permission.CAMERA + "\",\"isGranted\":" + granted + "}]}");
+		Click(OpenSettings(), "AvatarButton");
+		answer("false");
+
+		bool answered = false;
+		Singleton<ImagePickHandler>.Instance.PickImage((string image, PickImageFinishReason reason) => answered = true);
+		answer("true");
+
+		Assert.True(GameHarness.Pump(() => answered));
+	}
+
 	// An opponent's avatar is fetched from the game server once, then read from the disk.
 	[Fact]
 	public void AnOpponentsAvatarIsKeptOnDisk()
