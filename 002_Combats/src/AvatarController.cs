@@ -17,6 +17,12 @@ public class AvatarController : MonoBehaviour {
         GetReferences();
     }
 
+    void OnDestroy() {
+        if (IsUserAvatar) {
+            Singleton<Cache>.Instance.OnAvatarChanged.RemoveListener(UpdateAvatar);
+        }
+    }
+
     public void Init() {
         GetReferences();
         if (IsUserAvatar) {
