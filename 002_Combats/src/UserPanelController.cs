@@ -28,6 +28,7 @@ public class UserPanelController : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		Singleton<Cache>.Instance.OnInitialized.RemoveListener(TryInitialization);
 		Unsubscribe(mUser);
 	}
 
