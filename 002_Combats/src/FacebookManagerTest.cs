@@ -21,6 +21,11 @@ public class FacebookManagerTest : MonoBehaviour {
         FacebookManager.Instance.OnLoggingChange += OnLoggingChange;
     }
 
+    void OnDestroy()
+    {
+        FacebookManager.Instance.OnLoggingChange -= OnLoggingChange;
+    }
+
     public void FacebookLogin()
     {
         List<string> permission = new List<string>();
