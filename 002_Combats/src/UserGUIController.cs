@@ -27,6 +27,14 @@ public class UserGUIController : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy () {
+		Singleton<Cache>.Instance.OnBuildingStart.RemoveListener (OnConstructionEvent);
+		Singleton<Cache>.Instance.OnBuildingFinish.RemoveListener (OnConstructionEvent);
+		if (Singleton<Cache>.Instance.User != null) {
+			Singleton<Cache>.Instance.User.OnUserChanged -= OnUserChanged;
+		}
+	}
+
 	public void OnCacheInitialized () {
 		OnUserChanged (Singleton<Cache>.Instance.User);
 		Singleton<Cache>.Instance.User.OnUserChanged += OnUserChanged;
