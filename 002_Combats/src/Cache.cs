@@ -217,6 +217,12 @@ public class Cache : Singleton<Cache>
 	{
 		Command command = new UserSetAvatarCommand(mUser, mAvatar, avatar);
 		LaunchCommand(command);
+		if (callback != null)
+		{
+			//Subscribed after the Cache's own handlers, so it runs after them, as a command's custom callback does
+			command.OnCommitted += (committed, response) => callback(response, mAvatar.Texture);
+			command.OnBackendError += (failed, response) => callback(response, null);
+		}
 	}
 
 	//Building
@@ -646,6 +652,7 @@ public class Cache : Singleton<Cache>
 			handler.CleanUp(-1);
 		}else
 		{
+			mInitializing = false;
 			if (OnErrorDuringInitialization != null)
 				OnErrorDuringInitialization.Invoke(response);
 		}
@@ -685,6 +692,7 @@ public class Cache : Singleton<Cache>
 			OnBackendCallFinished();
 		}else
 		{
+			mInitializing = false;
 			if (OnErrorDuringInitialization != null)
 				OnErrorDuringInitialization.Invoke(response);
 		}
@@ -710,6 +718,7 @@ public class Cache : Singleton<Cache>
 			OnBackendCallFinished();
 		}else
 		{
+			mInitializing = false;
 			if (OnErrorDuringInitialization != null)
 				OnErrorDuringInitialization.Invoke(response);
 		}

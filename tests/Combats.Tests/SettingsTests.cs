@@ -108,6 +108,21 @@ public class SettingsTests
 		Assert.Equal(ServerUser().Name, Singleton<Cache>.Instance.User.Name);
 	}
 
+	// The menu, gone with the village on the way to a combat, no longer follows the cached user.
+	[Fact]
+	public void ASettingsMenuGoneWithTheVillageNoLongerFollowsTheUser()
+	{
+		GameHarness.StartVillage();
+		UserSettingsMenu settings = OpenSettings();
+		InputField name = settings.UsernameInputField;
+		Assert.IsType<StadiumMenu>(Singleton<HudController>.Instance.OpenMenu(MenuType.Stadium)).CombatsButton.OnPointerClick(null);
+		Assert.True(GameHarness.Pump(() => settings == null));
+
+		Singleton<Cache>.Instance.UserSetName("Kickoff");
+
+		Assert.NotEqual("Kickoff", name.text);
+	}
+
 	[Fact]
 	public void TheCityIsRenamed()
 	{
@@ -173,6 +188,21 @@ public class SettingsTests
 		Assert.False(UnityEngine.Object.FindObjectOfType<HudController>().Blocker.CanvasGroup.blocksRaycasts);
 	}
 
+	// Whoever sets the avatar with a callback hears how it went.
+	[Fact]
+	public void SettingTheAvatarAnswersItsCallback()
+	{
+		GameHarness.StartVillage();
+		BackendResponse answer = null;
+		Texture2D avatar = null;
+
+		Singleton<Cache>.Instance.UserSetAvatar(Image(8, 8, x => GREEN), (response, texture) => { answer = response; avatar = texture; });
+
+		Assert.True(GameHarness.Pump(() => answer != null));
+		Assert.Equal(ResponseStatus.OK, answer.Status);
+		Assert.Equal(8, avatar.width);
+	}
+
 	// On the device the plug-in asks for the storage and the camera, and the pick goes on only once
 	// both are answered (the stand-in device then still answers each check with "not granted").
 	[Fact]
@@ -193,6 +223,26 @@ public class SettingsTests
 		Assert.Equal(2, calls("checkPermission"));
 		answer(Permission.CAMERA);
 		Assert.Equal(4, calls("checkPermission"));
+	}
+
+	// A pick that both permissions were refused to leaves no callback behind: a later pick that
+	// wants the image as text gets its own answer.
+	[Fact]
+	public void APickRefusedBothPermissionsLeavesTheNextPickItsAnswer()
+	{
+		GameHarness.StartVillage();
+		Application.platform = RuntimePlatform.Android;
+		typeof(PermissionGranter).GetField("isDummy", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Action<string> answer = granted => GameObject.Find("PermissionGranter").SendMessage("OnPermissionRequested", "{\"permissions\":[{\"permission\":\""
+			+ Permission.READ_EXTERNAL_STORAGE + "\",\"isGranted\":" + granted + "},{\"permission\":\"" + Permission.CAMERA + "\",\"isGranted\":" + granted + "}]}");
+		Click(OpenSettings(), "AvatarButton");
+		answer("false");
+
+		bool answered = false;
+		Singleton<ImagePickHandler>.Instance.PickImage((string image, PickImageFinishReason reason) => answered = true);
+		answer("true");
+
+		Assert.True(GameHarness.Pump(() => answered));
 	}
 
 	// An opponent's avatar is fetched from the game server once, then read from the disk.
