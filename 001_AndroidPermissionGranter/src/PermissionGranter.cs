@@ -193,14 +193,15 @@ namespace AndroidPermissionGranter
 				if (responseCallbacks.ContainsKey(permissionId))
 				{
 					List<Action<string, bool>> permissionCallbacks = responseCallbacks[permissionId];
+					// Removing the entry before the callbacks run means a later answer finds
+					// nothing of theirs, and a callback that requests the id again waits for
+					// the answer to that request.
+					responseCallbacks.Remove(permissionId);
 					bool isGranted = item[IS_GRANTED].AsBool;
 					for(int i = 0; i < permissionCallbacks.Count; i++)
 					{
 						permissionCallbacks[i](permissionId, isGranted);
 					}
-					// Removing the entry means a repeated id later in the same array, or a later
-					// answer, finds nothing and fires nothing.
-					responseCallbacks.Remove(permissionId);
 					onPermissionRequestResponded.Invoke(permissionId, isGranted);
 				}
 			}

@@ -91,6 +91,26 @@ public class PermissionGranterTests
 		Assert.Equal(new[] { DialogResponse.Positive }, responses);
 	}
 
+	// A permission asked again from its denial's callback waits for the answer to that request.
+	[Fact]
+	public void OnAndroidAPermissionAskedAgainOnDenialGetsTheNextAnswer()
+	{
+		StartApp(RuntimePlatform.Android);
+		List<string> answers = new List<string>();
+
+		PermissionGranter.GrantPermission(Permission.CAMERA, (id, isGranted) =>
+		{
+			answers.Add("first " + isGranted);
+			PermissionGranter.GrantPermission(Permission.CAMERA, (id2, isGranted2) => answers.Add("again " + isGranted2));
+		});
+		NativeAnswer("OnPermissionRequested", "{\"permissions\":[{\"permission\":\"" + Permission.CAMERA + "\",\"isGranted\":false}]}");
+		Assert.Equal(new[] { "first False" }, answers);
+		NativeAnswer("OnPermissionRequested", "{\"permissions\":[{\"permission\":\"" + Permission.CAMERA + "\",\"isGranted\":true}]}");
+
+		Assert.Equal(new[] { "first False", "again True" }, answers);
+		Assert.Equal(2, AndroidJavaObject.Calls.Count(c => c.Method == "grantPermission"));
+	}
+
 	[Fact]
 	public void GenerateManifestWritesOneUsesPermissionForEachEntry()
 	{
