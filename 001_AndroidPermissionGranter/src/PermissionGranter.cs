@@ -211,11 +211,13 @@ namespace AndroidPermissionGranter
 		{
 			int dialogResponse;
 			// A non-numeric answer, or no waiting callback, is ignored. Clearing the callback
-			// afterwards makes each dialog answer fire at most once.
+			// before it runs makes each dialog answer fire at most once, and keeps a dialog that
+			// the callback shows waiting for its own answer.
 			if(int.TryParse(response, out dialogResponse) && dialogResponseCallback != null)
 			{
-				dialogResponseCallback((DialogResponse)dialogResponse);
+				Action<DialogResponse> callback = dialogResponseCallback;
 				dialogResponseCallback = null;
+				callback((DialogResponse)dialogResponse);
 			}
 		}
 

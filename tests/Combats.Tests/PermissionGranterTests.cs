@@ -111,6 +111,24 @@ public class PermissionGranterTests
 		Assert.Equal(2, AndroidJavaObject.Calls.Count(c => c.Method == "grantPermission"));
 	}
 
+	// A dialog shown from the answer of another waits for its own answer.
+	[Fact]
+	public void OnAndroidADialogShownFromADialogsAnswerGetsItsOwnAnswer()
+	{
+		StartApp(RuntimePlatform.Android);
+		List<string> responses = new List<string>();
+
+		PermissionGranter.ShowAlertDialog(r =>
+		{
+			responses.Add("first " + r);
+			PermissionGranter.ShowAlertDialog(r2 => responses.Add("second " + r2), "sure?", "yes", "no");
+		}, "message", "ok", "no");
+		NativeAnswer("OnDialogResponse", "-2");
+		NativeAnswer("OnDialogResponse", "-1");
+
+		Assert.Equal(new[] { "first " + DialogResponse.Negative, "second " + DialogResponse.Positive }, responses);
+	}
+
 	[Fact]
 	public void GenerateManifestWritesOneUsesPermissionForEachEntry()
 	{
