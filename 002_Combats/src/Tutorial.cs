@@ -276,9 +276,12 @@ public class Tutorial : Singleton<Tutorial>
                     LaunchOpenStadium();
                 }
                 else if (tutorialsCompleted.Contains(TutorialStep.FirstAttack) 
-                    && !tutorialsCompleted.Contains(TutorialStep.BuildManaExtractor) && mLaunchStep17)
+                    && !tutorialsCompleted.Contains(TutorialStep.BuildManaExtractor))
                 {
-                    LaunchConstructManaExtractorStep();
+                    if (mLaunchStep17)
+                    {
+                        LaunchConstructManaExtractorStep();
+                    }
                 }
                 else if (!tutorialsCompleted.Contains(TutorialStep.FinishManaExtractor))
                 {

@@ -46,8 +46,8 @@ public class TutorialTests
 	}
 
 	// The village of a user who has done the first steps of the tutorial (and, when the stadium's
-	// steps are done, rebuilt it).
-	static Village StartAfter(int steps)
+	// steps are done, rebuilt it), arranged further if asked.
+	static Village StartAfter(int steps, Action<GameServer.UserState> arrange = null)
 	{
 		return GameHarness.StartVillage(arrange: user =>
 		{
@@ -56,6 +56,10 @@ public class TutorialTests
 			if (steps > Array.IndexOf(STEPS, Tutorial.FINISH_STADIUM))
 			{
 				user.Buildings.Find(x => x.Type == BuildingType.Stadium).Level = 0;
+			}
+			if (arrange != null)
+			{
+				arrange(user);
 			}
 		});
 	}
@@ -158,6 +162,23 @@ public class TutorialTests
 		Accept();
 		Assert.True(GameHarness.Pump(() => Saved(Tutorial.FINISH_TUTORIAL)));
 		Assert.Equal(STEPS, STEPS.Where(Saved));
+	}
+
+	// Back from the first attack in a new league, the coach waits until the league's change is
+	// closed before it has the mana extractor built; the empty lots stay open meanwhile.
+	[Fact]
+	public void AfterTheFirstAttackANewLeaguesChangeComesBeforeTheExtractor()
+	{
+		Village village = StartAfter(Array.IndexOf(STEPS, Tutorial.BUILD_MANA_EXTRACTOR), user =>
+		{
+			user.Cups = 150;
+			PlayerPrefs.SetString("league", Ranking.RankingToString(RankingClass.Bronze, 1));
+		});
+		RankingChangeController change = UnityEngine.Object.FindObjectOfType<RankingChangeController>();
+		Assert.True(Lot(village, EXTRACTOR).Interactable);
+
+		change.CloseButton.onClick.Invoke();
+		Assert.True(GameHarness.Pump(() => Shows(Tutorial.CONSTRUCT_MANA_EXTRACTOR_0)));
 	}
 
 	// The hint waits until the offline attacks, shown on arrival, are accepted.
