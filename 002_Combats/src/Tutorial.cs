@@ -671,13 +671,16 @@ public class Tutorial : Singleton<Tutorial>
 						{
 							toggle.interactable = true;
 							TutorialPanel.Instance.ShowHand(formationToggle.transform.position);
-							formationToggle.OnToggleActivated += (formationToggle1) => 
+							ToggleEvent onToggleActivated = null;
+							onToggleActivated = (formationToggle1) => 
 							{
+								formationToggle.OnToggleActivated -= onToggleActivated;
 								TutorialPanel.Instance.HideHand();
 								toggle.interactable = false;
 								Singleton<Cache>.Instance.CompleteTutorial(TutorialStep.ChangeAlineation);
 								StartCoroutine(WaitToMoveToGoToBattleStep(menu));
 							};
+							formationToggle.OnToggleActivated += onToggleActivated;
 						}
 					}
 				}
