@@ -131,7 +131,10 @@ public class Tutorial : Singleton<Tutorial>
 	void OnDisable()
 	{
         if (Cache.Instance != null)
+        {
             Cache.Instance.OnResourceCollected.RemoveListener(OnResourceCollected);
+            Cache.Instance.OnBuildingFinish.RemoveListener(OnBuildingFinishedConstructing);
+        }
 
         if (enabled == false)
         {
