@@ -120,7 +120,7 @@ public class TutorialSandbox : MonoBehaviour {
         var tutorials = Singleton<Cache>.Instance.TutorialsCompleted;
         if (!tutorials.Contains(TutorialStep.SandboxTrainingCircusBuilt)) {
             var trainCircusLot = mVillage.BuildingLots.Find(x =>
-                x.Building != null && x.Building.Type == BuildingType.TrainCircus && x.Building.Level >= 0);
+                x.Building != null && x.Building.Type == BuildingType.TrainCircus && x.Building.Level >= 0 && !x.Building.IsBeingBuilt);
             if (trainCircusLot) {
                 LaunchTrainingCircusBuiltEvent();
                 return;
@@ -281,7 +281,7 @@ public class TutorialSandbox : MonoBehaviour {
 
     void LaunchInfoAboutTrainingFighters() {
         Singleton<Tutorial>.Instance.RestoreVillage();
-        for (int i = 0; i < mAllVillageHudButtons.Count; i++) {
+        for (int i = 0; mAllVillageHudButtons != null && i < mAllVillageHudButtons.Count; i++) {
             var button = mAllVillageHudButtons[i];
             button.interactable = mVillageButtonsInteractableState[i];
         }

@@ -16,6 +16,8 @@ public class TutorialTests
 	static readonly int2 GOLD_MINE = new int2(-2, 1);
 	// The empty lot above the stadium's, where the coach has the mana extractor built
 	static readonly int2 EXTRACTOR = new int2(2, 4);
+	// An empty lot where a training circus may stand
+	static readonly int2 CIRCUS = new int2(7, 1);
 
 	// The main tutorial's steps, in order
 	static readonly string[] STEPS = { Tutorial.PRESENTATION, Tutorial.COLLECT_GOLD, Tutorial.REBUILD_STADIUM, Tutorial.FINISH_STADIUM,
@@ -67,6 +69,20 @@ public class TutorialTests
 	static bool HandOn(Vector3 position)
 	{
 		return Coach.hand.activeSelf && Coach.hand.transform.position == position;
+	}
+
+	// A training circus of level 0 on the lot at (6, 0), being upgraded for an hour if asked.
+	static void AddCircus(GameServer.UserState user, bool upgrading)
+	{
+		long now = GameServer.World.Now();
+		user.Buildings.Add(new GameServer.BuildingState { Id = user.NextBuildingId++, Type = BuildingType.TrainCircus, Level = 0, X = 6, Y = 0,
+			Constructing = upgrading, Start = now, Finish = upgrading ? now + 3600 : now });
+	}
+
+	// The offline attacks, shown on arrival, accepted.
+	static void AcceptOfflineAttacks()
+	{
+		UnityEngine.Object.FindObjectOfType<BattleOfflineAttacksLogController>().GetComponentsInChildren<Button>().Single(x => x.name == "AcceptButton").onClick.Invoke();
 	}
 
 	#endregion
@@ -192,12 +208,35 @@ public class TutorialTests
 		});
 		Assert.IsType<VillageMenu>(Singleton<HudController>.Instance.CurrentMenu);
 		Assert.False(Shows(TutorialSandbox.STADIUM_UPGRADED_STRING));
-		UnityEngine.Object.FindObjectOfType<BattleOfflineAttacksLogController>().GetComponentsInChildren<Button>().Single(x => x.name == "AcceptButton").onClick.Invoke();
+		AcceptOfflineAttacks();
 		Assert.True(GameHarness.Pump(() => Shows(TutorialSandbox.STADIUM_UPGRADED_STRING)));
 
 		Accept();
 		Assert.True(GameHarness.Pump(() => Saved(Tutorial.STADIUM_UPGRADED) && !Coach.btnAccept.activeInHierarchy));
 		Assert.False(UnityEngine.Object.FindObjectOfType<TutorialSandbox>().enabled);
+	}
+
+	// A training circus still being upgraded leaves the village free; opening its training tells
+	// how fighters train there.
+	[Fact]
+	public void ATrainingCircusBeingUpgradedLeavesTheVillageFree()
+	{
+		Village village = GameHarness.StartVillage(arrange: user =>
+		{
+			user.Tutorials.Remove(Tutorial.TRAINING_CIRCUS_BUILT);
+			AddCircus(user, true);
+		});
+		AcceptOfflineAttacks();
+		EngineLoop.RunFrames(10);
+		Assert.True(UnityEngine.Object.FindObjectOfType<VillageMenu>().workersBar.GetComponent<Button>().interactable);
+		Assert.False(Coach.btnAccept.activeInHierarchy);
+
+		Tap(village, CIRCUS);
+		Singleton<SubMenuController>.Instance.buildingButton.onClick.Invoke();
+		Assert.IsType<TrainingMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		Assert.True(Shows(TutorialSandbox.TRAINING_CIRCUS_FINISHED_PART_2));
+		Accept();
+		Assert.True(GameHarness.Pump(() => Saved(Tutorial.TRAINING_CIRCUS_BUILT)));
 	}
 
 	// The village resumes the tutorial at the first step not done, with only the lots of that step
