@@ -17,6 +17,9 @@ public class TutorialSandbox : MonoBehaviour {
 
     private Village                 mVillage;
     private BattleDialogsManager    mBattleDialogsManager;
+    private HudController           mHudController;
+    private SubMenuController       mSubMenuController;
+    private DefaultDialogManager    mDefaultDialogManager;
     private List<Button>            mAllVillageHudButtons;
     private bool[]                  mVillageButtonsInteractableState;
     private bool                    mTrainingCircusBuiltEventRunning;
@@ -24,6 +27,9 @@ public class TutorialSandbox : MonoBehaviour {
     void Awake() {
         mVillage = FindObjectOfType<Village>();
         mBattleDialogsManager = FindObjectOfType<BattleDialogsManager>();
+        mHudController = Singleton<HudController>.Instance;
+        mSubMenuController = Singleton<SubMenuController>.Instance;
+        mDefaultDialogManager = Singleton<DefaultDialogManager>.Instance;
     }
 
     void OnEnable() {
@@ -46,11 +52,17 @@ public class TutorialSandbox : MonoBehaviour {
             Singleton<Cache>.Instance.OnBuildingFinish.RemoveListener(OnBuildingFinished);
             Singleton<Cache>.Instance.OnTutorialCompleted.RemoveListener(OnTutorialCompleted);
         }
-        if (!enabled) {
-            Singleton<HudController>.Instance.OnMenuShown -= OnMenuShown;
-            mVillage.OnBuildingLotSelected.RemoveListener(OnBuildingSelected);
-            Singleton<SubMenuController>.Instance.OnSubmenuOpened.RemoveListener(OnSubmenuShown);
-        }
+        // The scene's own objects as found on waking: on the scene's unloading a singleton may be
+        // gone already, and asking for it would make a new one.
+        mHudController.OnMenuShown -= OnMenuShown;
+        mVillage.OnBuildingLotSelected.RemoveListener(OnBuildingSelected);
+        mSubMenuController.OnSubmenuOpened.RemoveListener(OnSubmenuShown);
+
+        mBattleDialogsManager.OnBattleReportsDialogClosed.RemoveListener(OnDialogClosed);
+        mBattleDialogsManager.OnOfflineAttacksDialogClosed.RemoveListener(OnDialogClosed);
+        mBattleDialogsManager.OnRankingDialogClosed.RemoveListener(OnDialogClosed);
+        mBattleDialogsManager.OnErrorBattlesDialogClosed.RemoveListener(OnDialogClosed);
+        mDefaultDialogManager.OnDialogClosed.RemoveListener(OnDialogClosed);
     }
     public void CheckTermination() {
         OnTutorialCompleted(TutorialStep.Unknown);

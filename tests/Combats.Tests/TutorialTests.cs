@@ -239,6 +239,30 @@ public class TutorialTests
 		Assert.True(GameHarness.Pump(() => Saved(Tutorial.TRAINING_CIRCUS_BUILT)));
 	}
 
+	// The hints' object switched off gives no hint: neither the built circus's, once the offline
+	// attacks are accepted, nor the workers bar's, on a tap on an empty lot with no constructor
+	// free; each would lock the HUD's buttons.
+	[Fact]
+	public void TheHintsSwitchedOffGiveNoHint()
+	{
+		Village village = GameHarness.StartVillage(arrange: user =>
+		{
+			user.Tutorials.Remove(Tutorial.TRAINING_CIRCUS_BUILT);
+			user.Tutorials.Remove(Tutorial.BUY_CONSTRUCTORS);
+			AddCircus(user, false);
+			GameServer.BuildingState mine = user.Buildings.Find(x => x.Type == BuildingType.GoldMine);
+			mine.Constructing = true;
+			mine.Start = GameServer.World.Now();
+			mine.Finish = mine.Start + 3600;
+		});
+		UnityEngine.Object.FindObjectOfType<TutorialSandbox>().gameObject.SetActive(false);
+		AcceptOfflineAttacks();
+		Tap(village, EXTRACTOR);
+
+		Assert.IsType<ConstructionMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		Assert.True(Singleton<HudController>.Instance.userPanel.GetComponentsInChildren<Button>().All(x => x.interactable));
+	}
+
 	// The village resumes the tutorial at the first step not done, with only the lots of that step
 	// to tap.
 	[Theory]
