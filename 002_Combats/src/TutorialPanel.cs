@@ -167,21 +167,21 @@ public class TutorialPanel : Singleton<TutorialPanel>
         Vector3 newPosition = new Vector3(-coachPosition, position.y, position.z);
         Coach.gameObject.GetComponent<RectTransform>().localPosition = newPosition;
         Quaternion localRotation = Coach.gameObject.GetComponent<RectTransform>().localRotation;
-        localRotation.y = -180;
+        localRotation = Quaternion.Euler(localRotation.eulerAngles.x, -180, localRotation.eulerAngles.z);
         Coach.gameObject.GetComponent<RectTransform>().localRotation = localRotation;
 
         position = pointerBorder.gameObject.GetComponent<RectTransform>().localPosition;
         newPosition = new Vector3(-pointerPosition, position.y, position.z);
         pointerBorder.gameObject.GetComponent<RectTransform>().localPosition = newPosition;
         localRotation = pointerBorder.gameObject.GetComponent<RectTransform>().localRotation;
-        localRotation.y = -180;
+        localRotation = Quaternion.Euler(localRotation.eulerAngles.x, -180, localRotation.eulerAngles.z);
         pointerBorder.gameObject.GetComponent<RectTransform>().localRotation = localRotation;
 
         position = pointerBase.gameObject.GetComponent<RectTransform>().localPosition;
         newPosition = new Vector3(-pointerPosition, position.y, position.z);
         pointerBase.gameObject.GetComponent<RectTransform>().localPosition = newPosition;
         localRotation = pointerBase.gameObject.GetComponent<RectTransform>().localRotation;
-        localRotation.y = -180;
+        localRotation = Quaternion.Euler(localRotation.eulerAngles.x, -180, localRotation.eulerAngles.z);
         pointerBase.gameObject.GetComponent<RectTransform>().localRotation = localRotation;
     }
 
@@ -191,21 +191,21 @@ public class TutorialPanel : Singleton<TutorialPanel>
         Vector3 newPosition = new Vector3(coachPosition, position.y, position.z);
         Coach.gameObject.GetComponent<RectTransform>().localPosition = newPosition;
         Quaternion localRotation = Coach.gameObject.GetComponent<RectTransform>().localRotation;
-        localRotation.y = 0;
+        localRotation = Quaternion.Euler(localRotation.eulerAngles.x, 0, localRotation.eulerAngles.z);
         Coach.gameObject.GetComponent<RectTransform>().localRotation = localRotation;
 
         position = pointerBorder.gameObject.GetComponent<RectTransform>().localPosition;
         newPosition = new Vector3(pointerPosition, position.y, position.z);
         pointerBorder.gameObject.GetComponent<RectTransform>().localPosition = newPosition;
         localRotation = pointerBorder.gameObject.GetComponent<RectTransform>().localRotation;
-        localRotation.y = 0;
+        localRotation = Quaternion.Euler(localRotation.eulerAngles.x, 0, localRotation.eulerAngles.z);
         pointerBorder.gameObject.GetComponent<RectTransform>().localRotation = localRotation;
 
         position = pointerBase.gameObject.GetComponent<RectTransform>().localPosition;
         newPosition = new Vector3(pointerPosition, position.y, position.z);
         pointerBase.gameObject.GetComponent<RectTransform>().localPosition = newPosition;
         localRotation = pointerBase.gameObject.GetComponent<RectTransform>().localRotation;
-        localRotation.y = 0;
+        localRotation = Quaternion.Euler(localRotation.eulerAngles.x, 0, localRotation.eulerAngles.z);
         pointerBase.gameObject.GetComponent<RectTransform>().localRotation = localRotation;
     }
 
