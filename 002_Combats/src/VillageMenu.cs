@@ -37,6 +37,7 @@ public class VillageMenu : HudMenu
 	private void OnDestroy()
 	{
 		Unsubscribe();
+		Singleton<Cache>.Instance.OnInitialized.RemoveListener(Initialize);
 	}
 
 	private void Start()
