@@ -131,7 +131,10 @@ public class Tutorial : Singleton<Tutorial>
 	void OnDisable()
 	{
         if (Cache.Instance != null)
+        {
             Cache.Instance.OnResourceCollected.RemoveListener(OnResourceCollected);
+            Cache.Instance.OnBuildingFinish.RemoveListener(OnBuildingFinishedConstructing);
+        }
 
         if (enabled == false)
         {
@@ -276,9 +279,12 @@ public class Tutorial : Singleton<Tutorial>
                     LaunchOpenStadium();
                 }
                 else if (tutorialsCompleted.Contains(TutorialStep.FirstAttack) 
-                    && !tutorialsCompleted.Contains(TutorialStep.BuildManaExtractor) && mLaunchStep17)
+                    && !tutorialsCompleted.Contains(TutorialStep.BuildManaExtractor))
                 {
-                    LaunchConstructManaExtractorStep();
+                    if (mLaunchStep17)
+                    {
+                        LaunchConstructManaExtractorStep();
+                    }
                 }
                 else if (!tutorialsCompleted.Contains(TutorialStep.FinishManaExtractor))
                 {
@@ -668,13 +674,16 @@ public class Tutorial : Singleton<Tutorial>
 						{
 							toggle.interactable = true;
 							TutorialPanel.Instance.ShowHand(formationToggle.transform.position);
-							formationToggle.OnToggleActivated += (formationToggle1) => 
+							ToggleEvent onToggleActivated = null;
+							onToggleActivated = (formationToggle1) => 
 							{
+								formationToggle.OnToggleActivated -= onToggleActivated;
 								TutorialPanel.Instance.HideHand();
 								toggle.interactable = false;
 								Singleton<Cache>.Instance.CompleteTutorial(TutorialStep.ChangeAlineation);
 								StartCoroutine(WaitToMoveToGoToBattleStep(menu));
 							};
+							formationToggle.OnToggleActivated += onToggleActivated;
 						}
 					}
 				}

@@ -91,6 +91,44 @@ public class PermissionGranterTests
 		Assert.Equal(new[] { DialogResponse.Positive }, responses);
 	}
 
+	// A permission asked again from its denial's callback waits for the answer to that request.
+	[Fact]
+	public void OnAndroidAPermissionAskedAgainOnDenialGetsTheNextAnswer()
+	{
+		StartApp(RuntimePlatform.Android);
+		List<string> answers = new List<string>();
+
+		PermissionGranter.GrantPermission(Permission.CAMERA, (id, isGranted) =>
+		{
+			answers.Add("first " + isGranted);
+			PermissionGranter.GrantPermission(Permission.CAMERA, (id2, isGranted2) => answers.Add("again " + isGranted2));
+		});
+		NativeAnswer("OnPermissionRequested", "{\"permissions\":[{\"permission\":\"" + Permission.CAMERA + "\",\"isGranted\":false}]}");
+		Assert.Equal(new[] { "first False" }, answers);
+		NativeAnswer("OnPermissionRequested", "{\"permissions\":[{\"permission\":\"" + Permission.CAMERA + "\",\"isGranted\":true}]}");
+
+		Assert.Equal(new[] { "first False", "again True" }, answers);
+		Assert.Equal(2, AndroidJavaObject.Calls.Count(c => c.Method == "grantPermission"));
+	}
+
+	// A dialog shown from the answer of another waits for its own answer.
+	[Fact]
+	public void OnAndroidADialogShownFromADialogsAnswerGetsItsOwnAnswer()
+	{
+		StartApp(RuntimePlatform.Android);
+		List<string> responses = new List<string>();
+
+		PermissionGranter.ShowAlertDialog(r =>
+		{
+			responses.Add("first " + r);
+			PermissionGranter.ShowAlertDialog(r2 => responses.Add("second " + r2), "sure?", "yes", "no");
+		}, "message", "ok", "no");
+		NativeAnswer("OnDialogResponse", "-2");
+		NativeAnswer("OnDialogResponse", "-1");
+
+		Assert.Equal(new[] { "first " + DialogResponse.Negative, "second " + DialogResponse.Positive }, responses);
+	}
+
 	[Fact]
 	public void GenerateManifestWritesOneUsesPermissionForEachEntry()
 	{

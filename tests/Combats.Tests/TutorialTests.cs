@@ -16,6 +16,8 @@ public class TutorialTests
 	static readonly int2 GOLD_MINE = new int2(-2, 1);
 	// The empty lot above the stadium's, where the coach has the mana extractor built
 	static readonly int2 EXTRACTOR = new int2(2, 4);
+	// An empty lot where a training circus may stand
+	static readonly int2 CIRCUS = new int2(7, 1);
 
 	// The main tutorial's steps, in order
 	static readonly string[] STEPS = { Tutorial.PRESENTATION, Tutorial.COLLECT_GOLD, Tutorial.REBUILD_STADIUM, Tutorial.FINISH_STADIUM,
@@ -46,8 +48,8 @@ public class TutorialTests
 	}
 
 	// The village of a user who has done the first steps of the tutorial (and, when the stadium's
-	// steps are done, rebuilt it).
-	static Village StartAfter(int steps)
+	// steps are done, rebuilt it), arranged further if asked.
+	static Village StartAfter(int steps, Action<GameServer.UserState> arrange = null)
 	{
 		return GameHarness.StartVillage(arrange: user =>
 		{
@@ -57,12 +59,30 @@ public class TutorialTests
 			{
 				user.Buildings.Find(x => x.Type == BuildingType.Stadium).Level = 0;
 			}
+			if (arrange != null)
+			{
+				arrange(user);
+			}
 		});
 	}
 
 	static bool HandOn(Vector3 position)
 	{
 		return Coach.hand.activeSelf && Coach.hand.transform.position == position;
+	}
+
+	// A training circus of level 0 on the lot at (6, 0), being upgraded for an hour if asked.
+	static void AddCircus(GameServer.UserState user, bool upgrading)
+	{
+		long now = GameServer.World.Now();
+		user.Buildings.Add(new GameServer.BuildingState { Id = user.NextBuildingId++, Type = BuildingType.TrainCircus, Level = 0, X = 6, Y = 0,
+			Constructing = upgrading, Start = now, Finish = upgrading ? now + 3600 : now });
+	}
+
+	// The offline attacks, shown on arrival, accepted.
+	static void AcceptOfflineAttacks()
+	{
+		UnityEngine.Object.FindObjectOfType<BattleOfflineAttacksLogController>().GetComponentsInChildren<Button>().Single(x => x.name == "AcceptButton").onClick.Invoke();
 	}
 
 	#endregion
@@ -160,6 +180,23 @@ public class TutorialTests
 		Assert.Equal(STEPS, STEPS.Where(Saved));
 	}
 
+	// Back from the first attack in a new league, the coach waits until the league's change is
+	// closed before it has the mana extractor built; the empty lots stay open meanwhile.
+	[Fact]
+	public void AfterTheFirstAttackANewLeaguesChangeComesBeforeTheExtractor()
+	{
+		Village village = StartAfter(Array.IndexOf(STEPS, Tutorial.BUILD_MANA_EXTRACTOR), user =>
+		{
+			user.Cups = 150;
+			PlayerPrefs.SetString("league", Ranking.RankingToString(RankingClass.Bronze, 1));
+		});
+		RankingChangeController change = UnityEngine.Object.FindObjectOfType<RankingChangeController>();
+		Assert.True(Lot(village, EXTRACTOR).Interactable);
+
+		change.CloseButton.onClick.Invoke();
+		Assert.True(GameHarness.Pump(() => Shows(Tutorial.CONSTRUCT_MANA_EXTRACTOR_0)));
+	}
+
 	// The hint waits until the offline attacks, shown on arrival, are accepted.
 	[Fact]
 	public void AfterTheTutorialTheCoachHintsAtTheUpgradedStadiumOnce()
@@ -171,12 +208,59 @@ public class TutorialTests
 		});
 		Assert.IsType<VillageMenu>(Singleton<HudController>.Instance.CurrentMenu);
 		Assert.False(Shows(TutorialSandbox.STADIUM_UPGRADED_STRING));
-		UnityEngine.Object.FindObjectOfType<BattleOfflineAttacksLogController>().GetComponentsInChildren<Button>().Single(x => x.name == "AcceptButton").onClick.Invoke();
+		AcceptOfflineAttacks();
 		Assert.True(GameHarness.Pump(() => Shows(TutorialSandbox.STADIUM_UPGRADED_STRING)));
 
 		Accept();
 		Assert.True(GameHarness.Pump(() => Saved(Tutorial.STADIUM_UPGRADED) && !Coach.btnAccept.activeInHierarchy));
 		Assert.False(UnityEngine.Object.FindObjectOfType<TutorialSandbox>().enabled);
+	}
+
+	// A training circus still being upgraded leaves the village free; opening its training tells
+	// how fighters train there.
+	[Fact]
+	public void ATrainingCircusBeingUpgradedLeavesTheVillageFree()
+	{
+		Village village = GameHarness.StartVillage(arrange: user =>
+		{
+			user.Tutorials.Remove(Tutorial.TRAINING_CIRCUS_BUILT);
+			AddCircus(user, true);
+		});
+		AcceptOfflineAttacks();
+		EngineLoop.RunFrames(10);
+		Assert.True(UnityEngine.Object.FindObjectOfType<VillageMenu>().workersBar.GetComponent<Button>().interactable);
+		Assert.False(Coach.btnAccept.activeInHierarchy);
+
+		Tap(village, CIRCUS);
+		Singleton<SubMenuController>.Instance.buildingButton.onClick.Invoke();
+		Assert.IsType<TrainingMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		Assert.True(Shows(TutorialSandbox.TRAINING_CIRCUS_FINISHED_PART_2));
+		Accept();
+		Assert.True(GameHarness.Pump(() => Saved(Tutorial.TRAINING_CIRCUS_BUILT)));
+	}
+
+	// The hints' object switched off gives no hint: neither the built circus's, once the offline
+	// attacks are accepted, nor the workers bar's, on a tap on an empty lot with no constructor
+	// free; each would lock the HUD's buttons.
+	[Fact]
+	public void TheHintsSwitchedOffGiveNoHint()
+	{
+		Village village = GameHarness.StartVillage(arrange: user =>
+		{
+			user.Tutorials.Remove(Tutorial.TRAINING_CIRCUS_BUILT);
+			user.Tutorials.Remove(Tutorial.BUY_CONSTRUCTORS);
+			AddCircus(user, false);
+			GameServer.BuildingState mine = user.Buildings.Find(x => x.Type == BuildingType.GoldMine);
+			mine.Constructing = true;
+			mine.Start = GameServer.World.Now();
+			mine.Finish = mine.Start + 3600;
+		});
+		UnityEngine.Object.FindObjectOfType<TutorialSandbox>().gameObject.SetActive(false);
+		AcceptOfflineAttacks();
+		Tap(village, EXTRACTOR);
+
+		Assert.IsType<ConstructionMenu>(Singleton<HudController>.Instance.CurrentMenu);
+		Assert.True(Singleton<HudController>.Instance.userPanel.GetComponentsInChildren<Button>().All(x => x.interactable));
 	}
 
 	// The village resumes the tutorial at the first step not done, with only the lots of that step
