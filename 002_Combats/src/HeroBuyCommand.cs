@@ -85,10 +85,10 @@ public class HeroBuyCommand : Command<HeroTransaction> {
     public override void HandleRetrievedObject(HeroTransaction retrievedObject) {
         base.HandleRetrievedObject(retrievedObject);
         if(retrievedObject.ShieldsSpent > 0) {
-            Cache.Instance.User.Shields += retrievedObject.ShieldsSpent - mShieldsCost;
+            Cache.Instance.User.Shields -= retrievedObject.ShieldsSpent - mShieldsCost;
         }
         if (retrievedObject.GoldSpent > 0) {
-            Cache.Instance.User.GoldStored += retrievedObject.GoldSpent - mGoldCost;
+            Cache.Instance.User.GoldStored -= retrievedObject.GoldSpent - mGoldCost;
         }
     }
 

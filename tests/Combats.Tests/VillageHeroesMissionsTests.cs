@@ -136,6 +136,29 @@ public class VillageHeroesMissionsTests
 		Assert.True(GameHarness.Pump(() => Cache.User.Shields == 100 - shields && Cache.User.GoldStored == price));
 	}
 
+	// The server holds 500 gold more than the game knows: of Falcon's 1500 it takes 1000 in gold and
+	// the shields of 500, and the game's gold and shields go down by what it took.
+	[Fact]
+	public void TheServersCostOfAHeroCorrectsTheGamesEstimate()
+	{
+		GameHarness.StartVillage(arrange: user => ArrangeQuarry(user, 1));
+		lock (GameHarness.Server.World)
+		{
+			ServerUser().Gold = 1000;
+		}
+		HeroesQuarryMenu quarry = OpenQuarry();
+		int shields = Singleton<Configuration>.Instance.ConversionValues.Convert(Resource.Gold, 500);
+		int price = Singleton<Configuration>.Instance.SellFighters.GetPrice(Cache.Team.Fighters.Single(x => x.ID == "player-2").Rank);
+
+		Recruit(Heroes(quarry.MiddleContainer).Single());
+		Dialogs.paymentButton.onClick.Invoke();
+		Give("player-2");
+
+		Assert.True(GameHarness.Pump(() => ServerUser().Fighters.Exists(x => x.Id == "hero_02")));
+		Assert.Equal(100 - shields, ServerUser().Shields);
+		Assert.True(GameHarness.Pump(() => Cache.User.Shields == 100 - shields && Cache.User.GoldStored == 500 - 1000 + price));
+	}
+
 	[Fact]
 	public void ShortOfShieldsAHeroLeadsToTheShopInstead()
 	{
