@@ -200,8 +200,8 @@ public class Village : MonoBehaviour
     private void TryInitialization()
     {
         // Both this method's callers, Start and the two OnInitialized events, end up here, so
-        // whichever singleton becomes ready last triggers Initialize.
-        if (Singleton<Cache>.Instance.IsInitialized && Singleton<Configuration>.Instance.IsInitialized)
+        // whichever singleton becomes ready last triggers Initialize, once.
+        if (!mInitialized && Singleton<Cache>.Instance.IsInitialized && Singleton<Configuration>.Instance.IsInitialized)
         {
             Initialize();
         }

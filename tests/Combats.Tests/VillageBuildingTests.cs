@@ -114,6 +114,24 @@ public class VillageBuildingTests
 
 	#endregion
 
+	// Cache and Configuration become ready after the village's Awake but before its Start (its
+	// component is off until then): the lots are laid out once.
+	[Fact]
+	public void TheLotsAreLaidOutOnceWhenTheDataIsReadyBetweenAwakeAndStart()
+	{
+		GameHarness.Start();
+		UserWithTutorialDone();
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Player.Scenes.Village);
+		Village village = UnityEngine.Object.FindObjectOfType<Village>();
+		village.enabled = false;
+
+		Assert.True(GameHarness.Pump(() => village.IsInitialized));
+		village.enabled = true;
+		EngineLoop.Frame();
+
+		Assert.Equal(25, village.GetComponentsInChildren<BuildingController>().Length);
+	}
+
 	[Fact]
 	public void ATapOnAnEmptyLotOpensTheConstructionMenuAndOnABuiltOneTheSubMenu()
 	{
