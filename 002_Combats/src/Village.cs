@@ -258,7 +258,10 @@ public class Village : MonoBehaviour
             mBuildingLots.Find(
                 x => x.Building != null && x.Building.Type == BuildingType.TrainCircus && x.Circus.GetAvailableSlots() > 0);
 
-        lot.AssignTraining(process.mObj);
+        if (lot != null)
+        {
+            lot.AssignTraining(process.mObj);
+        }
     }
 
     // We need to subscribe to events that we receive from CACHE backend as well.

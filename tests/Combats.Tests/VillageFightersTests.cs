@@ -250,6 +250,27 @@ public class VillageFightersTests
 		Assert.Equal(2, ServerFighter("player-1").Attack);
 	}
 
+	// A training restored at the start while its circus is being upgraded, as the server allows: no
+	// circus has a slot free for it, and the village is shown with the training running.
+	[Fact]
+	public void ATrainingInACircusBeingUpgradedIsRestoredAtTheStart()
+	{
+		GameHarness.StartVillage(arrange: user =>
+		{
+			ArrangeTraining(user);
+			BuildingState circus = user.Buildings.Single(x => x.Type == BuildingType.TrainCircus);
+			circus.Constructing = true;
+			circus.Finish = circus.Start + 600;
+			FighterState fighter = user.Fighters.Single(x => x.Id == "player-1");
+			fighter.Training = true;
+			fighter.TrainingAttribute = global::Attribute.Attack;
+			fighter.Start = World.Now();
+			fighter.Finish = fighter.Start + 600;
+		});
+
+		Assert.Equal("player-1", Assert.Single(Cache.TrainingProcesses).Fighter.ID);
+	}
+
 	// No circus, no slot (047); at the stadium's cap, no more points (044): no training starts.
 	[Theory]
 	[InlineData(false, "player-1", "047.text.title")]
