@@ -129,6 +129,11 @@ public class Village : MonoBehaviour
         TryInitialization();
     }
 
+    private void OnDestroy()
+    {
+        UnSubscribe();
+    }
+
     public BuildingVisualData GetVisualData(BuildingType buildingType)
     {
         // Returns null for a type with no visual data.
