@@ -49,6 +49,8 @@ public class HeroesQuarryScrollMenu : HudMenu
         mReadyToClose = false;
         Unsubscribe(mSlots);
         HudController.Instance.OnMenuShown -= OnMenuShown;
+        if (mSellMenu != null)
+            mSellMenu.OnHeroBought.RemoveListener(OnHeroBought);
         Scroll.CenterOn(0);
     }
 
@@ -159,6 +161,7 @@ public class HeroesQuarryScrollMenu : HudMenu
         if (menu.GetType() == typeof(HeroFighterExchangeScrollMenu))
         {
             mSellMenu = menu as HeroFighterExchangeScrollMenu;
+            mSellMenu.OnHeroBought.RemoveListener(OnHeroBought);
             mSellMenu.OnHeroBought.AddListener(OnHeroBought);
         }
     }
