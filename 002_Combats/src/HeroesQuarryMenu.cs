@@ -57,6 +57,7 @@ public class HeroesQuarryMenu : HudMenu
 
         if (!mInitialized)
         {
+            Singleton<HudController>.Instance.OnMenuShown -= OnMenuShown;
             Singleton<HudController>.Instance.OnMenuShown += OnMenuShown;
         }
     }
@@ -66,6 +67,10 @@ public class HeroesQuarryMenu : HudMenu
     {
         SubscribeToHeroesSelection(false);
         Singleton<HudController>.Instance.OnMenuShown -= OnMenuShown;
+        if (mSellMenu != null)
+        {
+            mSellMenu.OnHeroBought.RemoveListener(OnHeroBought);
+        }
         mInitialized = false;
     }
 
@@ -137,6 +142,7 @@ public class HeroesQuarryMenu : HudMenu
         if (menu.GetType() == typeof(HeroFighterExchangeScrollMenu))
         {
             mSellMenu = menu as HeroFighterExchangeScrollMenu;
+            mSellMenu.OnHeroBought.RemoveListener(OnHeroBought);
             mSellMenu.OnHeroBought.AddListener(OnHeroBought);
         }
     }
