@@ -129,6 +129,11 @@ public class Village : MonoBehaviour
         TryInitialization();
     }
 
+    private void OnDestroy()
+    {
+        UnSubscribe();
+    }
+
     public BuildingVisualData GetVisualData(BuildingType buildingType)
     {
         // Returns null for a type with no visual data.
@@ -200,8 +205,8 @@ public class Village : MonoBehaviour
     private void TryInitialization()
     {
         // Both this method's callers, Start and the two OnInitialized events, end up here, so
-        // whichever singleton becomes ready last triggers Initialize.
-        if (Singleton<Cache>.Instance.IsInitialized && Singleton<Configuration>.Instance.IsInitialized)
+        // whichever singleton becomes ready last triggers Initialize, once.
+        if (!mInitialized && Singleton<Cache>.Instance.IsInitialized && Singleton<Configuration>.Instance.IsInitialized)
         {
             Initialize();
         }
@@ -258,7 +263,10 @@ public class Village : MonoBehaviour
             mBuildingLots.Find(
                 x => x.Building != null && x.Building.Type == BuildingType.TrainCircus && x.Circus.GetAvailableSlots() > 0);
 
-        lot.AssignTraining(process.mObj);
+        if (lot != null)
+        {
+            lot.AssignTraining(process.mObj);
+        }
     }
 
     // We need to subscribe to events that we receive from CACHE backend as well.
