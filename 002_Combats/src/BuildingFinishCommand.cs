@@ -60,7 +60,7 @@ public class BuildingFinishCommand : Command<BuildingTransaction>
 
 		Building targetBuilding = retrievedObject.Building;
 
-		Cache.Instance.User.Shields += retrievedObject.ShieldsSpent - mShieldsSpent;
+		Cache.Instance.User.Shields += mShieldsSpent - retrievedObject.ShieldsSpent;
 
 		mBuilding.UpdateConstructionInfo( targetBuilding.InitialConstructionTime, targetBuilding.FinalConstructionTime );
 		

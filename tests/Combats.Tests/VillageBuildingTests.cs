@@ -225,6 +225,27 @@ public class VillageBuildingTests
 		Assert.Equal(100 - cost, ServerUser().Shields);
 	}
 
+	// The server counts an hour more of the construction left than the game did: its price stands.
+	[Fact]
+	public void TheServersPriceForFinishingAConstructionNowStands()
+	{
+		Village village = GameHarness.StartVillage(arrange: user => Arrange(user, BuildingType.Stadium, -1, new int2(0, 0), 600));
+		lock (GameHarness.Server.World)
+		{
+			ServerBuilding(Lot(village, STADIUM).Building).Finish += 3600;
+		}
+
+		Tap(village, STADIUM);
+		SubMenu.finishButton.onClick.Invoke();
+		int cost = int.Parse(Dialogs.paymentText.text);
+		Dialogs.paymentButton.onClick.Invoke();
+
+		Assert.Equal(100 - cost, User.Shields);
+		Assert.True(OnServer(user => !Find(user, Lot(village, STADIUM).Building).Constructing));
+		Assert.True(ServerUser().Shields < 100 - cost);
+		Assert.True(GameHarness.Pump(() => User.Shields == ServerUser().Shields, 5));
+	}
+
 	[Fact]
 	public void AConstructionWhoseTimeIsUpTakesItsLevelOnBothSides()
 	{
