@@ -251,7 +251,7 @@ public class GameLoader : MonoBehaviour
 
 	private void CheckManagersTermination()
 	{
-		if (GetProgress() >= ITEMS_TO_LOAD - 1)
+		if (mProgress[CACHE_INDEX] + mProgress[CONFIG_INDEX] >= ITEMS_TO_LOAD - 1)
 		{
 			if (EventSystem != null)
 			{
