@@ -160,8 +160,16 @@ public class GameLoader : MonoBehaviour
 	{
 		mProgress = new float[ITEMS_TO_LOAD];
 		mProgressBar.maxValue = ITEMS_TO_LOAD;
+		mCacheLoadTries = 0;
+		mConfigurationLoadTries = 0;
 		Singleton<Cache>.Instance.Initialize(true); //Init cache Manager
 		Singleton<Configuration>.Instance.Initialize(true);//Init configuration Manager
+		if (mLoadOperation != null)
+		{
+			//A retry: the listeners are in place and the village scene is already loading
+			mProgress[SCENE_INDEX] = mLoadOperation.progress;
+			return;
+		}
 		Subscribe();
 		StartCoroutine(LoadLevelAsync(VillageSceneName));
 	}

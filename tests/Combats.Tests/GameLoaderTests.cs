@@ -198,6 +198,39 @@ public class GameLoaderTests
 		Assert.True(GameHarness.Pump(GameHarness.VillageShown));
 	}
 
+	// The server refuses a blank device id, so the cache cannot load: after four attempts the
+	// reload popup's button starts the load again, with four attempts more, and then the village.
+	[Fact]
+	public void FourFailedCacheLoadsShowTheReloadPopupWhoseButtonLoadsAgain()
+	{
+		GameHarness.Start();
+		GameHarness.UserWithTutorialDone();
+		string device = SystemInfo.deviceUniqueIdentifier;
+		SystemInfo.deviceUniqueIdentifier = string.Empty;
+		TextWriter log = Console.Error;
+		StringWriter errors = new StringWriter();
+		Console.SetError(errors);
+		try
+		{
+			LoadFirstScene();
+			Assert.True(GameHarness.Pump(() => ShownPopup() != null));
+			Click(ShownPopup());
+			Assert.True(GameHarness.Pump(() => ShownPopup() != null));
+		}
+		finally
+		{
+			Console.SetError(log);
+			SystemInfo.deviceUniqueIdentifier = device;
+		}
+
+		Assert.Equal(8, errors.ToString().Split('\n').Count(x => x.StartsWith("[Error]")));
+		LoadingPopup popup = ShownPopup();
+		Assert.Equal(new[] { UnityEngine.Object.FindObjectOfType<GameLoader>().localization[0].Button }, Buttons(popup));
+
+		Click(popup);
+		Assert.True(GameHarness.Pump(GameHarness.VillageShown));
+	}
+
 	[Fact]
 	public void AConfigurationDocumentOfTheCurrentVersionIsReadFromDisk()
 	{
