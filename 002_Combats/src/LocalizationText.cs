@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -5,8 +6,9 @@ public class LocalizationText : MonoBehaviour
 {
 	public string textId;
 
-	private void Start()
+	private IEnumerator Start()
 	{
+		yield return new WaitUntil(() => Singleton<Configuration>.Instance.IsInitialized && Singleton<Cache>.Instance.IsInitialized);
 		Invoke("LocalizeTextComponent", 3f);
 	}
 

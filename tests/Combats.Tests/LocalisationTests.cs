@@ -80,4 +80,24 @@ public class LocalisationTests
 
 		Assert.Contains(LoadingTip(), TIPS_EN);
 	}
+
+	// A label of the loading screen, while the server is slow to answer, waits for the texts and
+	// the user before it is localised.
+	[Fact]
+	public void ALabelIsLocalisedOnceTheTextsAndTheUserHaveLoadedHoweverLongItTakes()
+	{
+		GameHarness.Start();
+		GameHarness.UserWithTutorialDone();
+		Text label;
+		lock (GameHarness.Server.World)
+		{
+			SceneManager.LoadScene(Scenes.InitialLoading);
+			Find<GameLoader>().minTimeToWait = 30f;
+			label = new GameObject("Label").AddComponent<Text>();
+			label.gameObject.AddComponent<LocalizationText>().textId = "000.text.level";
+			EngineLoop.RunFrames(200);
+		}
+
+		Assert.True(GameHarness.Pump(() => label.text == "Level"));
+	}
 }
