@@ -43,8 +43,8 @@ public class ChatController : Singleton <Settings> {
 
 	public int tseconds;
 
-	public int wdu = Screen.width / 100;
-	public int hdu = Screen.height / 100;
+	public int wdu;
+	public int hdu;
 	public int retry = 1;
 
 	public static string mynick = "usr";
@@ -58,6 +58,12 @@ public class ChatController : Singleton <Settings> {
 	public static string chatmethod = "General";
 
 	private Task<string> mNextLine;
+
+	// The screen is read once the component exists: the engine allows no such call in a field initializer.
+	void Awake() {
+		wdu = Screen.width / 100;
+		hdu = Screen.height / 100;
+	}
 
 	public void Init() {
 		if (conn_status!=1) {
