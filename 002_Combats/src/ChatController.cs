@@ -58,6 +58,7 @@ public class ChatController : Singleton <Settings> {
 	public static string chatmethod = "General";
 
 	private Task<string> mNextLine;
+	private Task mConnection;
 
 	// The screen is read once the component exists: the engine allows no such call in a field initializer.
 	void Awake() {
@@ -66,11 +67,11 @@ public class ChatController : Singleton <Settings> {
 	}
 
 	public void Init() {
-		if (conn_status!=1) {
+		if (conn_status!=1 && (mConnection == null || mConnection.IsCompleted)) {
 			startTime = Time.time;
 			myString = "";
-			ircinit();
 			myString0 =  myString0 + "\nTrying to connect...";
+			mConnection = Task.Run(ircinit);
 			
 			channel = "General";
 			
@@ -101,9 +102,20 @@ public class ChatController : Singleton <Settings> {
 		
 	}
 
-	// Every second: the server's lines come in, then what the player typed goes out.
+	// Every second, once connected (off the main thread): the server's lines come in, then what the
+	// player typed goes out. A connection that failed ends it; the next Init tries again.
 	private void Repeat()
 	{
+		if (!mConnection.IsCompleted)
+		{
+			return;
+		}
+		if (mConnection.IsFaulted)
+		{
+			Debug.LogError(mConnection.Exception.InnerException);
+			CancelInvoke("Repeat");
+			return;
+		}
 		if (mNextLine == null)
 		{
 			mNextLine = Reader.ReadLineAsync();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -178,13 +179,43 @@ public class ChatTests
 			chat.chatsend = "Early";
 
 			ChatButton().onClick.Invoke();
-			Socket socket = chat.mySocket;
 			string me = ChatController.mynick;
 			Assert.True(GameHarness.Pump(() => friend.Got(":" + me + "!", " PRIVMSG " + CHANNEL + " :Early")));
+			Socket socket = chat.mySocket;
 			ChatButton().onClick.Invoke();
 
 			Assert.Equal("Chat closed", Icon().name);
 			Assert.Same(socket, chat.mySocket);
+		}
+	}
+
+	// A chat server that cannot be reached leaves the village running, and the button's next click
+	// connects the chat once the server is there.
+	[Fact]
+	public void AChatServerThatCannotBeReachedLeavesTheNextClickToConnect()
+	{
+		StartChat();
+		int port = ChatController.serverport;
+		TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+		closed.Start();
+		ChatController.serverport = ((IPEndPoint)closed.LocalEndpoint).Port;
+		closed.Stop();
+		try
+		{
+			ChatButton().onClick.Invoke();
+			EngineLoop.RunFrames(100);
+		}
+		finally
+		{
+			ChatController.serverport = port;
+		}
+
+		using (Friend friend = new Friend(NewNick()))
+		{
+			friend.Send("JOIN " + CHANNEL);
+			Assert.True(GameHarness.Pump(() => friend.Got(" 366 ")));
+			ChatButton().onClick.Invoke();
+			Assert.True(GameHarness.Pump(() => friend.Got(":" + ChatController.mynick + "!", " JOIN :" + CHANNEL)));
 		}
 	}
 }
