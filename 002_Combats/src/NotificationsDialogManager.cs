@@ -105,6 +105,15 @@ public class NotificationsDialogManager : MonoBehaviour
         // once.
         NotificationService.DidLaunchWithRemoteNotificationEvent += OnDidLaunchWithRemoteNotification;
     }
+
+    /// <summary>
+    /// The notification events are static, so this instance leaves them when it goes with its scene.
+    /// </summary>
+    private void OnDestroy()
+    {
+        NotificationService.DidReceiveRemoteNotificationEvent -= OnDidReceiveRemoteNotification;
+        NotificationService.DidLaunchWithRemoteNotificationEvent -= OnDidLaunchWithRemoteNotification;
+    }
     #endregion
 
     #region PUBLIC_METHODS

@@ -46,6 +46,12 @@ public class NotificationsManager : MonoBehaviour {
 		NotificationService.DidLaunchWithRemoteNotificationEvent += OnDidLaunchWithRemoteNotification;
 	}
 
+	// The notification events are static: they are left when this object goes.
+	void OnDestroy(){
+		NotificationService.DidReceiveRemoteNotificationEvent -= OnDidReceiveRemoteNotification;
+		NotificationService.DidLaunchWithRemoteNotificationEvent -= OnDidLaunchWithRemoteNotification;
+	}
+
 	void OnDidReceiveRemoteNotification (CrossPlatformNotification _notification)
 	{
 		Debug.LogError ("Enter OnDidReceiveRemoteNotification");

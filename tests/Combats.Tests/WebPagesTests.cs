@@ -128,6 +128,18 @@ public class WebPagesTests
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<NotificationsController>());
 	}
 
+	// Once the village has made way for the combat, a push finds no village to show it in, and the
+	// combat goes on.
+	[Fact]
+	public void APushDuringTheCombatLeavesItRunning()
+	{
+		GameHarness.StartVillage();
+		UnityEngine.Object.FindObjectOfType<Combats.SceneLoader>().LoadScene();
+		Assert.True(GameHarness.Pump(() => UnityEngine.Object.FindObjectOfType<Combats.LobbyGUIController>() != null));
+
+		Assert.Null(Record.Exception(() => Push(PUSH, string.Empty)));
+	}
+
 	// A goto link names the menu to open (an unknown one is the village's); any other link of the
 	// game's scheme does nothing, and a web link loads in the web view.
 	[Theory]
