@@ -330,8 +330,8 @@ public class NotificationsDialogManager : MonoBehaviour
         }
 
         string _urlNotif = string.Empty;
-        // A non-empty value under p is used directly as the page URL.
-        _urlNotif = _notification.UserInfo["p"].ToString();
+        // A non-empty value under p is used directly as the page URL; a missing p counts as empty.
+        _urlNotif = System.Convert.ToString(_notification.UserInfo["p"]);
 
         if (string.IsNullOrEmpty(_urlNotif))
         {

@@ -80,7 +80,7 @@ public class NotificationsManager : MonoBehaviour {
 			Debug.LogError (_notification.UserInfo[_keys[i]]);
 		}
 		// Get userinfo value
-		string _populus = _notification.UserInfo["p"].ToString();
+		string _populus = System.Convert.ToString (_notification.UserInfo ["p"]);
 
 		if (string.IsNullOrEmpty (_populus)) {
 			_populus = _notification.UserInfo ["u"].ToString ();

@@ -112,6 +112,23 @@ public class WebPagesTests
 		}
 	}
 
+	// A push without p at all is one with an empty p: the page under u is fetched and shown, and the
+	// plain notifications manager keeps it as the page waiting to be shown.
+	[Fact]
+	public void APushWithoutPShowsThePageUnderU()
+	{
+		GameHarness.StartVillage();
+		string url = GameHarness.Server.BaseURL + "/data/Texts";
+		NotificationService.ReceiveRemoteNotification(new CrossPlatformNotification { UserInfo = new Hashtable { { "u", url } } }, false);
+		Assert.True(GameHarness.Pump(() => Shows(url), 3));
+
+		GameHarness.Start();
+		url = GameHarness.Server.BaseURL + "/data/Texts";
+		new GameObject("Notifications").AddComponent<NotificationsManager>();
+		NotificationService.ReceiveRemoteNotification(new CrossPlatformNotification { UserInfo = new Hashtable { { "u", url } } }, false);
+		Assert.True(GameHarness.Pump(() => PlayerPrefs.GetString("urlNotif") == url, 3));
+	}
+
 	// A push that launches the game shows its page once the game is ready, instead of the promo.
 	[Fact]
 	public void APushThatLaunchedTheGameShowsWhenItIsReady()
