@@ -4,8 +4,8 @@
  * InterstitialActivate event shows the cached promo at most once per local calendar day. The
  * NotificationActivate event shows the URL waiting in PlayerPrefs. When a push notification
  * arrives while the app runs, its URL is stored and shown at once. A notification that launched
- * the app is only stored, and OnConfigCacheReady shows it later. UserCloseInterstitial clears the
- * pending URL and destroys every child dialog.
+ * the app before the config cache was ready is only stored, and OnConfigCacheReady shows it
+ * later. UserCloseInterstitial clears the pending URL and destroys every child dialog.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -351,8 +351,8 @@ public class NotificationsDialogManager : MonoBehaviour
                 urlNotification = _urlNotif;
                 PlayerPrefs.SetString(URL_NOTIF, _urlNotif);
                 isNotif = true;
-                // Launch notifications are only stored; OnConfigCacheReady shows them.
-                if (!_isLaunchNotification)
+                // Launch notifications are only stored until OnConfigCacheReady has run; it shows them.
+                if (!_isLaunchNotification || isLoaded)
                 {           
                     HudEventManager.TriggerEvent(UIEvents.HudEvents.NotificationActivate);
                 }
@@ -380,9 +380,9 @@ public class NotificationsDialogManager : MonoBehaviour
             urlNotification = www.text;
             PlayerPrefs.SetString(URL_NOTIF, urlNotif);
             isNotif = true;
-            // Like the p path: the dialog is shown now only for notifications that did not launch
-            // the app.
-            if (!_isLaunchNotification)
+            // Like the p path: a notification that launched the app waits for OnConfigCacheReady,
+            // unless it has run already.
+            if (!_isLaunchNotification || isLoaded)
             {
                 HudEventManager.TriggerEvent (UIEvents.HudEvents.NotificationActivate);
             }

@@ -145,6 +145,15 @@ public class WebPagesTests
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<NotificationsController>());
 	}
 
+	// The push that launched the game may come once the game is ready: its page shows at once.
+	[Fact]
+	public void APushThatLaunchedTheGameShowsAtOnceWhenItComesOnceTheGameIsReady()
+	{
+		GameHarness.StartVillage();
+		Push(PUSH, string.Empty, true);
+		Assert.True(Shows(PUSH));
+	}
+
 	// Once the village has made way for the combat, a push finds no village to show it in, and the
 	// combat goes on.
 	[Fact]
