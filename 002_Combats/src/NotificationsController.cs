@@ -127,6 +127,10 @@ public class NotificationsController : MonoBehaviour
             // Unhooked here because the focus manager can outlive this dialog.
             mFocusManager.OnGameReloaded.RemoveListener(OnCloseInterstitial);
         }
+
+        // The close listener added in Start goes with the dialog, so they do not pile up.
+        if (listenerReportClose != null)
+            HudEventManager.StopListening(UIEvents.HudEvents.UserCloseInterstitial, listenerReportClose);
     }
 
     //Buttons
