@@ -290,6 +290,10 @@ public class NotificationsController : MonoBehaviour
     /// <param name="message">Message.</param>
     private void OnDidReceiveMessageEvent (WebView _webview, WebViewMessage message)
     {
+        // Ignores messages from other web views, like the other handlers.
+        if (webView != _webview)
+            return;
+
         Debug.LogError("Mensaje del HTML OnDidReceiveMessageEvent -> " + message);
 
         // A message with the goto host and a menu argument such as Missions opens that menu. Other
