@@ -101,8 +101,8 @@ public class NotificationsDialogManager : MonoBehaviour
         // Called for notifications that arrive while the app is running.
         NotificationService.DidReceiveRemoteNotificationEvent += OnDidReceiveRemoteNotification;
 
-        // Called when a notification launched the app; its URL is stored rather than shown at
-        // once.
+        // Called when a notification launched the app; until the config cache is ready its URL is
+        // only stored.
         NotificationService.DidLaunchWithRemoteNotificationEvent += OnDidLaunchWithRemoteNotification;
     }
 
