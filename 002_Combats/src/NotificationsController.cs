@@ -127,6 +127,10 @@ public class NotificationsController : MonoBehaviour
             // Unhooked here because the focus manager can outlive this dialog.
             mFocusManager.OnGameReloaded.RemoveListener(OnCloseInterstitial);
         }
+
+        // The close listener added in Start goes with the dialog, so they do not pile up.
+        if (listenerReportClose != null)
+            HudEventManager.StopListening(UIEvents.HudEvents.UserCloseInterstitial, listenerReportClose);
     }
 
     //Buttons
@@ -286,6 +290,10 @@ public class NotificationsController : MonoBehaviour
     /// <param name="message">Message.</param>
     private void OnDidReceiveMessageEvent (WebView _webview, WebViewMessage message)
     {
+        // Ignores messages from other web views, like the other handlers.
+        if (webView != _webview)
+            return;
+
         Debug.LogError("Mensaje del HTML OnDidReceiveMessageEvent -> " + message);
 
         // A message with the goto host and a menu argument such as Missions opens that menu. Other

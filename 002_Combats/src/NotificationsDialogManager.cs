@@ -4,8 +4,8 @@
  * InterstitialActivate event shows the cached promo at most once per local calendar day. The
  * NotificationActivate event shows the URL waiting in PlayerPrefs. When a push notification
  * arrives while the app runs, its URL is stored and shown at once. A notification that launched
- * the app is only stored, and OnConfigCacheReady shows it later. UserCloseInterstitial clears the
- * pending URL and destroys every child dialog.
+ * the app before the config cache was ready is only stored, and OnConfigCacheReady shows it
+ * later. UserCloseInterstitial clears the pending URL and destroys every child dialog.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -101,9 +101,18 @@ public class NotificationsDialogManager : MonoBehaviour
         // Called for notifications that arrive while the app is running.
         NotificationService.DidReceiveRemoteNotificationEvent += OnDidReceiveRemoteNotification;
 
-        // Called when a notification launched the app; its URL is stored rather than shown at
-        // once.
+        // Called when a notification launched the app; until the config cache is ready its URL is
+        // only stored.
         NotificationService.DidLaunchWithRemoteNotificationEvent += OnDidLaunchWithRemoteNotification;
+    }
+
+    /// <summary>
+    /// The notification events are static, so this instance leaves them when it goes with its scene.
+    /// </summary>
+    private void OnDestroy()
+    {
+        NotificationService.DidReceiveRemoteNotificationEvent -= OnDidReceiveRemoteNotification;
+        NotificationService.DidLaunchWithRemoteNotificationEvent -= OnDidLaunchWithRemoteNotification;
     }
     #endregion
 
@@ -321,8 +330,8 @@ public class NotificationsDialogManager : MonoBehaviour
         }
 
         string _urlNotif = string.Empty;
-        // A non-empty value under p is used directly as the page URL.
-        _urlNotif = _notification.UserInfo["p"].ToString();
+        // A non-empty value under p is used directly as the page URL; a missing p counts as empty.
+        _urlNotif = System.Convert.ToString(_notification.UserInfo["p"]);
 
         if (string.IsNullOrEmpty(_urlNotif))
         {
@@ -342,8 +351,8 @@ public class NotificationsDialogManager : MonoBehaviour
                 urlNotification = _urlNotif;
                 PlayerPrefs.SetString(URL_NOTIF, _urlNotif);
                 isNotif = true;
-                // Launch notifications are only stored; OnConfigCacheReady shows them.
-                if (!_isLaunchNotification)
+                // Launch notifications are only stored until OnConfigCacheReady has run; it shows them.
+                if (!_isLaunchNotification || isLoaded)
                 {           
                     HudEventManager.TriggerEvent(UIEvents.HudEvents.NotificationActivate);
                 }
@@ -371,9 +380,9 @@ public class NotificationsDialogManager : MonoBehaviour
             urlNotification = www.text;
             PlayerPrefs.SetString(URL_NOTIF, urlNotif);
             isNotif = true;
-            // Like the p path: the dialog is shown now only for notifications that did not launch
-            // the app.
-            if (!_isLaunchNotification)
+            // Like the p path: a notification that launched the app waits for OnConfigCacheReady,
+            // unless it has run already.
+            if (!_isLaunchNotification || isLoaded)
             {
                 HudEventManager.TriggerEvent (UIEvents.HudEvents.NotificationActivate);
             }

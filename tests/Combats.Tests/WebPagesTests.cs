@@ -112,6 +112,23 @@ public class WebPagesTests
 		}
 	}
 
+	// A push without p at all is one with an empty p: the page under u is fetched and shown, and the
+	// plain notifications manager keeps it as the page waiting to be shown.
+	[Fact]
+	public void APushWithoutPShowsThePageUnderU()
+	{
+		GameHarness.StartVillage();
+		string url = GameHarness.Server.BaseURL + "/data/Texts";
+		NotificationService.ReceiveRemoteNotification(new CrossPlatformNotification { UserInfo = new Hashtable { { "u", url } } }, false);
+		Assert.True(GameHarness.Pump(() => Shows(url), 3));
+
+		GameHarness.Start();
+		url = GameHarness.Server.BaseURL + "/data/Texts";
+		new GameObject("Notifications").AddComponent<NotificationsManager>();
+		NotificationService.ReceiveRemoteNotification(new CrossPlatformNotification { UserInfo = new Hashtable { { "u", url } } }, false);
+		Assert.True(GameHarness.Pump(() => PlayerPrefs.GetString("urlNotif") == url, 3));
+	}
+
 	// A push that launches the game shows its page once the game is ready, instead of the promo.
 	[Fact]
 	public void APushThatLaunchedTheGameShowsWhenItIsReady()
@@ -126,6 +143,27 @@ public class WebPagesTests
 		Assert.True(GameHarness.Pump(GameHarness.VillageShown));
 		Assert.True(Shows(PUSH));
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<NotificationsController>());
+	}
+
+	// The push that launched the game may come once the game is ready: its page shows at once.
+	[Fact]
+	public void APushThatLaunchedTheGameShowsAtOnceWhenItComesOnceTheGameIsReady()
+	{
+		GameHarness.StartVillage();
+		Push(PUSH, string.Empty, true);
+		Assert.True(Shows(PUSH));
+	}
+
+	// Once the village has made way for the combat, a push finds no village to show it in, and the
+	// combat goes on.
+	[Fact]
+	public void APushDuringTheCombatLeavesItRunning()
+	{
+		GameHarness.StartVillage();
+		UnityEngine.Object.FindObjectOfType<Combats.SceneLoader>().LoadScene();
+		Assert.True(GameHarness.Pump(() => UnityEngine.Object.FindObjectOfType<Combats.LobbyGUIController>() != null));
+
+		Assert.Null(Record.Exception(() => Push(PUSH, string.Empty)));
 	}
 
 	// A goto link names the menu to open (an unknown one is the village's); any other link of the
