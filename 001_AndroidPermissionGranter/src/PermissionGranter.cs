@@ -189,7 +189,7 @@ namespace AndroidPermissionGranter
 			JSONArray permissions = jsonNode[PERMISSIONS].AsArray;
 			foreach (JSONNode item in permissions)
 			{
-				string permissionId = (string)(item[PERMISSION]);
+				string permissionId = item[PERMISSION];
 				if (responseCallbacks.ContainsKey(permissionId))
 				{
 					List<Action<string, bool>> permissionCallbacks = responseCallbacks[permissionId];
