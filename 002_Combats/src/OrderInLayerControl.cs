@@ -15,24 +15,24 @@ public class OrderInLayerControl : MonoBehaviour
 	{
 		if (isSprite)
 		{
-			sr = base.transform.GetComponent<SpriteRenderer>();
+			sr = transform.GetComponent<SpriteRenderer>();
 		}
 		if (isCanvas)
 		{
-			cv = base.transform.GetComponent<Canvas>();
+			cv = transform.GetComponent<Canvas>();
 		}
 	}
 
 	private void Update()
 	{
-		int num = Mathf.Abs((int)(base.transform.position.y * 10f) - 30);
+		int order = Mathf.Abs((int)(transform.position.y * 10f) - 30);
 		if (isSprite)
 		{
-			sr.sortingOrder = num;
+			sr.sortingOrder = order;
 		}
 		if (isCanvas)
 		{
-			cv.sortingOrder = num;
+			cv.sortingOrder = order;
 		}
 	}
 }
