@@ -19,7 +19,7 @@ public class PowerUpBarController : MonoBehaviour
 		if (bc == null)
 		{
 			Debug.LogWarning("Please asign in Editor mode the bar controller to improve performance");
-			bc = base.transform.GetChild(0).GetComponent<BarController>();
+			bc = transform.GetChild(0).GetComponent<BarController>();
 		}
 		StartCountingDown(totalTime, timeLeft);
 	}
