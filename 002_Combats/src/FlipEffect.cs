@@ -12,7 +12,7 @@ public class FlipEffect : MonoBehaviour
 	public UnityEvent OnDegreesPassed = new UnityEvent();
 
 	float mTargetDegrees;
-	float mDeegreesToNotify;
+	float mDegreesToNotify;
 	bool mFlipping;
 	bool mSwapped;
 
@@ -22,7 +22,7 @@ public class FlipEffect : MonoBehaviour
 			mSwapped = false;
 			
 			float currentValue = transform.eulerAngles.y;
-			mDeegreesToNotify = currentValue + NotifyOnDeegresPassed;
+			mDegreesToNotify = currentValue + NotifyOnDeegresPassed;
 			mTargetDegrees = currentValue + Degrees;
 			
 			iTween.ValueTo(gameObject, iTween.Hash("from", currentValue, "to", mTargetDegrees, "time", FlipTime, "onupdate", "UpdateRotation", "oncomplete", "RotationComplete", "easetype", RotationEasing.ToString()));
@@ -32,7 +32,7 @@ public class FlipEffect : MonoBehaviour
 	void UpdateRotation(float value) {
 		float rotationValue = value;
 		
-		if(value >= mDeegreesToNotify) {
+		if(value >= mDegreesToNotify) {
 			if(!mSwapped) {
 				if(OnDegreesPassed != null) {
 					OnDegreesPassed.Invoke();
