@@ -16,7 +16,7 @@ public class HudEventManager : MonoBehaviour
 		{
 			if (!eventManager)
 			{
-				eventManager = UnityEngine.Object.FindObjectOfType(typeof(HudEventManager)) as HudEventManager;
+				eventManager = FindObjectOfType(typeof(HudEventManager)) as HudEventManager;
 				if (!eventManager)
 				{
 					Debug.LogError("There needs to be one active EventManger script on a GameObject in your scene.");
@@ -53,7 +53,7 @@ public class HudEventManager : MonoBehaviour
 
 	public static void StopListening(HudEvents eventEnum, UnityAction listener)
 	{
-		if (!(eventManager == null))
+		if (eventManager != null)
 		{
 			UnityEvent value = null;
 			if (instance.eventDictionary.TryGetValue(eventEnum, out value))
