@@ -86,7 +86,7 @@ public class HeroFighterExchangeScrollMenu : HudMenu
         EmptyPagination();
         PopulatePagination();
 
-        UpdateBackendSprite();
+        UpdateBackgroundSprite();
         
         Subscribe(mSlots);
         Scroll.TryInitialize(true);
@@ -125,12 +125,12 @@ public class HeroFighterExchangeScrollMenu : HudMenu
     }
 
     //----------------------------------------------------------------------
-    private void UpdateBackendSprite()
+    private void UpdateBackgroundSprite()
     {
-        Building backend = Singleton<Cache>.Instance.Buildings.Find(x => x.Type == BuildingType.HeroesQuarry);
-        if(backend != null)
+        Building quarry = Singleton<Cache>.Instance.Buildings.Find(x => x.Type == BuildingType.HeroesQuarry);
+        if(quarry != null)
         {
-            int level = Mathf.Min(HeroesQuarrySprites.Length-1, backend.Level);
+            int level = Mathf.Min(HeroesQuarrySprites.Length-1, quarry.Level);
             if (HeroesQuarrySprites != null && HeroesQuarrySprites.Length > 0)
             {
                 BuildingBackgroundImage.overrideSprite = HeroesQuarrySprites[level];

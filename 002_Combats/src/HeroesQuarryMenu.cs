@@ -77,17 +77,17 @@ public class HeroesQuarryMenu : HudMenu
     //----------------------------------------------------------------------
     private void Refresh()
     {
-        UpdateBackendSprite();
+        UpdateBackgroundSprite();
         Singleton<Backend>.Instance.HeroesGet(Singleton<Cache>.Instance.User.DeviceID, OnHeroesRetrieved);
     }
 
     //----------------------------------------------------------------------
-    private void UpdateBackendSprite()
+    private void UpdateBackgroundSprite()
     {
-        Building backend = Singleton<Cache>.Instance.Buildings.Find(x => x.Type == BuildingType.HeroesQuarry);
-        if(backend != null)
+        Building quarry = Singleton<Cache>.Instance.Buildings.Find(x => x.Type == BuildingType.HeroesQuarry);
+        if(quarry != null)
         {   
-            int level = Mathf.Min(HeroesQuarrySprites.Length-1, backend.Level);
+            int level = Mathf.Min(HeroesQuarrySprites.Length-1, quarry.Level);
             if (HeroesQuarrySprites != null && HeroesQuarrySprites.Length > 0)
             {
                 BuildingBackgroundImage.overrideSprite = HeroesQuarrySprites[level];

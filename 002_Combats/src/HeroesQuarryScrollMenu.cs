@@ -73,12 +73,12 @@ public class HeroesQuarryScrollMenu : HudMenu
         PopulatePagination();
         Subscribe(mSlots);
         Scroll.TryInitialize(true);
-        UpdateBackendSprite();
+        UpdateBackgroundSprite();
         mReadyToClose = false;
         HudController.Instance.OnMenuShown += OnMenuShown;
     }
 
-    private void UpdateBackendSprite()
+    private void UpdateBackgroundSprite()
     {
         Building building = Cache.Instance.Buildings.Find(x => x.Type == BuildingType.HeroesQuarry);
 
