@@ -143,8 +143,8 @@ public class VillageMenu : HudMenu
 	{
 		if (mOnFocus)
 		{
-			string id = Singleton<Configuration>.Instance.Localization.GetText(Notifications.TRAINING_FINISHED);
-			Singleton<Notifications>.Instance.ShowNotification(id);
+			string message = Singleton<Configuration>.Instance.Localization.GetText(Notifications.TRAINING_FINISHED);
+			Singleton<Notifications>.Instance.ShowNotification(message);
 		}
 	}
 
@@ -157,8 +157,8 @@ public class VillageMenu : HudMenu
 	{
 		if (mOnFocus)
 		{
-			string id = ((process.Building.Level <= 0) ? Singleton<Configuration>.Instance.Localization.GetText(Notifications.CONSTRUCTION_COMPLETE) : Singleton<Configuration>.Instance.Localization.GetText(Notifications.CONSTRUCTION_UPGRADED));
-			Singleton<Notifications>.Instance.ShowNotification(id);
+			string message = ((process.Building.Level <= 0) ? Singleton<Configuration>.Instance.Localization.GetText(Notifications.CONSTRUCTION_COMPLETE) : Singleton<Configuration>.Instance.Localization.GetText(Notifications.CONSTRUCTION_UPGRADED));
+			Singleton<Notifications>.Instance.ShowNotification(message);
 		}
 	}
 
@@ -189,18 +189,18 @@ public class VillageMenu : HudMenu
 		if (Singleton<Cache>.Instance.Promo.Campaign == PromoCampaign.DoubleShields_2x1)
 		{
 			PromoBanner.gameObject.SetActive(true);
-			Image componentInChildren = PromoBanner.GetComponentInChildren<Image>();
-			if (componentInChildren != null)
+			Image bannerImage = PromoBanner.GetComponentInChildren<Image>();
+			if (bannerImage != null)
 			{
-				CanvasGroup component = componentInChildren.GetComponent<CanvasGroup>();
-				if (component != null)
+				CanvasGroup canvasGroup = bannerImage.GetComponent<CanvasGroup>();
+				if (canvasGroup != null)
 				{
-					component.alpha = 0f;
-					component.AlphaTo(1f, 0.5f, null, 0.1f);
+					canvasGroup.alpha = 0f;
+					canvasGroup.AlphaTo(1f, 0.5f, null, 0.1f);
 				}
-				iTween.StopByName(componentInChildren.gameObject, "promoTween");
-				componentInChildren.transform.localScale = Vector3.one;
-				iTween.ScaleTo(componentInChildren.gameObject, iTween.Hash("name", "promoTween", "scale", Vector3.one * 1.2f, "time", 0.5f, "delay", 0.5f, "easetype", EaseType.easeInOutBack.ToString(), "looptype", LoopType.pingPong.ToString()));
+				iTween.StopByName(bannerImage.gameObject, "promoTween");
+				bannerImage.transform.localScale = Vector3.one;
+				iTween.ScaleTo(bannerImage.gameObject, iTween.Hash("name", "promoTween", "scale", Vector3.one * 1.2f, "time", 0.5f, "delay", 0.5f, "easetype", EaseType.easeInOutBack.ToString(), "looptype", LoopType.pingPong.ToString()));
 			}
 		}
 		else
@@ -213,9 +213,9 @@ public class VillageMenu : HudMenu
 	{
 		if (mCoinsBar != null)
 		{
-			Vector3[] array = new Vector3[4];
-			mCoinsBar.GetWorldCorners(array);
-			Vector2 position = new Vector2(mCoinsBar.position.x - (array[3].x - array[0].x) + 0.5f, array[3].y + (array[2].y - array[3].y) / 2f);
+			Vector3[] corners = new Vector3[4];
+			mCoinsBar.GetWorldCorners(corners);
+			Vector2 position = new Vector2(mCoinsBar.position.x - (corners[3].x - corners[0].x) + 0.5f, corners[3].y + (corners[2].y - corners[3].y) / 2f);
 			PromoBanner.position = position;
 		}
 	}
