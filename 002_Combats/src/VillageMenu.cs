@@ -164,7 +164,7 @@ public class VillageMenu : HudMenu
 
 	private void UpdateMissionsHint(List<Mission> missions)
 	{
-		if (!(mUnclaimedMissionsAmount != null))
+		if (mUnclaimedMissionsAmount == null)
 		{
 			return;
 		}
@@ -236,7 +236,7 @@ public class VillageMenu : HudMenu
 	private void Unsubscribe()
 	{
 		HudEventManager.StopListening(HudEvents.UserClickOnMissions, listenerMissionsClick);
-		if ((bool)Singleton<Cache>.Instance)
+		if (Singleton<Cache>.Instance)
 		{
 			Singleton<Cache>.Instance.OnBuildingStart.RemoveListener(OnConstructionEvent);
 			Singleton<Cache>.Instance.OnBuildingConstructionRejected.RemoveListener(OnConstructionEvent);
