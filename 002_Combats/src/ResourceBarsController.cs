@@ -216,13 +216,11 @@ public class ResourceBarsController : MonoBehaviour
   private int GetStorageCap(Resource resource)
   {
     // Get the stadium configuration
-    int result = 0;
     int level = mStadium.Level < 0 ? 0 : mStadium.Level;
     
-    result = Singleton<Configuration>.Instance.Buildings.GetConfiguration(BuildingType.Stadium)
+    return Singleton<Configuration>.Instance.Buildings.GetConfiguration(BuildingType.Stadium)
                                                          .LevelProperties[level]
                                                          .GetStoreCap(resource);
-    return result;
   }
 
   /// <summary>
