@@ -89,7 +89,7 @@ public class TrainingAttributeBar : MonoBehaviour
     
     public void SetupBar(Building stadium)
     {
-        Bar.maxValue = (float)(mFighter.IsHero ? Singleton<Configuration>.Instance.HeroesTrainingCost.TrainingCap(mFighter.ID, Attribute, stadium.Level) : Singleton<Configuration>.Instance.FightersTrainingCost.TrainingCap(Attribute, stadium.Level));
+        Bar.maxValue = mFighter.IsHero ? Singleton<Configuration>.Instance.HeroesTrainingCost.TrainingCap(mFighter.ID, Attribute, stadium.Level) : Singleton<Configuration>.Instance.FightersTrainingCost.TrainingCap(Attribute, stadium.Level);
     }
 
 	public void OnTrainingClick()
