@@ -35,7 +35,7 @@ namespace EasyPooling
 			List<GameObject> pool = GetPool(prefab);
 			while (pool.Count < initialSize)
 			{
-				GameObject copy = (GameObject)Object.Instantiate(prefab);
+				GameObject copy = Object.Instantiate(prefab);
 				copy.SetActive(false);
 				pool.Add(copy);
 			}
