@@ -40,11 +40,11 @@ public class LabelTweener : MonoBehaviour
 
 	private void UpdateFontSize(float size)
 	{
-		int _size = Mathf.FloorToInt(size);
+		int fontSize = Mathf.FloorToInt(size);
 
-		if (_size != mLastFontSize)
+		if (fontSize != mLastFontSize)
 		{
-			mLastFontSize = _size;
+			mLastFontSize = fontSize;
 			label.fontSize = mLastFontSize;
 		}
 	}
