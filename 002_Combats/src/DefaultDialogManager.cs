@@ -460,7 +460,7 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
         string verbiageText = Configuration.Instance.Localization.GetText("upgrade.building.from.level.to.level");
         SubTitle.text = verbiageText.Split('%')[0] + " " + (bController.Building.Level + 1) + " " + verbiageText.Split('%')[1] + " " + (bController.Building.Level + 2);
 
-        Upgrade nextLevelData = (Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type) as BuildingConfiguration).LevelProperties[bController.Building.Level + 1];
+        Upgrade nextLevelData = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bController.Building.Level + 1];
         payUpgradeQuantity.text = nextLevelData.Cost.ToString();
 
         durationContentText.text = TimeUtils.GetVerboseTime(nextLevelData.ConstructionTime);
@@ -474,7 +474,7 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				//bar1
 				bar1.SetActive(true);
                 headerUpgrade1.text = Configuration.Instance.Localization.GetText("000.text.production.rate");
-                BuildingConfiguration gbuildConfig = Configuration.Instance.Buildings.GetConfiguration(BuildingType.GoldMine) as BuildingConfiguration;
+                BuildingConfiguration gbuildConfig = Configuration.Instance.Buildings.GetConfiguration(BuildingType.GoldMine);
 				List<Upgrade> bsconfig = gbuildConfig.LevelProperties;
                 headerUpgrade1.gameObject.SetActive(true);
 
@@ -482,7 +482,7 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				contentUpgrade1.text = SubTitle.text;
 				contentUpgrade1.gameObject.SetActive(true);
 
-				var resourceGen1I = (Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type) as BuildingConfiguration).LevelProperties[bsconfig.Count - 1] as ResourceGeneratorUpgrade;
+				var resourceGen1I = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bsconfig.Count - 1] as ResourceGeneratorUpgrade;
 				float valI = resourceGen1I.GetProduction(resourceGen1I.GetAvailableResourcesProduction()[0]);
 				int resultI = Mathf.RoundToInt(valI * 60 * 60);
 
@@ -491,12 +491,12 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 
                 upgradeStateIcon.gameObject.SetActive(true);
 
-                var resourceGen1P = (Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type) as BuildingConfiguration).LevelProperties[bController.Building.Level] as ResourceGeneratorUpgrade;
+                var resourceGen1P = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bController.Building.Level] as ResourceGeneratorUpgrade;
 				float valP = resourceGen1P.GetProduction(resourceGen1P.GetAvailableResourcesProduction()[0]);
 				int resultP = Mathf.RoundToInt(valP * 60 * 60);
 				sliderUpgradeTop1.value = resultP;
 
-				var resourceGen1 = (Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type) as BuildingConfiguration).LevelProperties[bController.Building.Level + 1] as ResourceGeneratorUpgrade;
+				var resourceGen1 = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bController.Building.Level + 1] as ResourceGeneratorUpgrade;
 				float val = resourceGen1.GetProduction(resourceGen1.GetAvailableResourcesProduction()[0]);
 				int result = Mathf.RoundToInt(val * 60 * 60);
 				sliderUpgradeBase1.value = result;
@@ -537,23 +537,23 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				bar1.SetActive(true);
 				headerUpgrade1.text = Configuration.Instance.Localization.GetText("000.text.production.rate");
 				headerUpgrade1.gameObject.SetActive(true);
-                BuildingConfiguration mbuildConfig = Configuration.Instance.Buildings.GetConfiguration(BuildingType.ManaExtractor) as BuildingConfiguration;
+                BuildingConfiguration mbuildConfig = Configuration.Instance.Buildings.GetConfiguration(BuildingType.ManaExtractor);
                 List<Upgrade> bsconfigM = mbuildConfig.LevelProperties;
                     
 
 
-				var resourceGen1I = (Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type) as BuildingConfiguration).LevelProperties[bsconfigM.Count - 1] as ResourceGeneratorUpgrade;
+				var resourceGen1I = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bsconfigM.Count - 1] as ResourceGeneratorUpgrade;
 				float valI = resourceGen1I.GetProduction(resourceGen1I.GetAvailableResourcesProduction()[0]);
 				int resultI = Mathf.RoundToInt(valI * 60 * 60);
 				sliderUpgradeBase1.maxValue = resultI;
 				sliderUpgradeTop1.maxValue = resultI;
 
-				var resourceGen1P = (Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type) as BuildingConfiguration).LevelProperties[bController.Building.Level] as ResourceGeneratorUpgrade;
+				var resourceGen1P = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bController.Building.Level] as ResourceGeneratorUpgrade;
 				float valP = resourceGen1P.GetProduction(resourceGen1P.GetAvailableResourcesProduction()[0]);
 				int resultP = Mathf.RoundToInt(valP * 60 * 60);
 				sliderUpgradeTop1.value = resultP;
 
-				var resourceGen1 = (Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type) as BuildingConfiguration).LevelProperties[bController.Building.Level + 1] as ResourceGeneratorUpgrade;
+				var resourceGen1 = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bController.Building.Level + 1] as ResourceGeneratorUpgrade;
 				float val = resourceGen1.GetProduction(resourceGen1.GetAvailableResourcesProduction()[0]);
 				int result = Mathf.RoundToInt(val * 60 * 60);
 				sliderUpgradeBase1.value = result;
@@ -630,7 +630,7 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				headerUpgrade2.text = Configuration.Instance.Localization.GetText(STORAGE_CAPACITY);
 				headerUpgrade3.text = Configuration.Instance.Localization.GetText(STORAGE_CAPACITY);
 
-                BuildingConfiguration bcongfigS = Configuration.Instance.Buildings.GetConfiguration(BuildingType.Stadium) as BuildingConfiguration;
+                BuildingConfiguration bcongfigS = Configuration.Instance.Buildings.GetConfiguration(BuildingType.Stadium);
 				List<Upgrade> bsconfigS = bcongfigS.LevelProperties;
 				sliderUpgradeBase1.maxValue = bsconfigS.Count;
 				sliderUpgradeTop1.maxValue = bsconfigS.Count;
@@ -646,9 +646,9 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				contentUpgrade1.text = SubTitle.text;
 				contentUpgrade1.gameObject.SetActive(true);
 
-				Upgrade bmaxSconfig = (Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type) as BuildingConfiguration).LevelProperties[bsconfigS.Count - 1];
+				Upgrade bmaxSconfig = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bsconfigS.Count - 1];
 
-				Upgrade bNextLevelConfig = (Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type) as BuildingConfiguration).LevelProperties[bController.Building.Level + 1];
+				Upgrade bNextLevelConfig = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bController.Building.Level + 1];
 
 				sliderUpgradeBase2.maxValue = bmaxSconfig.GetStoreCap(Resource.Mana);
 				sliderUpgradeTop2.maxValue = bmaxSconfig.GetStoreCap(Resource.Mana);
@@ -673,7 +673,7 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				Upgrade bcurrenLevelConfig;
 				if (bController.Building.Level > -1)
 				{
-					bcurrenLevelConfig = (Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type) as BuildingConfiguration).LevelProperties[bController.Building.Level];
+					bcurrenLevelConfig = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bController.Building.Level];
 					sliderUpgradeTop3.value = bcurrenLevelConfig.GetStoreCap(Resource.Gold);
 					sliderUpgradeTop2.value = bcurrenLevelConfig.GetStoreCap(Resource.Mana);
 				}
@@ -694,8 +694,8 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				UpgradeNewBuildings upgNewBuild = stadiumUpgradePanel.GetComponent<UpgradeNewBuildings>();
 				upgNewBuild.SubTitle.text = Configuration.Instance.Localization.GetText("000.text.unlock.buildings");
 
-				int prevCapM = ((Configuration.Instance.Buildings.GetConfiguration(BuildingType.ManaExtractor) as BuildingConfiguration).GetMaxCap(bController.Building.Level));
-				int nextCapM = ((Configuration.Instance.Buildings.GetConfiguration(BuildingType.ManaExtractor) as BuildingConfiguration).GetMaxCap(bController.Building.Level+1));
+				int prevCapM = Configuration.Instance.Buildings.GetConfiguration(BuildingType.ManaExtractor).GetMaxCap(bController.Building.Level);
+				int nextCapM = Configuration.Instance.Buildings.GetConfiguration(BuildingType.ManaExtractor).GetMaxCap(bController.Building.Level+1);
 
 				if (nextCapM > prevCapM)
 				{
@@ -707,8 +707,8 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 					upgNewBuild.manaB.SetActive(false);
 				}
 
-				int prevCapG = ((Configuration.Instance.Buildings.GetConfiguration(BuildingType.GoldMine) as BuildingConfiguration).GetMaxCap(bController.Building.Level));
-				int nextCapG = ((Configuration.Instance.Buildings.GetConfiguration(BuildingType.GoldMine) as BuildingConfiguration).GetMaxCap(bController.Building.Level+1));
+				int prevCapG = Configuration.Instance.Buildings.GetConfiguration(BuildingType.GoldMine).GetMaxCap(bController.Building.Level);
+				int nextCapG = Configuration.Instance.Buildings.GetConfiguration(BuildingType.GoldMine).GetMaxCap(bController.Building.Level+1);
 
 				if (nextCapG > prevCapG)
 				{
@@ -720,8 +720,8 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 					upgNewBuild.goldB.SetActive(false);
 				}
 
-				int prevCapT = ((Configuration.Instance.Buildings.GetConfiguration(BuildingType.TrainCircus) as BuildingConfiguration).GetMaxCap(bController.Building.Level));
-				int nextCapT = ((Configuration.Instance.Buildings.GetConfiguration(BuildingType.TrainCircus) as BuildingConfiguration).GetMaxCap(bController.Building.Level+1));
+				int prevCapT = Configuration.Instance.Buildings.GetConfiguration(BuildingType.TrainCircus).GetMaxCap(bController.Building.Level);
+				int nextCapT = Configuration.Instance.Buildings.GetConfiguration(BuildingType.TrainCircus).GetMaxCap(bController.Building.Level+1);
 
 				if (nextCapT > prevCapT)
 				{
@@ -752,7 +752,7 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				bar2.SetActive(false);
 				bar3.SetActive(false);
 
-				BuildingConfiguration hbcongfigS = Configuration.Instance.Buildings.GetConfiguration(BuildingType.HeroesQuarry) as BuildingConfiguration;
+				BuildingConfiguration hbcongfigS = Configuration.Instance.Buildings.GetConfiguration(BuildingType.HeroesQuarry);
 				List<Upgrade> hbsconfigS = hbcongfigS.LevelProperties;
 				sliderUpgradeBase1.maxValue = hbsconfigS.Count;
 				sliderUpgradeTop1.maxValue = hbsconfigS.Count;
@@ -765,7 +765,7 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 
                 AdditionalText.text = Configuration.Instance.Localization.GetText(ADDITIONAL_TEXT_HEROES_QUARRY);
 
-				Upgrade heroNextLevelData = (Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type) as BuildingConfiguration).LevelProperties[bController.Building.Level+1];
+				Upgrade heroNextLevelData = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bController.Building.Level+1];
 				durationContentText.text = TimeUtils.GetVerboseTime(heroNextLevelData.ConstructionTime );
 			}
 			break;
