@@ -439,7 +439,7 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 
         buttonsPanel.SetActive(false);
 
-        titleText.text = (SubMenuController.Instance as SubMenuController).selectedBuildingName;
+        titleText.text = SubMenuController.Instance.selectedBuildingName;
 
         closeButton.SetActive(true);
         closeButton.GetComponent<Button>().onClick.RemoveAllListeners();
@@ -452,7 +452,7 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 
         upgradePanel.SetActive(true);
 
-        Sprite nextLevelSprite = (SubMenuController.Instance as SubMenuController).GetBuildingSprite(bController, bController.Building.Level + 1);
+        Sprite nextLevelSprite = SubMenuController.Instance.GetBuildingSprite(bController, bController.Building.Level + 1);
         upgradeIamge.sprite = nextLevelSprite;
 
         durationTitleText.text = Configuration.Instance.Localization.GetText("upgrade.building.time.upgrade");
@@ -516,9 +516,9 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 
 
 				int itemCap = resourceGen1P.GetStoreCap(Resource.Gold);
-				sliderUpgradeTop3.value = (float)itemCap;
+				sliderUpgradeTop3.value = itemCap;
 				int nextItemCap = resourceGen1.GetStoreCap(Resource.Gold);
-				sliderUpgradeBase3.value = (float)nextItemCap;
+				sliderUpgradeBase3.value = nextItemCap;
 				contentUpgrade3.text = itemCap + " + " + (nextItemCap - itemCap);
 
 
@@ -572,9 +572,9 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				sliderUpgradeTop2.maxValue = maxCapM;
 
                 int itemCapM = resourceGen1P.GetStoreCap(Resource.Mana);
-				sliderUpgradeTop2.value = (float)itemCapM;
+				sliderUpgradeTop2.value = itemCapM;
 				int nextItemCapM = resourceGen1.GetStoreCap(Resource.Mana);
-				sliderUpgradeBase2.value = (float)nextItemCapM;
+				sliderUpgradeBase2.value = nextItemCapM;
 
 				contentUpgrade2.text = itemCapM + " + " + (nextItemCapM - itemCapM);
                     
@@ -827,7 +827,7 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
         closeButton.SetActive(true);
         closeButton.GetComponent<Button>().onClick.RemoveAllListeners();
         closeButton.GetComponent<Button>().onClick.AddListener(ClosePanel);
-        closeButton.GetComponent<Button>().onClick.AddListener((UnityAction)declineAction);
+        closeButton.GetComponent<Button>().onClick.AddListener(declineAction);
 
         paymentButton.onClick.RemoveAllListeners();
         paymentButton.onClick.AddListener(ClosePanel);
@@ -852,7 +852,7 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
         closeButton.SetActive(true);
         closeButton.GetComponent<Button>().onClick.RemoveAllListeners();
         closeButton.GetComponent<Button>().onClick.AddListener(ClosePanel);
-        closeButton.GetComponent<Button>().onClick.AddListener((UnityAction)declineAction);
+        closeButton.GetComponent<Button>().onClick.AddListener(declineAction);
 
         paymentButton.onClick.RemoveAllListeners();
         paymentButton.onClick.AddListener(ClosePanel);
