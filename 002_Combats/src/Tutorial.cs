@@ -518,12 +518,12 @@ public class Tutorial : Singleton<Tutorial>
 		TutorialPanel.Instance.MakeHandFollow(upgradeButton.transform);
 		UnityAction onClickUpgrade = null;
 		onClickUpgrade = delegate {
-            (upgradeButton.onClick as UnityEvent).RemoveListener(onClickUpgrade);
+            upgradeButton.onClick.RemoveListener(onClickUpgrade);
             TutorialPanel.Instance.HideHand();
 			Singleton<Cache>.Instance.CompleteTutorial(TutorialStep.RebuildStadium);
             StartCoroutine(RebuildStadiumPay());
         };
-		(upgradeButton.onClick as UnityEvent).AddListener(onClickUpgrade);
+		upgradeButton.onClick.AddListener(onClickUpgrade);
 	}
 
 	private IEnumerator RebuildStadiumPay()
