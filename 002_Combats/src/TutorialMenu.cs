@@ -88,10 +88,8 @@ public class TutorialMenu : HudMenu
 
     private bool IsTutorialFinished()
     {
-        bool app = Singleton<Cache>.Instance.IsInitialized &&
+        return Singleton<Cache>.Instance.IsInitialized &&
             Singleton<Cache>.Instance.TutorialsCompleted.Contains(TutorialStep.FinishTutorial);
-
-            return app;
     }
 
     private void UpdateHudBars()
