@@ -504,9 +504,9 @@ public class SubMenuController : Singleton<SubMenuController>
         if (buildingLevel == -1){
             return 0;
         }
-        ResourceGeneratorUpgrade lastManaLevelInfo = Singleton<Configuration>.Instance.Buildings.GetConfiguration(buildingType).LevelProperties[buildingLevel] as ResourceGeneratorUpgrade;
-        float resourceManaPerSecond = lastManaLevelInfo.GetProduction(lastManaLevelInfo.GetAvailableResourcesProduction()[0]);
-        return Mathf.RoundToInt(resourceManaPerSecond * 60 * 60);
+        ResourceGeneratorUpgrade levelInfo = Singleton<Configuration>.Instance.Buildings.GetConfiguration(buildingType).LevelProperties[buildingLevel] as ResourceGeneratorUpgrade;
+        float resourcePerSecond = levelInfo.GetProduction(levelInfo.GetAvailableResourcesProduction()[0]);
+        return Mathf.RoundToInt(resourcePerSecond * 60 * 60);
     }
 
     public int GetMaxStorage(BuildingType buildingType, int buildingLevel, Resource resource)
@@ -514,8 +514,8 @@ public class SubMenuController : Singleton<SubMenuController>
         if (buildingLevel == -1){
             return 0;
         }
-        ResourceGeneratorUpgrade lastManaLevelInfo = Singleton<Configuration>.Instance.Buildings.GetConfiguration(buildingType).LevelProperties[buildingLevel] as ResourceGeneratorUpgrade;
-        return lastManaLevelInfo.GetStoreCap(resource);
+        ResourceGeneratorUpgrade levelInfo = Singleton<Configuration>.Instance.Buildings.GetConfiguration(buildingType).LevelProperties[buildingLevel] as ResourceGeneratorUpgrade;
+        return levelInfo.GetStoreCap(resource);
     }
 
     public Sprite GetBuildingSprite(BuildingController buildingController, int level)
