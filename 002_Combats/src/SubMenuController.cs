@@ -769,8 +769,7 @@ public class SubMenuController : Singleton<SubMenuController>
                 levelIndex = 0;
         }
 
-        List<Requirement> req = new List<Requirement>();
-        req = Singleton<Configuration>.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[levelIndex].Requirements;
+        List<Requirement> req = Singleton<Configuration>.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[levelIndex].Requirements;
 
         foreach (Requirement r in req)
         {
