@@ -78,8 +78,8 @@ public class UserPanelController : MonoBehaviour
 
     private void OnUserChange(User user)
     {
-        int maxLenght = Mathf.Min(user.Name.Length, 12);
-        userName.text = user.Name.Substring(0, maxLenght);
+        int maxLength = Mathf.Min(user.Name.Length, 12);
+        userName.text = user.Name.Substring(0, maxLength);
         cups.text = user.Cups.ToString();
 
         RankShield.sprite = RankingVisuals.GetSprite(user.RankingClass);
