@@ -66,7 +66,6 @@ public class UserPanelController : MonoBehaviour
 		{
             Unsubscribe(mUser);
 
-            mUser = null;
             mUser = Singleton<Cache>.Instance.User;
             if (mUser != null)
             {
