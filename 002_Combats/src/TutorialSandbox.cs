@@ -196,9 +196,9 @@ public class TutorialSandbox : MonoBehaviour {
 
         if (menu.GetType() == typeof(ConstructionMenu)) {
             Singleton<HudController>.Instance.Back();
-            var m = Singleton<HudController>.Instance.CurrentMenu;
-            if (m.GetType() == typeof(VillageMenu)) {
-                var village = m as VillageMenu;
+            var currentMenu = Singleton<HudController>.Instance.CurrentMenu;
+            if (currentMenu.GetType() == typeof(VillageMenu)) {
+                var village = currentMenu as VillageMenu;
 
                 var bar = village.workersBar;
                 var constructionButton = bar.GetComponentInChildren<Button>();
@@ -252,9 +252,9 @@ public class TutorialSandbox : MonoBehaviour {
     void LaunchTrainingCircusBuiltEvent() {
         if (!mTrainingCircusBuiltEventRunning) {
             mTrainingCircusBuiltEventRunning = true;
-            var m = Singleton<HudController>.Instance.CurrentMenu;
-            if (m.GetType() == typeof(VillageMenu)) {
-                var village = m as VillageMenu;
+            var currentMenu = Singleton<HudController>.Instance.CurrentMenu;
+            if (currentMenu.GetType() == typeof(VillageMenu)) {
+                var village = currentMenu as VillageMenu;
 
                 Button[] allVillageButtons = village.gameObject.GetComponentsInChildren<Button>();
                 Button[] hudButtons = Singleton<HudController>.Instance.userPanel.GetComponentsInChildren<Button>();
