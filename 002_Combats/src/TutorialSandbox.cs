@@ -287,8 +287,8 @@ public class TutorialSandbox : MonoBehaviour {
     }
 
     void LaunchTrainingCircusHandOverTrainButton() {
-        var pos = Singleton<SubMenuController>.Instance.buildingButton.transform;
-        Singleton<TutorialPanel>.Instance.MakeHandFollow(pos);
+        var buildingButton = Singleton<SubMenuController>.Instance.buildingButton.transform;
+        Singleton<TutorialPanel>.Instance.MakeHandFollow(buildingButton);
     }
 
     void LaunchInfoAboutTrainingFighters() {
