@@ -83,13 +83,13 @@ namespace FootballImperivm.UI {
 
 		private void SetResourceGeneratorProgressPanel(BuildingConfiguration buildingConfiguration, Building building) {
 			var productionRateProgress = progressEntryPrefab.Spawn();
-			var lastLevel = GetProductionRatePerHour(building.Type, building.Level);
-			var maxLevel = GetProductionRatePerHour(building.Type, buildingConfiguration.LevelProperties.Count - 1);
+			var currentProduction = GetProductionRatePerHour(building.Type, building.Level);
+			var maxProduction = GetProductionRatePerHour(building.Type, buildingConfiguration.LevelProperties.Count - 1);
 			var postFixText = Singleton<Configuration>.Instance.Localization.GetText(HOURS);
 			if (postFixText.Length > 0) {
 				postFixText = postFixText.Substring(0, 1);
 			}
-			productionRateProgress.Setup(Singleton<Configuration>.Instance.Localization.GetText(PRODUCTION_RATE), string.Format("{0}/{1}", lastLevel, postFixText), maxLevel, lastLevel);
+			productionRateProgress.Setup(Singleton<Configuration>.Instance.Localization.GetText(PRODUCTION_RATE), string.Format("{0}/{1}", currentProduction, postFixText), maxProduction, currentProduction);
 			productionRateProgress.SetIcon(defaultIcon);
 			productionRateProgress.SetProgressBarColors(defaultColor, defaultBackgroundColor);
 			productionRateProgress.transform.SetParent(progressContainer);
