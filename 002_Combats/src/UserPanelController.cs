@@ -66,7 +66,6 @@ public class UserPanelController : MonoBehaviour
 		{
             Unsubscribe(mUser);
 
-            mUser = null;
             mUser = Singleton<Cache>.Instance.User;
             if (mUser != null)
             {
@@ -78,8 +77,8 @@ public class UserPanelController : MonoBehaviour
 
     private void OnUserChange(User user)
     {
-        int maxLenght = Mathf.Min(user.Name.Length, 12);
-        userName.text = user.Name.Substring(0, maxLenght);
+        int maxLength = Mathf.Min(user.Name.Length, 12);
+        userName.text = user.Name.Substring(0, maxLength);
         cups.text = user.Cups.ToString();
 
         RankShield.sprite = RankingVisuals.GetSprite(user.RankingClass);
