@@ -630,8 +630,8 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				headerUpgrade2.text = Configuration.Instance.Localization.GetText(STORAGE_CAPACITY);
 				headerUpgrade3.text = Configuration.Instance.Localization.GetText(STORAGE_CAPACITY);
 
-                BuildingConfiguration bcongfigS = Configuration.Instance.Buildings.GetConfiguration(BuildingType.Stadium);
-				List<Upgrade> bsconfigS = bcongfigS.LevelProperties;
+                BuildingConfiguration bconfigS = Configuration.Instance.Buildings.GetConfiguration(BuildingType.Stadium);
+				List<Upgrade> bsconfigS = bconfigS.LevelProperties;
 				sliderUpgradeBase1.maxValue = bsconfigS.Count;
 				sliderUpgradeTop1.maxValue = bsconfigS.Count;
 
@@ -670,16 +670,16 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 
 				upgradeGoldIcon.gameObject.SetActive(true);
 
-				Upgrade bcurrenLevelConfig;
+				Upgrade bcurrentLevelConfig;
 				if (bController.Building.Level > -1)
 				{
-					bcurrenLevelConfig = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bController.Building.Level];
-					sliderUpgradeTop3.value = bcurrenLevelConfig.GetStoreCap(Resource.Gold);
-					sliderUpgradeTop2.value = bcurrenLevelConfig.GetStoreCap(Resource.Mana);
+					bcurrentLevelConfig = Configuration.Instance.Buildings.GetConfiguration(bController.Building.Type).LevelProperties[bController.Building.Level];
+					sliderUpgradeTop3.value = bcurrentLevelConfig.GetStoreCap(Resource.Gold);
+					sliderUpgradeTop2.value = bcurrentLevelConfig.GetStoreCap(Resource.Mana);
 				}
 				else
 				{
-					bcurrenLevelConfig = null;
+					bcurrentLevelConfig = null;
 					sliderUpgradeTop3.value = 0;
 					sliderUpgradeTop2.value = 0;
 				}
@@ -752,8 +752,8 @@ public class DefaultDialogManager : Singleton<DefaultDialogManager>
 				bar2.SetActive(false);
 				bar3.SetActive(false);
 
-				BuildingConfiguration hbcongfigS = Configuration.Instance.Buildings.GetConfiguration(BuildingType.HeroesQuarry);
-				List<Upgrade> hbsconfigS = hbcongfigS.LevelProperties;
+				BuildingConfiguration hbconfigS = Configuration.Instance.Buildings.GetConfiguration(BuildingType.HeroesQuarry);
+				List<Upgrade> hbsconfigS = hbconfigS.LevelProperties;
 				sliderUpgradeBase1.maxValue = hbsconfigS.Count;
 				sliderUpgradeTop1.maxValue = hbsconfigS.Count;
 
