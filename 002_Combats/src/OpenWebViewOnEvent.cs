@@ -14,13 +14,11 @@ public class OpenWebViewOnEvent : MonoBehaviour
 
 	public void OpenWebView()
 	{
-		string text = Url;
+		string url = Url;
 		if (LocalizeAndSegment)
 		{
-			string text2 = string.Empty;
-			text2 = ANDROID_PLATFORM;
-			text += string.Format(QUERY_STRING, Singleton<Cache>.Instance.User.Language, text2);
+			url += string.Format(QUERY_STRING, Singleton<Cache>.Instance.User.Language, ANDROID_PLATFORM);
 		}
-		NotificationsDialogManager.Instance().ShowInterstitial(text);
+		NotificationsDialogManager.Instance().ShowInterstitial(url);
 	}
 }
