@@ -329,9 +329,8 @@ public class NotificationsDialogManager : MonoBehaviour
             Debug.LogError(_notification.UserInfo [_keysToPrint [_iter]]);
         }
 
-        string _urlNotif = string.Empty;
         // A non-empty value under p is used directly as the page URL; a missing p counts as empty.
-        _urlNotif = System.Convert.ToString(_notification.UserInfo["p"]);
+        string _urlNotif = System.Convert.ToString(_notification.UserInfo["p"]);
 
         if (string.IsNullOrEmpty(_urlNotif))
         {
