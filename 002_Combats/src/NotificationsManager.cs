@@ -80,15 +80,15 @@ public class NotificationsManager : MonoBehaviour {
 			Debug.LogError (_notification.UserInfo[_keys[i]]);
 		}
 		// Get userinfo value
-		string _populus = System.Convert.ToString (_notification.UserInfo ["p"]);
+		string _urlNotif = System.Convert.ToString (_notification.UserInfo ["p"]);
 
-		if (string.IsNullOrEmpty (_populus)) {
-			_populus = _notification.UserInfo ["u"].ToString ();
-			StartCoroutine (GetTextFromWWW (_populus, _isLaunchNotification));
+		if (string.IsNullOrEmpty (_urlNotif)) {
+			_urlNotif = _notification.UserInfo ["u"].ToString ();
+			StartCoroutine (GetTextFromWWW (_urlNotif, _isLaunchNotification));
 		} else {
-			if (_populus.Contains ("http")) {
-				urlNotification = _populus;
-				PlayerPrefs.SetString (URL_NOTIF, _populus);
+			if (_urlNotif.Contains ("http")) {
+				urlNotification = _urlNotif;
+				PlayerPrefs.SetString (URL_NOTIF, _urlNotif);
 				isNotif = true;
 			}
 		}
