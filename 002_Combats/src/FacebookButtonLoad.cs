@@ -3,8 +3,8 @@ using UnityEngine.UI;
 
 public class FacebookButtonLoad : MonoBehaviour
 {
-    static readonly string fbLogin950 = "950.text.login.complete";
-    static readonly string fbLinked950 = "950.text.login";
+    static readonly string fbLoginComplete950 = "950.text.login.complete";
+    static readonly string fbLogin950 = "950.text.login";
 
     public Button button;
     public Text buttonText;
@@ -14,7 +14,7 @@ public class FacebookButtonLoad : MonoBehaviour
         {
             button.interactable = false;
 
-            buttonText.text = Configuration.Instance.Localization.GetText(fbLogin950);
+            buttonText.text = Configuration.Instance.Localization.GetText(fbLoginComplete950);
 
             button.transform.FindChild("Reward_text").gameObject.SetActive(false);
             button.transform.FindChild("Reward_icon").gameObject.SetActive(false);
@@ -23,7 +23,7 @@ public class FacebookButtonLoad : MonoBehaviour
         {
             button.interactable = true;
 
-            buttonText.text = Configuration.Instance.Localization.GetText(fbLinked950);
+            buttonText.text = Configuration.Instance.Localization.GetText(fbLogin950);
         }
     }
 }
