@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 public class ResourceBalloonController : MonoBehaviour {
-	public BallonEvent			OnBalloonTouch;
+	public BalloonEvent			OnBalloonTouch;
 	
 	// References
 	public GameObject		resourceBonusText;
