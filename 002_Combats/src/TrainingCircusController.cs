@@ -60,7 +60,7 @@ public class TrainingCircusController : MonoBehaviour
         {
             ShowTrainingBalloon();
         }
-        UpdateTrainingBallon();
+        UpdateTrainingBalloon();
     }
 
     public void Remove()
@@ -79,7 +79,7 @@ public class TrainingCircusController : MonoBehaviour
         mVillage.AddGUIElement(mBalloon.transform as RectTransform);
     }
 
-    private void UpdateTrainingBallon()
+    private void UpdateTrainingBalloon()
     {
         if (mBalloon != null)
         {
@@ -106,7 +106,7 @@ public class TrainingCircusController : MonoBehaviour
         }
         else
         {
-            UpdateTrainingBallon();
+            UpdateTrainingBalloon();
         }
     }
 
