@@ -206,14 +206,12 @@ public class NotificationsController : MonoBehaviour
         Rect _rect;
         var panelBottomLeft = panelRect.rect.min;
         var panelBottomRight = panelRect.rect.max;
-        var x = panelBottomLeft;
-        var y = panelBottomRight;
         //Convert to world space coordinates
-        var x2 =  (Vector2)panelRect.TransformPoint(x);
-        var y2 = (Vector2)panelRect.TransformPoint(y);
+        var worldBottomLeft = (Vector2)panelRect.TransformPoint(panelBottomLeft);
+        var worldBottomRight = (Vector2)panelRect.TransformPoint(panelBottomRight);
         //Convert to screen space coordinates
-        var topLeftWorldSpace = (Vector2)Camera.main.WorldToScreenPoint(x2);
-        var botRightWorldSpace = (Vector2)Camera.main.WorldToScreenPoint(y2);
+        var topLeftWorldSpace = (Vector2)Camera.main.WorldToScreenPoint(worldBottomLeft);
+        var botRightWorldSpace = (Vector2)Camera.main.WorldToScreenPoint(worldBottomRight);
         //Calculate width & height
         Vector2 size = botRightWorldSpace - topLeftWorldSpace;
         //Flip coordinates
