@@ -45,7 +45,7 @@ public class BattleLogController : MonoBehaviour {
         // then A above both.
         for (int i = listByOrder.Count - 1; i >= 0 ; i--)
         {
-            GameObject slotBattle = Instantiate(message) as GameObject;
+            GameObject slotBattle = Instantiate(message);
             SlotBattle controller = slotBattle.GetComponentInChildren<SlotBattle>();
 
             controller.userName.text = listByOrder[i].OpponentName;
