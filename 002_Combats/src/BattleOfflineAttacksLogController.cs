@@ -33,7 +33,7 @@ public class BattleOfflineAttacksLogController : MonoBehaviour {
         // is placed first and each earlier one goes above it.
         for (int i = listByOrder.Count - 1; i >= 0; i--)
         {
-            slotBattle = Instantiate(message) as GameObject;
+            slotBattle = Instantiate(message);
             SlotBattle controller = slotBattle.GetComponentInChildren<SlotBattle>();
 
             controller.userName.text = listByOrder[i].OpponentName;
