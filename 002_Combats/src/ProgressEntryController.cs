@@ -52,7 +52,7 @@ public class ProgressEntryController : MonoBehaviour
 
 	public void AdditionalBar(Color color, int maxValue, int value)
 	{
-		Image newBar = (Image)Instantiate (foregroundBarImage);
+		Image newBar = Instantiate (foregroundBarImage);
 		newBar.transform.SetParent (foregroundBarImage.transform.parent);
 		newBar.color = color;
 
