@@ -42,7 +42,7 @@ public class FighterExchangeSlotController : MonoBehaviour
     //----------------------------------------------------------------------
     private void UpdateVisuals(Fighter fighter)
     {
-        int index = global::FighterVisualData.RankToIndex(fighter.Rank);
+        int index = FighterVisualData.RankToIndex(fighter.Rank);
         Medal.overrideSprite = FighterVisualData.Medal[index];
         Avatar.overrideSprite = FighterVisualData.Avatar[index];
     }
