@@ -44,7 +44,7 @@ public class HeroSlotController : MonoBehaviour, IPointerClickHandler
     //----------------------------------------------------------------------
     private void UpdateVisuals(HeroDefinition hero)
     {
-        int index = global::FighterVisualData.RankToIndex(hero.Rank);
+        int index = FighterVisualData.RankToIndex(hero.Rank);
         Medal.overrideSprite = FighterVisualData.HeroMedal[index];
         AvatarTorso.overrideSprite = FighterVisualData.HeroTorso[index];
         string headName = Singleton<Configuration>.Instance.HeroesBundle.GetHeadName(hero.ID);
