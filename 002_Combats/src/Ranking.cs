@@ -181,7 +181,7 @@ public class Ranking
     public static void ParseClass(string backendClass, out RankingClass rankingClass, out int rankingLevel)
     {
         rankingLevel = 0;
-        rankingClass = global::RankingClass.Unknown;
+        rankingClass = RankingClass.Unknown;
         
         if(!string.IsNullOrEmpty(backendClass))
         {
@@ -213,19 +213,19 @@ public class Ranking
         
         switch (rankingClass)
         {
-            case global::RankingClass.Unknown:
+            case RankingClass.Unknown:
                 backendClass = UNKNOWN;
                 break;
-            case global::RankingClass.Bronze:
+            case RankingClass.Bronze:
                 backendClass = BRONZE;
                 break;
-            case global::RankingClass.Silver:
+            case RankingClass.Silver:
                 backendClass = SILVER;
                 break;
-            case global::RankingClass.Gold:
+            case RankingClass.Gold:
                 backendClass = GOLD;
                 break;
-            case global::RankingClass.Champions:
+            case RankingClass.Champions:
                 backendClass = CHAMPIONS;
                 break;
         }
@@ -248,19 +248,19 @@ public class Ranking
         {
             case UNKNOWN:
             default:
-                result = global::RankingClass.Unknown;
+                result = RankingClass.Unknown;
                 break;
             case BRONZE:
-                result = global::RankingClass.Bronze;
+                result = RankingClass.Bronze;
                 break;
             case SILVER:
-                result = global::RankingClass.Silver;
+                result = RankingClass.Silver;
                 break;
             case GOLD:
-                result = global::RankingClass.Gold;
+                result = RankingClass.Gold;
                 break;
             case CHAMPIONS:
-                result = global::RankingClass.Champions;
+                result = RankingClass.Champions;
                 break;
         }
 
