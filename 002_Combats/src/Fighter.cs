@@ -379,7 +379,7 @@ public class Fighter : IProcessable
         {
             int attributeValue = GetAttribute(TRAINABLE_ATTRIBUTES[i]);
 
-            if (GetAttribute(TRAINABLE_ATTRIBUTES[i]) > referenceLevel)
+            if (attributeValue > referenceLevel)
             {
                 referenceLevel = attributeValue;
             }
