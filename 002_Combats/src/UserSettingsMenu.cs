@@ -209,8 +209,7 @@ public class UserSettingsMenu : HudMenu
                                        mFbAcceptedTerms = acceptedTerms;
                                        mFocusManager.SetStrict(false, true, false);
 
-                                       List<string> permissions;
-                                       permissions = new List<string>() { "public_profile" };
+                                       List<string> permissions = new List<string>() { "public_profile" };
 
                                        if (FacebookManager.Instance.IsLoggedIn)
                                            FacebookManager.Instance.LogOut();
