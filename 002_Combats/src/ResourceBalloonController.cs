@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 public class ResourceBalloonController : MonoBehaviour {
-	public BalloonEvent			OnBalloonTouch;
+	public BallonEvent			OnBalloonTouch;
 	
 	// References
 	public GameObject		resourceBonusText;

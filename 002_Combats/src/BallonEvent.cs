@@ -1,4 +1,4 @@
 /// <summary>
 /// Callback receiving the ResourceBalloonController a balloon event concerns.
 /// </summary>
-public delegate void BalloonEvent(ResourceBalloonController balloon);
+public delegate void BallonEvent(ResourceBalloonController balloon);
