@@ -52,7 +52,7 @@ public class ChatController : Singleton <Settings> {
 	public static int serverport = 6667;
 
 	public static string myString = string.Empty;
-	public static string myString0 = string.Empty;
+	public static string chatLog = string.Empty;
 
 	public static string lolinput = string.Empty;
 	public static string chatmethod = "General";
@@ -70,7 +70,7 @@ public class ChatController : Singleton <Settings> {
 		if (conn_status!=1 && (mConnection == null || mConnection.IsCompleted)) {
 			startTime = Time.time;
 			myString = "";
-			myString0 =  myString0 + "\nTrying to connect...";
+			chatLog =  chatLog + "\nTrying to connect...";
 			mConnection = Task.Run(ircinit);
 			
 			channel = "General";
@@ -93,11 +93,11 @@ public class ChatController : Singleton <Settings> {
 		mynick=mynick.Replace('.','n');
 		
 		Writer.WriteLine ("USER "+mynick+" client client :"+mynick);
-		myString0 =  myString0 + "\nInformacion de usuario enviada";
+		chatLog =  chatLog + "\nInformacion de usuario enviada";
 		Writer.Flush();
 		
 		Writer.WriteLine ("NICK "+mynick);
-		myString0 =  myString0 + "\nInformación de Nick enviada";
+		chatLog =  chatLog + "\nInformación de Nick enviada";
 		Writer.Flush();
 		
 	}
@@ -159,7 +159,7 @@ public class ChatController : Singleton <Settings> {
 	// without its brackets: DrawMessage reads the hex after "C ").
 	private void AddMessage(string user, string message, string color)
 	{
-		myString0 = myString0 + "\n" + user + ": " + message;
+		chatLog = chatLog + "\n" + user + ": " + message;
 		MessageTextChat row = Instantiate(messagePrefab);
 		row.transform.SetParent(messageList, false);
 		row.username = user;

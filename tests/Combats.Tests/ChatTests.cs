@@ -99,7 +99,7 @@ public class ChatTests
 		ChatController.serverip = "127.0.0.1";
 		ChatController.mynick = NewNick();
 		ChatController.conn_status = 0;
-		ChatController.myString0 = string.Empty;
+		ChatController.chatLog = string.Empty;
 		return UnityEngine.Object.FindObjectOfType<ChatController>();
 	}
 
@@ -140,14 +140,14 @@ public class ChatTests
 			Assert.True(GameHarness.Pump(() => Rows(chat).Length == 2));
 			Assert.Equal(new[] { "Hello, " + me, "How are you?" }, Array.ConvertAll(Rows(chat), x => x.message));
 			Assert.Equal("<color=#33EE66FF>" + friend.Nick + " </color> : How are you?", Rows(chat)[1].textMessage.text);
-			Assert.Contains("\n" + friend.Nick + ": Hello, " + me, ChatController.myString0);
+			Assert.Contains("\n" + friend.Nick + ": Hello, " + me, ChatController.chatLog);
 
 			InputField input = chat.GetComponentInChildren<InputField>();
 			input.text = "Hi there";
 			input.onEndEdit.Invoke(input.text);
 			Assert.Equal(string.Empty, input.text);
 			Assert.True(GameHarness.Pump(() => friend.Got(":" + me + "!", " PRIVMSG " + CHANNEL + " :Hi there")));
-			Assert.EndsWith("\n" + me + ": Hi there", ChatController.myString0);
+			Assert.EndsWith("\n" + me + ": Hi there", ChatController.chatLog);
 			Assert.Equal(string.Empty, chat.chatsend);
 			Assert.Equal(3, Rows(chat).Length);
 			Assert.Equal("<color=#338899FF>" + me + " </color> : Hi there", Rows(chat)[2].textMessage.text);
