@@ -130,7 +130,7 @@ public class Cache : Singleton<Cache>
 
 	public int FreeTrainingSlots { get { return mAvailableTrainingSlots - mTrainingProcesses.Count; } }
 	public int AvailableTrainingSlots { get { return mAvailableTrainingSlots; } }
-	public int TotalTrainigSlots { get { return mTotalTrainingSlots; } }
+	public int TotalTrainingSlots { get { return mTotalTrainingSlots; } }
 	
 	/// <summary>
 	/// Cache initialization method, retrieves user and game information from the backend, including buildings and fighters, it also

@@ -136,7 +136,7 @@ public class TrainingAttributeBar : MonoBehaviour
                 Singleton<DefaultDialogManager>.Instance.ShowDialogId(Dialogs.DialogId.Dialog_044);
             }
         }
-        else if (Singleton<Cache>.Instance.TotalTrainigSlots > 0)
+        else if (Singleton<Cache>.Instance.TotalTrainingSlots > 0)
         {
             FreeTrainingDialogController controller = Singleton<DefaultDialogManager>.Instance.gameObject.AddComponent<FreeTrainingDialogController>();
             controller.Init();
