@@ -556,7 +556,7 @@ public class Cache : Singleton<Cache>
 		OnBuildingConstructionRejected.AddListener( OnBuildingConstructionEvent );
 	}
 
-	void UnsubscribeToTrainigConstructions()
+	void UnsubscribeToTrainingConstructions()
 	{
 		OnBuildingStart.RemoveListener( OnBuildingConstructionEvent );
 		OnBuildingFinish.RemoveListener( OnBuildingConstructionEvent );
