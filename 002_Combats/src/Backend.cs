@@ -326,7 +326,7 @@ public class Backend : Singleton<Backend>, IBackend
     }
 
     protected HttpStatusCode ExtractHttpStatus(Dictionary<string, string> headers) {
-        HttpStatusCode statusCode = (HttpStatusCode) 306;
+        HttpStatusCode statusCode = HttpStatusCode.Unused;
         if (headers.ContainsKey(STATUS)) {
             string[] status = headers[STATUS].Split(' ');
             int code;
