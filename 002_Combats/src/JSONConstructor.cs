@@ -196,7 +196,7 @@ public static partial class JSONConstructor
     {
 		int rankLevel;
 		RankingClass rankClass;
-		Ranking.ParseClass((string) userNode[USER_RANK][USER_RANK_CLASS], out rankClass, out rankLevel);
+		Ranking.ParseClass(userNode[USER_RANK][USER_RANK_CLASS], out rankClass, out rankLevel);
 
         User user = new User(
 			userNode[DEVICE_ID].Value,
@@ -385,7 +385,7 @@ public static partial class JSONConstructor
             fighterNode[IS_LINED_UP].AsBool,
 			TimeUtils.UnixTimeStampToDateTime(fighterNode[INITIAL_TIME].AsInt),
 			TimeUtils.UnixTimeStampToDateTime(fighterNode[FINAL_TIME].AsInt),
-			TrainPlayers.ParseAttribute( (string) fighterNode[ATTRIBUTE_TRAINING] )
+			TrainPlayers.ParseAttribute( fighterNode[ATTRIBUTE_TRAINING] )
 		);
 
         return fighter;
