@@ -603,7 +603,7 @@ public static partial class JSONConstructor
 	
 	public static Promo GetPromo(JSONNode node)
 	{
-		Promo promo = new Promo(node[URL], (PromoCampaign) ( (node[IS_2X1].AsBool) ? 1 : 0) );
+		Promo promo = new Promo(node[URL], node[IS_2X1].AsBool ? PromoCampaign.DoubleShields_2x1 : PromoCampaign.Unknown);
 		
 		return promo;
 	}
