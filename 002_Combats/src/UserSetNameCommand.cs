@@ -30,7 +30,7 @@ public class UserSetNameCommand : Command<string>
     {
         get
         {
-            return global::CommandGroup.User;
+            return CommandGroup.User;
         }
     }
     
