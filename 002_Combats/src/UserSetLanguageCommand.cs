@@ -30,7 +30,7 @@ public class UserSetLanguageCommand : Command<string>
     {
         get
         {
-            return global::CommandGroup.User;
+            return CommandGroup.User;
         }
     }
     
