@@ -19,7 +19,7 @@ public class LoadingTipsBehaviour : MonoBehaviour
 
 	private bool CheckConfigurationLocalizationService()
 	{
-		if ((bool)Singleton<Configuration>.Instance && Singleton<Configuration>.Instance.Localization != null)
+		if (Singleton<Configuration>.Instance && Singleton<Configuration>.Instance.Localization != null)
 		{
 			return true;
 		}
@@ -28,7 +28,7 @@ public class LoadingTipsBehaviour : MonoBehaviour
 
 	private bool CheckCacheUserService()
 	{
-		if ((bool)Singleton<Cache>.Instance && Singleton<Cache>.Instance.User != null)
+		if (Singleton<Cache>.Instance && Singleton<Cache>.Instance.User != null)
 		{
 			return true;
 		}
