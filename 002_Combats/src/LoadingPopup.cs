@@ -40,10 +40,10 @@ public class LoadingPopup : MonoBehaviour
 		Footer.gameObject.SetActive(true);
 		Button button = buttonPrefab.Spawn(Footer);
 		button.transform.localScale = Vector3.one;
-		Text componentInChildren = button.GetComponentInChildren<Text>();
-		if (componentInChildren != null)
+		Text label = button.GetComponentInChildren<Text>();
+		if (label != null)
 		{
-			componentInChildren.text = text;
+			label.text = text;
 		}
 		if (callbackOnButtonClick != null)
 		{
@@ -72,10 +72,10 @@ public class LoadingPopup : MonoBehaviour
 		while (Footer.childCount > 0)
 		{
 			Transform child = Footer.GetChild(0);
-			Button component = child.GetComponent<Button>();
-			if (component != null)
+			Button button = child.GetComponent<Button>();
+			if (button != null)
 			{
-				component.onClick.RemoveAllListeners();
+				button.onClick.RemoveAllListeners();
 			}
 			child.SetParent(null);
 			child.Recycle();
