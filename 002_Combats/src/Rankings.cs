@@ -88,10 +88,10 @@ public class Rankings : ConfigurationData
             {
                 gold = int.Parse(extraTag.SelectSingleNode(GOLD_BONUS).InnerText);
             }
-            int buxs = -1;
+            int shields = -1;
             if (extraTag.SelectSingleNode(SHIELDS_BONUS) != null)
             {
-                buxs = int.Parse(extraTag.SelectSingleNode(SHIELDS_BONUS).InnerText);
+                shields = int.Parse(extraTag.SelectSingleNode(SHIELDS_BONUS).InnerText);
             }
             XmlNode specialPrizeTag;
             string specialPrizeId = null;
@@ -105,7 +105,7 @@ public class Rankings : ConfigurationData
                 int.Parse(rankingNode.SelectSingleNode(MIN_CUPS).InnerText),
                 TimeUtils.UnixTimeStampToDateTime(int.Parse(rankingNode.SelectSingleNode(END_TIMESTAMP).InnerText)),
                 int.Parse(rankingNode.SelectSingleNode(THRESHOLD).InnerText),
-                buxs, gold, specialPrizeId);
+                shields, gold, specialPrizeId);
             
             if (!mRankings.ContainsKey(newRanking.RankingLabel))
             {
