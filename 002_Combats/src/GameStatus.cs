@@ -5,7 +5,7 @@ public class GameStatus
 {
     private bool mEnabled;
     private string mMinimumVersion;
-    private string miOsMininumVersion;
+    private string miOsMinimumVersion;
     private bool mBanned;
     private string mIOsUrl;
     private string mAndroidUrl;
@@ -58,7 +58,7 @@ public class GameStatus
     {
         mEnabled = enabled;
         mMinimumVersion = minimumVersion;
-        miOsMininumVersion = iosMinimumVersion;
+        miOsMinimumVersion = iosMinimumVersion;
         mBanned = banned;
         mIOsUrl = iOsUrl;
         mAndroidUrl = androidUrl;
@@ -102,7 +102,7 @@ public class GameStatus
     {
         get
         {
-            return miOsMininumVersion;
+            return miOsMinimumVersion;
         }
     }
 
