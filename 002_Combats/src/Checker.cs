@@ -60,13 +60,13 @@ public static class Checker
 	public static int ExtraManaRequired(Fighter fighter, Attribute attribute, int level)
 	{
 		int							returnValue = -1;
-		TrainPlayers				pt  = ((fighter.IsHero) ? Singleton<Configuration>.Instance.HeroesTrainingCost : Singleton<Configuration>.Instance.FightersTrainingCost);
-		TrainingCost				tc = ((fighter.IsHero) ? Singleton<Configuration>.Instance.HeroesTrainingCost.Cost (fighter.ID, attribute, level) : Singleton<Configuration>.Instance.FightersTrainingCost.Cost(attribute, level));
-		int							ml = (fighter.IsHero) ? Singleton<Configuration>.Instance.HeroesTrainingCost.MaxAttributeLevel (fighter.ID, attribute) : Singleton<Configuration>.Instance.FightersTrainingCost.MaxAttributeLevel(attribute);
+		TrainPlayers				trainingCosts  = ((fighter.IsHero) ? Singleton<Configuration>.Instance.HeroesTrainingCost : Singleton<Configuration>.Instance.FightersTrainingCost);
+		TrainingCost				trainingCost = ((fighter.IsHero) ? Singleton<Configuration>.Instance.HeroesTrainingCost.Cost (fighter.ID, attribute, level) : Singleton<Configuration>.Instance.FightersTrainingCost.Cost(attribute, level));
+		int							maxLevel = (fighter.IsHero) ? Singleton<Configuration>.Instance.HeroesTrainingCost.MaxAttributeLevel (fighter.ID, attribute) : Singleton<Configuration>.Instance.FightersTrainingCost.MaxAttributeLevel(attribute);
 
-		if (pt != null && ml > level)
+		if (trainingCosts != null && maxLevel > level)
 		{
-			int		cost = tc.GetCost(Resource.Mana);
+			int		cost = trainingCost.GetCost(Resource.Mana);
 			int		result = Singleton<Cache>.Instance.User.ManaStored - cost;
 			if (result < 0)
 			{
