@@ -36,8 +36,7 @@ public class LocalizeOnLoad : MonoBehaviour
 
 	private void Localize()
 	{
-		string text = Singleton<Configuration>.Instance.Localization.GetText(localizationID);
-		mText.text = text;
+		mText.text = Singleton<Configuration>.Instance.Localization.GetText(localizationID);
 	}
 
 	private void OnUserChanged(User user)
