@@ -55,8 +55,7 @@ public class ConversionValues : ConfigurationData
         XmlNodeList resourceNodes = document.GetElementsByTagName(RESOURCES_TAG);
         foreach (XmlNode resourceNode in resourceNodes)
         {
-            FunctionValues function;
-            function = new FunctionValues();
+            FunctionValues function = new FunctionValues();
             function.x = ExtractValues(resourceNode.SelectNodes(X_TAG));
             function.y = ExtractValues(resourceNode.SelectNodes(Y_TAG));
             mFunctions.Add(BuildingsConfiguration.ParseResource(resourceNode.Attributes[ID_TAG].Value), function);
