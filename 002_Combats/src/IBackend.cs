@@ -51,7 +51,7 @@ public interface IBackend
 	void UserGetAvatar(string userID, bool isOpponentID, Action<BackendResponse, Texture2D> callback);
 
 	// Building Commands
-	void BuildingStart(string userID, BuildingType type, int BuildingID, int2 position, int initialLevel, bool immediate, int constructionTime, bool payWithShieldsIfNeeded, Action<BackendResponse, Building> callback);
+	void BuildingStart(string userID, BuildingType type, int buildingID, int2 position, int initialLevel, bool immediate, int constructionTime, bool payWithShieldsIfNeeded, Action<BackendResponse, Building> callback);
 
 	/// <summary>
 	/// Buildings are identified by int IDs, while fighters, heroes and missions use string IDs.
@@ -97,7 +97,7 @@ public interface IBackend
 	/// <summary>
 	/// Sends the formation together with the full list of LineUp entries in one call.
 	/// </summary>
-	void FighterSetLineUp(string userID, Formation formation, List<LineUp> fighersLinedUp, Action<BackendResponse, bool> callback);
+	void FighterSetLineUp(string userID, Formation formation, List<LineUp> fightersLinedUp, Action<BackendResponse, bool> callback);
 
     // Missions Commands
     void MissionsGet(string userID, Action<BackendResponse, List<Mission>> callback);
