@@ -42,10 +42,10 @@ public class HeroesBundle : ConfigurationData
         LoadValuesFromXML(document);
     }
 
-    public string GetHeadName(string heroeID){
+    public string GetHeadName(string heroID){
         string headName = null;
-        if(mHeads.ContainsKey(heroeID)) {
-            headName = mHeads[heroeID];
+        if(mHeads.ContainsKey(heroID)) {
+            headName = mHeads[heroID];
         }
         return headName;
     }
