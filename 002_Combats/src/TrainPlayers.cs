@@ -202,10 +202,10 @@ public class TrainPlayers : ConfigurationData
     {
         Dictionary<int, Rank> result = new Dictionary<int, Rank>();
            
-        foreach (XmlNode ranObj in ranks)
+        foreach (XmlNode rankObj in ranks)
         {
-            Rank rank = ParseRank(ranObj.Attributes[ID].Value);
-            int level = int.Parse(ranObj.InnerText) + 1;
+            Rank rank = ParseRank(rankObj.Attributes[ID].Value);
+            int level = int.Parse(rankObj.InnerText) + 1;
 
             if (!result.ContainsKey(level))
             {
