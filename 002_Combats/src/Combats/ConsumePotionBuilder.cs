@@ -28,8 +28,8 @@ namespace Combats
 		public override JSONNode Build()
 		{
 			JSONNode card = new JSONClass ();
-			card[USER_ID] = (JSONNode)userId;
-			card[POTION_ID] = (JSONNode)potionId;
+			card[USER_ID] = userId;
+			card[POTION_ID] = potionId;
 			
 			return card;
 		}
