@@ -26,7 +26,7 @@ namespace Combats
 		public override JSONNode Build()
 		{
 			JSONNode card = new JSONClass ();
-			card[USER_ID] = (JSONNode)userId;
+			card[USER_ID] = userId;
 			
 			return card;
 		}
