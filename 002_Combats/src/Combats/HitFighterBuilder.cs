@@ -37,9 +37,9 @@ namespace Combats
 		public override JSONNode Build()
 		{
 			JSONNode card = new JSONClass ();
-			card[USER_ID] = (JSONNode)playerId;
-			card[BATTLE_ID] = (JSONNode)battleId;
-			card[FIGHTER_ID] = (JSONNode)fighterId;
+			card[USER_ID] = playerId;
+			card[BATTLE_ID] = battleId;
+			card[FIGHTER_ID] = fighterId;
 			card[OPPONENT].AsInt = opponent ? 1 : 0;
 			card[DAMAGE].AsInt = damage;
 			
