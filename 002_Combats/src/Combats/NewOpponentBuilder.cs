@@ -31,7 +31,7 @@ namespace Combats
 		public override JSONNode Build()
 		{
 			JSONNode card = new JSONClass ();
-			card[USER_ID] = (JSONNode)playerId;
+			card[USER_ID] = playerId;
 			card[GOLD].AsInt = gold;
 			card[LAST_INDEX].AsInt = lastOpponentIndex;
 			
