@@ -33,8 +33,8 @@ namespace Combats
 		public override JSONNode Build()
 		{
 			JSONNode card = new JSONClass ();
-			card[USER_ID] = (JSONNode)playerId;
-			card[BATTLE_ID] = (JSONNode)battleId;
+			card[USER_ID] = playerId;
+			card[BATTLE_ID] = battleId;
 			card[AMOUNT].AsInt = amount;
 			
 			return card;
