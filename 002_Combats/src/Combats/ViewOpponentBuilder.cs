@@ -29,8 +29,8 @@ namespace Combats
 		public override JSONNode Build()
 		{
 			JSONNode card = new JSONClass ();
-			card[USER_ID] = (JSONNode)playerId;
-			card[OPPONENT_ID] = (JSONNode)opponentId;
+			card[USER_ID] = playerId;
+			card[OPPONENT_ID] = opponentId;
 			
 			return card;
 		}
