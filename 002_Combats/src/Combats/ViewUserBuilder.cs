@@ -25,7 +25,7 @@ namespace Combats
 		public override JSONNode Build()
 		{
 			JSONNode card = new JSONClass ();
-			card[USER_ID] = (JSONNode)userId;
+			card[USER_ID] = userId;
 			
 			return card;
 		}
