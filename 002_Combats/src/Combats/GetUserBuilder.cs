@@ -26,7 +26,7 @@ namespace Combats
 		public override JSONNode Build()
 		{
 			JSONNode card = new JSONClass ();
-			card[USER_ID] = (JSONNode)userId;
+			card[USER_ID] = userId;
 			
 			return card;
 		}
@@ -37,7 +37,7 @@ namespace Combats
 			int rankingValue = 0;
 			if (!String.IsNullOrEmpty(userNode["rank"].Value)) 
 			{
-				Ranking.ParseClass( (String) userNode["rank"], out rankingClass, out rankingValue);
+				Ranking.ParseClass( userNode["rank"], out rankingClass, out rankingValue);
 
 			}
 			
