@@ -31,7 +31,7 @@ namespace Combats
 		public override JSONNode Build()
 		{
 			JSONNode card = new JSONClass ();
-			card[USER_ID] = (JSONNode)userId;
+			card[USER_ID] = userId;
 			
 			return card;
 		}
@@ -123,7 +123,7 @@ namespace Combats
 				ExtractHeroInfo(fighter) 
 				 );
 			
-			String fighterName = (string)(fighter["hero"].AsBool ? fighter["name"] : fighter["n"]);
+			String fighterName = fighter["hero"].AsBool ? fighter["name"] : fighter["n"];
 				
 			Fighter _fighter = new Fighter( fighterName, fighter["id"].Value, fighter["pos"].AsInt, fighter["lnp"].AsBool , atts );
 
