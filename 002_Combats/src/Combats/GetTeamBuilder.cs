@@ -38,7 +38,6 @@ namespace Combats
 		
 		public static Team ConstructTeam( List<Potion> potions, JSONNode formation, JSONNode teamContent )
 		{
-			Team _team = null;
 			Team team = new Team();
 			
 			team.Formation = ParseFormation( formation.Value );
@@ -59,9 +58,7 @@ namespace Combats
 				team.SetPotion(p.fieldPosition, p); 
 			}
 			
-			_team = team;
-			
-			return _team;
+			return team;
 		}
 		
 		private static List<Fighter> GetPositionFighters(Formations formation, FieldPositions position, List<Fighter> fighters){
