@@ -37,8 +37,7 @@ namespace Combats
 			
 			for (int x = 0; x < potions.Count; x++)
 			{
-				Potion _potion;
-				_potion = new Potion();
+				Potion _potion = new Potion();
 				_potion.id = potions[x]["id"].Value;
 				_potion.type = ResolvePotionType(potions[x]["t"].AsInt);
 				_potion.fieldPosition = ResolveFieldPosition(potions[x]["i"].AsInt);
