@@ -20,12 +20,8 @@ namespace Combats
 
 		public SkillEffect GetResultEffect()
 		{
-			SkillEffect effect;
-			
 			int number = mDie.GetShownNumber();
-			effect = Mapping.GetSkill(number);
-			
-			return effect;
+			return Mapping.GetSkill(number);
 		}
 	}
 }
