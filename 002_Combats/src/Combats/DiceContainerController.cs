@@ -253,7 +253,7 @@ namespace Combats
         {
             var values = new List<int>();
             foreach ( var dieTransform in mDice ) {
-                values.Add( ( int )dieTransform.GetSafeComponent<Dice>().GetShownNumber() );
+                values.Add( dieTransform.GetSafeComponent<Dice>().GetShownNumber() );
             }
             return ( values );
         }
