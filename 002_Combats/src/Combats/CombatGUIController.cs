@@ -1060,16 +1060,16 @@ namespace Combats
 
 		bool CheckForEnabledFighters(List<FighterController> fighters)
 		{
-			var fightersDisabled = false;
+			var fightersEnabled = false;
 
 			foreach (var fighterController in fighters) {
 				if (!fighterController.disabled) {
-					fightersDisabled = true;
+					fightersEnabled = true;
 					break;
 				}
 			}
 			
-			return fightersDisabled;
+			return fightersEnabled;
 		}
 
 		IEnumerator EmptyDiceContainers()
