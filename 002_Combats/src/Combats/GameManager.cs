@@ -351,8 +351,8 @@ namespace Combats
 				defenseDice += playerFighter.attributes.defense;
 			}
 
-			damageDice = Mathf.CeilToInt(damageDice / 5.0f);
-			defenseDice = Mathf.CeilToInt(defenseDice / 5.0f);
+			damageDice = Mathf.CeilToInt(damageDice / (float)DiceBarGUIController.POINTS_PER_DIE);
+			defenseDice = Mathf.CeilToInt(defenseDice / (float)DiceBarGUIController.POINTS_PER_DIE);
 
 			if (player.team.CheckPotion(field).type == PotionType.Type1 ||
 				player.team.CheckPotion(field).type == PotionType.Type2)
