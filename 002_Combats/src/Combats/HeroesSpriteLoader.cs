@@ -77,7 +77,7 @@ namespace Combats
             var list = new List<Hero>();
 
             foreach (var hero in list)
-                DownloadHero(hero, (Texture2D) => { });
+                DownloadHero(hero, (texture) => { });
         }
 
         public void DownloadHero(Hero hero, System.Action<Texture2D> callback)
