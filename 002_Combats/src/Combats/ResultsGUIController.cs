@@ -161,7 +161,7 @@ namespace Combats
 			int userGoals = Singleton<GameManager>.Instance.PlayerGoals;
 			int opponentGoals = Singleton<GameManager>.Instance.OpponentGoals;
 			User player = Singleton<GameManager>.Instance.Player;
-			User opponent = Singleton<GameManager>.Instance.CurrentOpponent;;
+			User opponent = Singleton<GameManager>.Instance.CurrentOpponent;
 
 			playerName.text = player.name;
 			opponentName.text = opponent.name;
