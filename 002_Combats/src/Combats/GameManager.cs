@@ -160,9 +160,8 @@ namespace Combats
 
 		public void TryInitialize()
 		{
-			bool isTutorial = true;
 			var data = DataPusher.Instance.GetData(DataPusher.ACTIVATE_COMBATS_TUTORIAL);
-			this.isTutorial = this.isTutorial || (data != null && data.GetType() == typeof(bool) && (bool)data == isTutorial);
+			this.isTutorial = this.isTutorial || (data != null && data.GetType() == typeof(bool) && (bool)data == true);
 			if (IsTutorial)
 				backend = TutorialBackend.Instance;
 			else
