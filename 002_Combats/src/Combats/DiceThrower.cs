@@ -207,9 +207,8 @@ namespace Combats
         /// </summary>
         private void RecycleDice ()
         {
-            Transform t = diceHistory;
             var toRecycle = new List<Transform>();
-            foreach ( Transform child in t ) {
+            foreach ( Transform child in diceHistory ) {
                 toRecycle.Add( child );
             }
             foreach ( Transform die in toRecycle ) {
