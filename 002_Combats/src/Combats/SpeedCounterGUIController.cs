@@ -202,18 +202,18 @@ namespace Combats
         /// <param name="label">Label.</param>
         private int AddSpeed(int value, int currentValue, Text label)
         {
-            var x = currentValue;
+            var speed = currentValue;
 
             //--If the value to sum is greater than 0
             if (value > 0)
             {
-                x += value;
+                speed += value;
 
                 //--Update the label
-                label.text = x.ToString();
+                label.text = speed.ToString();
             }
 
-            return x;
+            return speed;
         }
 
         /// <summary>
