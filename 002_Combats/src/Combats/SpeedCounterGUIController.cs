@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using UnityEngine.UI;
 
 namespace Combats
@@ -155,7 +154,7 @@ namespace Combats
         /// </summary>
         /// <param name="time">Time.</param>
         /// <param name="easing">Easing.</param>
-        public IEnumerator HidePanel(float time, [Optional, DefaultParameterValue(EaseType.easeInOutQuad)] EaseType easing)
+        public IEnumerator HidePanel(float time, EaseType easing = EaseType.easeInOutQuad)
         {
             iTween.MoveTo(displayPanel.gameObject, iTween.Hash(
                 "position", displayPanel.transform.parent.TransformPoint(HidePosition),
