@@ -160,9 +160,8 @@ namespace Combats
 
 		public void TryInitialize()
 		{
-			bool isTutorial = true;
 			var data = DataPusher.Instance.GetData(DataPusher.ACTIVATE_COMBATS_TUTORIAL);
-			this.isTutorial = this.isTutorial || (data != null && data.GetType() == typeof(bool) && (bool)data == isTutorial);
+			this.isTutorial = this.isTutorial || (data != null && data.GetType() == typeof(bool) && (bool)data == true);
 			if (IsTutorial)
 				backend = TutorialBackend.Instance;
 			else
@@ -351,8 +350,8 @@ namespace Combats
 				defenseDice += playerFighter.attributes.defense;
 			}
 
-			damageDice = Mathf.CeilToInt(damageDice / 5.0f);
-			defenseDice = Mathf.CeilToInt(defenseDice / 5.0f);
+			damageDice = Mathf.CeilToInt(damageDice / (float)DiceBarGUIController.POINTS_PER_DIE);
+			defenseDice = Mathf.CeilToInt(defenseDice / (float)DiceBarGUIController.POINTS_PER_DIE);
 
 			if (player.team.CheckPotion(field).type == PotionType.Type1 ||
 				player.team.CheckPotion(field).type == PotionType.Type2)

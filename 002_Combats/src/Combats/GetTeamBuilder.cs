@@ -31,14 +31,13 @@ namespace Combats
 		public override JSONNode Build()
 		{
 			JSONNode card = new JSONClass ();
-			card[USER_ID] = (JSONNode)userId;
+			card[USER_ID] = userId;
 			
 			return card;
 		}
 		
 		public static Team ConstructTeam( List<Potion> potions, JSONNode formation, JSONNode teamContent )
 		{
-			Team _team = null;
 			Team team = new Team();
 			
 			team.Formation = ParseFormation( formation.Value );
@@ -59,9 +58,7 @@ namespace Combats
 				team.SetPotion(p.fieldPosition, p); 
 			}
 			
-			_team = team;
-			
-			return _team;
+			return team;
 		}
 		
 		private static List<Fighter> GetPositionFighters(Formations formation, FieldPositions position, List<Fighter> fighters){
@@ -123,7 +120,7 @@ namespace Combats
 				ExtractHeroInfo(fighter) 
 				 );
 			
-			String fighterName = (string)(fighter["hero"].AsBool ? fighter["name"] : fighter["n"]);
+			String fighterName = fighter["hero"].AsBool ? fighter["name"] : fighter["n"];
 				
 			Fighter _fighter = new Fighter( fighterName, fighter["id"].Value, fighter["pos"].AsInt, fighter["lnp"].AsBool , atts );
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using UnityEngine.UI;
 
 namespace Combats
@@ -155,7 +154,7 @@ namespace Combats
         /// </summary>
         /// <param name="time">Time.</param>
         /// <param name="easing">Easing.</param>
-        public IEnumerator HidePanel(float time, [Optional, DefaultParameterValue(EaseType.easeInOutQuad)] EaseType easing)
+        public IEnumerator HidePanel(float time, EaseType easing = EaseType.easeInOutQuad)
         {
             iTween.MoveTo(displayPanel.gameObject, iTween.Hash(
                 "position", displayPanel.transform.parent.TransformPoint(HidePosition),
@@ -202,18 +201,18 @@ namespace Combats
         /// <param name="label">Label.</param>
         private int AddSpeed(int value, int currentValue, Text label)
         {
-            var x = currentValue;
+            var speed = currentValue;
 
             //--If the value to sum is greater than 0
             if (value > 0)
             {
-                x += value;
+                speed += value;
 
                 //--Update the label
-                label.text = x.ToString();
+                label.text = speed.ToString();
             }
 
-            return x;
+            return speed;
         }
 
         /// <summary>
