@@ -209,14 +209,14 @@ public class HeroesQuarryScrollMenu : HudMenu
                     Recruit(hero, currency);
                 },
                 delegate () { },
-                global::Resource.Gold);
+                Resource.Gold);
         }
         // Exchange Shields to Remove the Difference
         else
         {
             int goldNeeded = hero.GoldCost - Cache.Instance.User.GoldStored;
-            int shieldsCost = Singleton<Configuration>.Instance.ConversionValues.Convert(global::Resource.Gold, goldNeeded);
-            Singleton<DefaultDialogManager>.Instance.ExchangeForShieldsDialog(global::Resource.Gold, goldNeeded, shieldsCost,
+            int shieldsCost = Singleton<Configuration>.Instance.ConversionValues.Convert(Resource.Gold, goldNeeded);
+            Singleton<DefaultDialogManager>.Instance.ExchangeForShieldsDialog(Resource.Gold, goldNeeded, shieldsCost,
                 delegate ()
                 {
                     ExchangeShieldsToRecruit(hero, currency, shieldsCost);
@@ -258,7 +258,7 @@ public class HeroesQuarryScrollMenu : HudMenu
                     Recruit(hero, currency);
                 },
                 delegate () { },
-                global::Resource.Shields);
+                Resource.Shields);
         }
         // Not Enough Shields
         else
