@@ -47,7 +47,7 @@ public class HeroesScrollSlotController : MonoBehaviour
 
     private void UpdateVisuals(HeroDefinition hero)
     {
-        int index = global::FighterVisualData.RankToIndex(hero.Rank);
+        int index = FighterVisualData.RankToIndex(hero.Rank);
         Medal.overrideSprite = FighterVisualData.HeroMedal[index];
         Torso.overrideSprite = FighterVisualData.HeroTorso[index];
 
