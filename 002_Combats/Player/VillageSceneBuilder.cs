@@ -727,7 +727,7 @@ namespace Player
 			return menu;
 		}
 
-		// The dialogs of these jobs: no more constructors (071), the stadium's training cap (044), no
+		// The fighters' dialogs: no more constructors (071), the stadium's training cap (044), no
 		// training circus (047), and the choice of the fighter to give for a hero (083).
 		static void AddFighterDialogs(DialogsRegister register)
 		{
